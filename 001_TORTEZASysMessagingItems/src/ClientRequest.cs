@@ -1,0 +1,30 @@
+namespace TORTEZA.SysMessagingItems
+{
+    /// <summary>
+    /// Shared keyword strings for client requests; both client and service must use identical
+    /// spellings, since a changed value stops requests matching.
+    /// </summary>
+    public class ClientRequest
+    {
+        /// <summary>
+        /// Every keyword starts with a colon, while casing differs between keywords.
+        /// </summary>
+        public const string INDEX = ":INDEX";
+
+        public const string RESET = ":ResetVariables";
+
+        public const string LOAD_DLL = ":LoadDll";
+
+        public const string SEARCH = ":Search";
+
+        public const string CREATE = ":CreateInstance";
+
+        public const string IS_INSTANTIATED = ":IsSearchObjectInstantiated";
+
+        public const string GETLIST_OF_FIELDS = ":GetListOfFieldsForIndexing";
+
+        public const string GETLIST_FROM_XML = ":GetDllNameAndCategoryFromXmlFile";
+
+        public const string PARAMS = ":PARAMS";
+    }
+}

@@ -1,0 +1,14 @@
+using System.Threading;
+
+namespace GDrive.Reader
+{
+    public class ThreadSyncronizable
+    {
+        /// <summary>
+        /// One event per thread, matching threadCount.
+        /// </summary>
+        public ManualResetEvent[] doneEvent;
+        public int threadCount;
+        public int completedThreadProcess;
+    }
+}
