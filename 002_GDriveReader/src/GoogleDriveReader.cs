@@ -1,9 +1,7 @@
 using System;
 using TORTEZA.Reader.Reader2;
 using TORTEZA.MailExaminerCommon;
-using TORTEZA.ClsJSONItemList;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.Logger;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2.ICloudReader;
 using TORTEZA.Reader.Reader2.ICloudReader.ICloudDriveReader;

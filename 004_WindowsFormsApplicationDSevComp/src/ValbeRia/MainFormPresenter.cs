@@ -22,8 +22,6 @@ using Google.Apis.Util.Store;
 using System.Security.Cryptography.X509Certificates;
 using Google.Apis.Util;
 using ValbeRia.Model;
-using TORTEZA.IPM.CloudReader;
-using TORTEZA.WriterCommon;
 using TORTEZA.Writer;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.Reader;

@@ -451,9 +451,9 @@ namespace WindowsFormsApplication_DSevComp
                 // authenticated; the same flag is echoed back in the result so the completion
                 // handler updates the matching text box.
                 if (isSourceAdmin)
-                    isAuthenticated = m_objPresenter.AuthenticateAdminUser(m_SrcAdminId, isSourceAdmin, out isEmailValid, out isScopeAdded);
+                    isAuthenticated = m_objPresenter.AuthenticateAdminUser(m_SrcAdminId, isSourceAdmin, ref isEmailValid, ref isScopeAdded);
                 else
-                    isAuthenticated = m_objPresenter.AuthenticateAdminUser(m_DestAdminID, isSourceAdmin, out isEmailValid, out isScopeAdded);
+                    isAuthenticated = m_objPresenter.AuthenticateAdminUser(m_DestAdminID, isSourceAdmin, ref isEmailValid, ref isScopeAdded);
 
                 // Element order here is the contract read back by index in
                 // bgWorker_adminAuth_RunWorkerCompleted: authenticated, email valid, scope added,

@@ -1,6 +1,5 @@
 using DevComponents.DotNetBar.Controls;
 using DevComponents.DotNetBar.Metro;
-using ReaderManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -545,8 +544,8 @@ namespace WindowsFormsApplication_DSevComp
                 {
                     // In this mode, an address that already appears as a source or destination in
                     // m_UserDataTable is treated as authenticated without signing in again.
-                    DataRow[] row = m_objPresenter.m_UserDataTable.AsEnumerable().Where(x => x.Field<String>("SourceName").Trim().ToLower() == f_UserId.ToLower()
-                  || x.Field<String>("DestinationName").Trim().ToLower() == f_UserId.ToLower()).ToArray();
+                    DataRow[] row = m_objPresenter.m_UserDataTable.AsEnumerable().Where(x => (x.Field<String>("SrcUserID") ?? "").Trim().ToLower() == f_UserId.ToLower()
+                  || (x.Field<String>("DestUserID") ?? "").Trim().ToLower() == f_UserId.ToLower()).ToArray();
                     if (row.Length > 0)
                     {
                         authSuccessFlag = true;

@@ -4,14 +4,12 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using PrinoVexLib;
 using DevComponents.DotNetBar.Metro;
 using DevComponents.DotNetBar;
 using System.Configuration;
 using ValbeRia;
 using SysFramework.Tools.SysDataGridView;
 using SysFramework.Tools.SysPanel;
-using UIDefinition;
 using DevComponents.DotNetBar.Controls;
 
 

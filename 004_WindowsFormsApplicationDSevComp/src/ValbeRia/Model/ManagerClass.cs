@@ -6,8 +6,6 @@ using System.IO;
 using System.Threading;
 using TORTEZA.Reader;
 using TORTEZA.SysMessagingItems;
-using SysFramework;
-using SysWriterCommon;
 using TORTEZA.Writer;
 
 namespace ValbeRia.Model

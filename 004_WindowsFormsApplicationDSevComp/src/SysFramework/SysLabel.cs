@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace SysFramework.Tools.SysLabel
+{
+    /// <summary>
+    /// Label used by the application's screens.
+    /// </summary>
+    public class SysLabel : Label
+    {
+    }
+}
