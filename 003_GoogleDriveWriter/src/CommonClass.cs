@@ -11,7 +11,6 @@ using Google.Apis.Requests;
 using Google.Apis.Auth;
 using Google.Apis.Services;
 using System.Security.Cryptography.X509Certificates;
-using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Responses;
 using System.Security.Cryptography;
 using Google.Apis.Sheets.v4;
@@ -49,6 +48,7 @@ namespace GoogleDriveWriter
         internal static string ClientSecret = "YOUR_CLIENT_SECRET";
         internal static string ApplicationName = "PrinoVex Google Drive Migration";
         internal static string RedirectURI = "urn:ietf:wg:oauth:2.0:oob";
+        internal static string DriveUploadURL = System.Configuration.ConfigurationManager.AppSettings["DriveUploadURL"];
         public static bool IsConnected { get; set; }
         public enum LastErrorCode : int
         {

@@ -9,6 +9,7 @@ using System.Net;
     using TORTEZA.SysMessagingItems;
     using TORTEZA.Writer.IMailboxWriter;
     using TORTEZA.Writer.SysWriterCommon;  
+    using static GoogleDriveWriter.CommonClass;
    
 
 namespace GoogleDriveWriter

@@ -24,11 +24,10 @@ using Google.Apis.Sheets.v4;
 using Google.Apis.Requests;
 using Google.Apis.Sheets.v4.Data;
 using System.Threading.Tasks;
-using Google.Apis.Auth.OAuth2.Flows;
-using Google.Apis.Json;
 
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
+using static GoogleDriveWriter.CommonClass;
 namespace GoogleDriveWriter
 {
     class SysGoogleDocument
@@ -482,6 +481,85 @@ namespace GoogleDriveWriter
 
         }
 
+        /// <summary>
+        /// Sends one chunk to the resumable session AddItem opened for its document. A middle chunk
+        /// is taken with 308 Resume Incomplete, the last one (sent with the file's total) with 200
+        /// or 201. A 403 storageQuotaExceeded raises eveDriveFull; other failures are retried while
+        /// p_Counter stays under 3, and a lost connection sets m_LastErrorCode.
+        /// </summary>
+        private bool UploadDataRequest(DocumentChunk f_ObjDocChunk, bool p_SingleRequest, ref int p_Counter)
+        {
+            bool retstatus = false;
+            bool l_DriveFull = false;
+            HttpWebResponse httpResponse = null;
+            try
+            {
+                String l_SessionURL = null;
+                lock (m_Lock)
+                    l_SessionURL = m_WebResposeCollection[((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID];
+                bool l_LastChunk = p_SingleRequest || f_ObjDocChunk.IsEOF;
+                HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(l_SessionURL);
+                httpRequest.Method = "PUT";
+                httpRequest.Timeout = m_TimeOut;
+                httpRequest.AllowAutoRedirect = false;
+                httpRequest.ContentLength = f_ObjDocChunk.FileData.Length;
+                if (f_ObjDocChunk.FileData.Length == 0)
+                    httpRequest.Headers["Content-Range"] = "bytes */" + (l_LastChunk ? f_ObjDocChunk.StartOffset.ToString() : "*");
+                else
+                    httpRequest.Headers["Content-Range"] = "bytes " + f_ObjDocChunk.StartOffset + "-" + f_ObjDocChunk.EndOffset + "/" + (l_LastChunk ? (f_ObjDocChunk.EndOffset + 1).ToString() : "*");
+                using (Stream requestStream = httpRequest.GetRequestStream())
+                {
+                    requestStream.Write(f_ObjDocChunk.FileData, 0, f_ObjDocChunk.FileData.Length);
+                }
+                try
+                {
+                    httpResponse = (HttpWebResponse)httpRequest.GetResponse();
+                }
+                catch (WebException we)
+                {
+                    httpResponse = (HttpWebResponse)we.Response;
+                    if (httpResponse == null)
+                        throw;
+                }
+                int l_Status = (int)httpResponse.StatusCode;
+                if (l_Status == 308)
+                    retstatus = !l_LastChunk;
+                else if (l_Status == 200 || l_Status == 201)
+                    retstatus = l_LastChunk;
+                else
+                {
+                    string l_Answer;
+                    using (StreamReader l_Reader = new StreamReader(httpResponse.GetResponseStream()))
+                        l_Answer = l_Reader.ReadToEnd();
+                    CommonClass.ObjLogger.LogError(ClassName, "UploadDataRequest", "(" + l_Status + ") " + l_Answer);
+                    l_DriveFull = l_Status == 403 && l_Answer.Contains("storageQuotaExceeded");
+                    if (l_DriveFull && eveDriveFull != null)
+                        eveDriveFull();
+                }
+            }
+            catch (WebException we)
+            {
+                m_LastErrorCode = LastErrorCode.NetConnectionDisconnected;
+                CommonClass.ObjLogger.LogError(ClassName, "UploadDataRequest", we);
+            }
+            catch (Exception ex)
+            {
+                CommonClass.ObjLogger.LogError(ClassName, "UploadDataRequest", ex);
+            }
+            finally
+            {
+                if (httpResponse != null)
+                    httpResponse.Close();
+            }
+            if (!retstatus && !l_DriveFull && !m_StopProcess && ++p_Counter < 3)
+            {
+                Thread.Sleep(1000 * p_Counter);
+                if (InternetConnectionCheck())
+                    retstatus = UploadDataRequest(f_ObjDocChunk, p_SingleRequest, ref p_Counter);
+            }
+            return retstatus;
+        }
+
         [Obsolete]
         private bool UploadLargeFileData(DocumentChunk f_ObjDocChunk, bool p_SingleReqUpload, ref int p_RetryCount, ref HttpWebRequest httpRequest)
         {
@@ -580,7 +658,7 @@ namespace GoogleDriveWriter
                 AssignPermission(ref gfile, l_PropertyData);
                 
                 m_FileIDTable.AsEnumerable().Where(p => p[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID).ToList().ForEach(x => x[1] = gfile.Id);
-                l_RequestURL = "https://www.googleapis.com/upload/drive/v2/files/" + gfile.Id + "?uploadType=resumable";
+                l_RequestURL = CommonClass.DriveUploadURL + "/" + gfile.Id + "?uploadType=resumable";
             
               if (m_IsAdminLogin)
                     l_ResumableAccessCode = ((ServiceAccountCredential)l_ObjGoogleDriveService.HttpClientInitializer).Token.AccessToken;
@@ -1858,7 +1936,7 @@ namespace GoogleDriveWriter
                     AssignPermission(ref gfile, l_PropertyData);
                     m_FileIDTable.Rows.Add(new object[] { ((GenericItemID)((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID).m_strUniqueGenericID, gfile.Id });
                 }
-                l_RequestURL = "https://www.googleapis.com/upload/drive/v2/files/" + gfile.Id + "?uploadType=resumable";
+                l_RequestURL = CommonClass.DriveUploadURL + "/" + gfile.Id + "?uploadType=resumable";
                 if (m_IsAdminLogin)
                     l_ResumableAccessCode = ((ServiceAccountCredential)l_DriveService.HttpClientInitializer).Token.AccessToken;
                 else
@@ -2412,7 +2490,7 @@ namespace GoogleDriveWriter
 
                             m_ResumableUploadURL = m_WebResposeCollection[uniqueKeyString];
                             m_ResumableUploadURL = m_ResumableUploadURL.Substring(m_ResumableUploadURL.IndexOf("&upload_id=") + 11, m_ResumableUploadURL.Length - (m_ResumableUploadURL.IndexOf("&upload_id=") + 11));
-                            m_ResumableUploadURL = "https://www.googleapis.com/upload/drive/v2/files?uploadType=resumable&upload_id=" + m_ResumableUploadURL;
+                            m_ResumableUploadURL = CommonClass.DriveUploadURL + "?uploadType=resumable&upload_id=" + m_ResumableUploadURL;
                             l_AccessToken = null;
                             if (m_IsAdminLogin)
                                 l_AccessToken = ((ServiceAccountCredential)m_driveservice.HttpClientInitializer).Token.AccessToken;

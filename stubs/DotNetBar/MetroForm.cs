@@ -19,20 +19,26 @@ namespace DevComponents.DotNetBar.Metro
         {
             // The top padding keeps docked content below the two buttons.
             this.Padding = new Padding(0, 26, 0, 0);
-            InitButton(m_SettingsButton, "Settings", 70, (s, e) => OnSettingsButtonClick(e));
-            InitButton(m_HelpButton, "Help", 140, (s, e) => OnHelpButtonClick(e));
+            InitButton(m_SettingsButton, "Settings", (s, e) => OnSettingsButtonClick(e));
+            InitButton(m_HelpButton, "Help", (s, e) => OnHelpButtonClick(e));
         }
 
-        private void InitButton(Button p_Button, string p_Text, int p_Right, EventHandler p_Click)
+        private void InitButton(Button p_Button, string p_Text, EventHandler p_Click)
         {
             p_Button.Text = p_Text;
             p_Button.FlatStyle = FlatStyle.Flat;
             p_Button.Size = new Size(66, 22);
-            p_Button.Location = new Point(this.ClientSize.Width - p_Right, 2);
-            p_Button.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             p_Button.TabStop = false;
             p_Button.Click += p_Click;
             this.Controls.Add(p_Button);
+        }
+
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            // The two buttons keep to the top right corner.
+            m_SettingsButton.Location = new Point(this.ClientSize.Width - 72, 2);
+            m_HelpButton.Location = new Point(this.ClientSize.Width - 144, 2);
+            base.OnLayout(levent);
         }
 
         protected virtual void OnHelpButtonClick(EventArgs e)

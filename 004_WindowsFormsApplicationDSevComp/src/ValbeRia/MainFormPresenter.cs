@@ -14,7 +14,6 @@ using Google.Apis.Admin.Directory.directory_v1.Data;
 using Google.Apis.Drive.v2;
 using Google.Apis.Drive.v2.Data;
 using System.Data.Common;
-using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Auth.OAuth2.Responses;
 using Google.Apis.Services;
 using Google.Apis.Requests;
@@ -534,7 +533,7 @@ namespace ValbeRia
                 });
 
                 Result = true;
-                User directoryUser;
+                Google.Apis.Admin.Directory.directory_v1.Data.User directoryUser;
                 try
                 {
                     directoryUser = service.Users.Get(p_userid).Execute();

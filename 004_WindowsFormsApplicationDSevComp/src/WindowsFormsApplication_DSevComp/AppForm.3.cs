@@ -33,7 +33,7 @@ namespace WindowsFormsApplication_DSevComp
                 DataGridViewAdvancedBorderStyle advancedBoarderStyle = new DataGridViewAdvancedBorderStyle();
                 advancedBoarderStyle.All = DataGridViewAdvancedCellBorderStyle.Outset;
                 btnActionCell.AdjustCellBorderStyle(advancedBoarderStyle, advancedBoarderStyle, true, true, false, false);
-                btnActionCell.FlatStyle = FlatStyle.Popup;
+                btnActionCell.FlatStyle = FlatStyle.Flat;
                 btnActionCell.Style.BackColor = Color.White;
                 btnActionCell.Style.SelectionBackColor = Color.White;
                 btnActionCell.Style.ForeColor = Color.MidnightBlue;

@@ -728,6 +728,488 @@ namespace WindowsFormsApplication_DSevComp
             }
         }
 
+        #region Windows Form Designer generated code
+
+        private DevComponents.DotNetBar.Controls.SideNav sideNav1;
+
+        /// <summary>
+        /// Places a control on its parent at the given bounds, with the given text.
+        /// </summary>
+        private static T Put<T>(Control p_Parent, T p_Control, int p_X, int p_Y, int p_Width, int p_Height, string p_Text) where T : Control
+        {
+            p_Control.SetBounds(p_X, p_Y, p_Width, p_Height);
+            p_Control.Text = p_Text;
+            p_Parent.Controls.Add(p_Control);
+            return p_Control;
+        }
+
+        /// <summary>
+        /// Docks a control on its parent.
+        /// </summary>
+        private static T DockIn<T>(Control p_Parent, T p_Control, DockStyle p_Dock) where T : Control
+        {
+            p_Control.Dock = p_Dock;
+            p_Parent.Controls.Add(p_Control);
+            return p_Control;
+        }
+
+        /// <summary>
+        /// A screen's layout: one column, rows of the given heights (0 = the rest).
+        /// </summary>
+        private static TableLayoutPanel NewScreenLayout(params int[] p_RowHeights)
+        {
+            TableLayoutPanel tlp = new TableLayoutPanel();
+            tlp.Dock = DockStyle.Fill;
+            tlp.ColumnCount = 1;
+            tlp.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            tlp.RowCount = p_RowHeights.Length;
+            foreach (int height in p_RowHeights)
+                tlp.RowStyles.Add(height == 0 ? new RowStyle(SizeType.Percent, 100F) : new RowStyle(SizeType.Absolute, height));
+            return tlp;
+        }
+
+        /// <summary>
+        /// Fills a screen's top panel with its picture, heading and a separator.
+        /// </summary>
+        private static void SetHeading(Control p_Panel, PictureBox p_Picture, Label p_Heading, Control p_Separator, string p_Text)
+        {
+            p_Picture.SizeMode = PictureBoxSizeMode.Zoom;
+            p_Picture.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.logo;
+            Put(p_Panel, p_Picture, 10, 10, 40, 40, null);
+            p_Heading.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold);
+            Put(p_Panel, p_Heading, 60, 18, 600, 26, p_Text);
+            if (p_Separator != null)
+            {
+                p_Separator.Height = 4;
+                DockIn(p_Panel, p_Separator, DockStyle.Bottom);
+            }
+        }
+
+        /// <summary>
+        /// Creates the form's controls, lays out its six screens and wires their events.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.SuspendLayout();
+
+            #region Frame and side navigation
+
+            this.styleManager1 = new DevComponents.DotNetBar.StyleManager(this.components);
+            this.imageList1 = new System.Windows.Forms.ImageList(this.components);
+            this.timer = new System.Windows.Forms.Timer(this.components);
+            this.timer.Interval = 500;
+            this.timer.Tick += new System.EventHandler(this.timer_Tick);
+
+            this.tableLayoutPanel_Main = NewScreenLayout(0, 22);
+            this.sysPanel1 = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPanel2 = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPanel1.Dock = this.sysPanel2.Dock = DockStyle.Fill;
+            this.sysPanel2.BackColor = System.Drawing.Color.FromArgb(43, 87, 154);
+            this.tableLayoutPanel_Main.Padding = this.tableLayoutPanel_Main.Margin = new Padding(0);
+            this.sysPanel1.Margin = this.sysPanel2.Margin = new Padding(0);
+            this.tableLayoutPanel_Main.Controls.Add(this.sysPanel1, 0, 0);
+            this.tableLayoutPanel_Main.Controls.Add(this.sysPanel2, 0, 1);
+
+            this.sideNav1 = DockIn(this.sysPanel1, new DevComponents.DotNetBar.Controls.SideNav(), DockStyle.Fill);
+            this.sideNavItem2 = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.sideNavItem2.Text = "Menu";
+            this.sideNavItem2.Font = new System.Drawing.Font("Arial", 11.25F, System.Drawing.FontStyle.Bold);
+            this.separator3 = new DevComponents.DotNetBar.Separator();
+            this.separator3.Height = 6;
+            this.HomeSNI = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.AdditemSNI = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.SettingSNI = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.StartSNI = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.UpgradeSNi = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.AboutusSNI = new DevComponents.DotNetBar.Controls.SideNavItem();
+            this.HomeSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.AdduserSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.settingSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.Start_SideNav = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.UpgradeSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.AbputusSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.HomeSNI.Text = "Home";
+            this.AdditemSNI.Text = "Add users";
+            this.SettingSNI.Text = "Settings";
+            this.StartSNI.Text = "Start";
+            this.UpgradeSNi.Text = "Upgrade";
+            this.AboutusSNI.Text = "About us";
+            this.HomeSNI.Panel = this.HomeSNPanel;
+            this.AdditemSNI.Panel = this.AdduserSNPanel;
+            this.SettingSNI.Panel = this.settingSNPanel;
+            this.StartSNI.Panel = this.Start_SideNav;
+            this.UpgradeSNi.Panel = this.UpgradeSNPanel;
+            this.AboutusSNI.Panel = this.AbputusSNPanel;
+            this.sideNav1.AddItem(this.sideNavItem2);
+            this.sideNav1.AddItem(this.separator3);
+            this.sideNav1.AddItem(this.HomeSNI);
+            this.sideNav1.AddItem(this.AdditemSNI);
+            this.sideNav1.AddItem(this.SettingSNI);
+            this.sideNav1.AddItem(this.StartSNI);
+            this.sideNav1.AddItem(this.UpgradeSNi);
+            this.sideNav1.AddItem(this.AboutusSNI);
+            this.sideNav1.Controls.Add(this.HomeSNPanel);
+            this.sideNav1.Controls.Add(this.AdduserSNPanel);
+            this.sideNav1.Controls.Add(this.settingSNPanel);
+            this.sideNav1.Controls.Add(this.Start_SideNav);
+            this.sideNav1.Controls.Add(this.UpgradeSNPanel);
+            this.sideNav1.Controls.Add(this.AbputusSNPanel);
+
+            this.HomeSNI.Click += new System.EventHandler(this.HomeSNI_Click);
+            this.HomeSNI.MouseEnter += new System.EventHandler(this.HomeSNI_MouseEnter);
+            this.HomeSNI.MouseLeave += new System.EventHandler(this.HomeSNI_MouseLeave);
+            this.AdditemSNI.Click += new System.EventHandler(this.AdditemSNI_Click);
+            this.AdditemSNI.MouseEnter += new System.EventHandler(this.AdditemSNI_MouseEnter);
+            this.AdditemSNI.MouseLeave += new System.EventHandler(this.AdditemSNI_MouseLeave);
+            this.SettingSNI.Click += new System.EventHandler(this.SettingSNI_Click);
+            this.SettingSNI.MouseEnter += new System.EventHandler(this.SettingSNI_MouseEnter);
+            this.SettingSNI.MouseLeave += new System.EventHandler(this.SettingSNI_MouseLeave);
+            this.StartSNI.Click += new System.EventHandler(this.StartSNI_Click);
+            this.StartSNI.MouseEnter += new System.EventHandler(this.StartSNI_MouseEnter);
+            this.StartSNI.MouseLeave += new System.EventHandler(this.StartSNI_MouseLeave);
+            this.StartSNI.MouseEnter += new System.EventHandler(this.Start_MouseEnter);
+            this.StartSNI.MouseLeave += new System.EventHandler(this.Start_MouseLeave);
+            this.UpgradeSNi.Click += new System.EventHandler(this.UpgradeSNi_Click);
+            this.UpgradeSNi.MouseEnter += new System.EventHandler(this.UpgradeSNi_MouseEnter);
+            this.UpgradeSNi.MouseLeave += new System.EventHandler(this.UpgradeSNi_MouseLeave);
+            this.AboutusSNI.Click += new System.EventHandler(this.AboutusSNI_Click);
+            this.AboutusSNI.MouseEnter += new System.EventHandler(this.AboutusSNI_MouseEnter);
+            this.AboutusSNI.MouseLeave += new System.EventHandler(this.AboutusSNI_MouseLeave);
+
+            #endregion
+
+            #region Home
+
+            this.tlpHome = DockIn(this.HomeSNPanel, NewScreenLayout(60, 130, 0, 50), DockStyle.Fill);
+            this.sysPnlHomeTop = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPnlHomeMid1 = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPnlHomemid2 = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPnlHomeBottom = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPnlHomeTop.Dock = this.sysPnlHomeMid1.Dock = this.sysPnlHomemid2.Dock = this.sysPnlHomeBottom.Dock = DockStyle.Fill;
+            this.tlpHome.Controls.Add(this.sysPnlHomeTop, 0, 0);
+            this.tlpHome.Controls.Add(this.sysPnlHomeMid1, 0, 1);
+            this.tlpHome.Controls.Add(this.sysPnlHomemid2, 0, 2);
+            this.tlpHome.Controls.Add(this.sysPnlHomeBottom, 0, 3);
+
+            this.pictbox_home = new System.Windows.Forms.PictureBox();
+            this.sysLabeltop = new SysFramework.Tools.SysLabel.SysLabel();
+            this.separator4 = new DevComponents.DotNetBar.Separator();
+            SetHeading(this.sysPnlHomeTop, this.pictbox_home, this.sysLabeltop, this.separator4, "Select Google Drive login option");
+            this.pictbox_home.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.home;
+
+            this.metroTilePanel1 = Put(this.sysPnlHomeMid1, new DevComponents.DotNetBar.Metro.MetroTilePanel(), 10, 10, 760, 110, null);
+            this.itemContainer1 = DockIn(this.metroTilePanel1, new DevComponents.DotNetBar.ItemContainer(), DockStyle.Fill);
+            this.adminMTI = Put(this.itemContainer1, new DevComponents.DotNetBar.Metro.MetroTileItem(), 0, 0, 200, 96, "Admin login" + Environment.NewLine + "(domain users)");
+            this.userMTI = Put(this.itemContainer1, new DevComponents.DotNetBar.Metro.MetroTileItem(), 0, 0, 200, 96, "Single user login");
+            this.metroTileItem2 = Put(this.itemContainer1, new DevComponents.DotNetBar.Metro.MetroTileItem(), 0, 0, 200, 96, null);
+            this.metroTileItem3 = Put(this.itemContainer1, new DevComponents.DotNetBar.Metro.MetroTileItem(), 0, 0, 200, 96, null);
+            this.metroTileItem2.Visible = this.metroTileItem3.Visible = false;
+            this.adminMTI.Click += new System.EventHandler(this.adminMTI_Click);
+            this.adminMTI.MouseEnter += new System.EventHandler(this.adminMTI_MouseEnter);
+            this.adminMTI.MouseLeave += new System.EventHandler(this.adminMTI_MouseLeave);
+            this.userMTI.Click += new System.EventHandler(this.userMTI_Click);
+            this.userMTI.MouseEnter += new System.EventHandler(this.userMTI_MouseEnter);
+            this.userMTI.MouseLeave += new System.EventHandler(this.userMTI_MouseLeave);
+
+            this.syslbl_srcAdmin = Put(this.sysPnlHomemid2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 18, 160, 22, "Source admin id");
+            this.txtbox_source = Put(this.sysPnlHomemid2, new System.Windows.Forms.TextBox(), 190, 15, 300, 24, null);
+            this.btnSrcAdmin = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.ButtonX(), 500, 13, 120, 28, "Authenticate");
+            this.pictBox_Src = Put(this.sysPnlHomemid2, new System.Windows.Forms.PictureBox(), 630, 15, 24, 24, null);
+            this.sysLbl_DestAdmin = Put(this.sysPnlHomemid2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 63, 160, 22, "Destination admin id");
+            this.txtBox_destination = Put(this.sysPnlHomemid2, new System.Windows.Forms.TextBox(), 190, 60, 300, 24, null);
+            this.btnDestAdmin = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.ButtonX(), 500, 58, 120, 28, "Authenticate");
+            this.pictBox_dest = Put(this.sysPnlHomemid2, new System.Windows.Forms.PictureBox(), 630, 60, 24, 24, null);
+            this.lblx_Two = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.LabelX(), 20, 105, 700, 22, "Authenticate the source admin first, then the destination admin.");
+            this.lbl_addscope = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.LabelX(), 20, 132, 700, 22, "The application needs domain wide scopes for both domains. <a href=\"addscope\">How to add the scopes</a>");
+            this.pictBox_Src.Image = this.pictBox_dest.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.loading;
+            this.pictBox_Src.Visible = this.pictBox_dest.Visible = false;
+            this.txtbox_source.Font = this.txtBox_destination.Font = new System.Drawing.Font("Arial", 9.25F, System.Drawing.FontStyle.Regular);
+            this.syslbl_srcAdmin.Enabled = this.sysLbl_DestAdmin.Enabled = this.txtbox_source.Enabled = this.txtBox_destination.Enabled = false;
+            this.btnSrcAdmin.Enabled = this.btnDestAdmin.Enabled = false;
+            this.lblx_Two.Visible = this.lbl_addscope.Visible = false;
+            this.txtbox_source.TextChanged += new System.EventHandler(this.txtbox_source_TextChanged);
+            this.txtBox_destination.TextChanged += new System.EventHandler(this.txtBox_destination_TextChanged);
+            this.btnSrcAdmin.Click += new System.EventHandler(this.btnSrcAdmin_Click);
+            this.btnDestAdmin.Click += new System.EventHandler(this.btnDestAdmin_Click);
+            this.lbl_addscope.MarkupLinkClick += new DevComponents.DotNetBar.MarkupLinkClickEventHandler(this.lbl_addscope_MarkupLinkClick);
+
+            this.sysPnlHomeBottom.Padding = new Padding(10, 8, 20, 8);
+            this.btnHomeNXT = DockIn(this.sysPnlHomeBottom, new DevComponents.DotNetBar.ButtonX(), DockStyle.Right);
+            this.btnHomeNXT.Text = "Next";
+            this.btnHomeNXT.Width = 110;
+            this.btnHomeNXT.Click += new System.EventHandler(this.btnHomeNXT_Click);
+
+            #endregion
+
+            #region Add users
+
+            this.tlp_Adduser = DockIn(this.AdduserSNPanel, NewScreenLayout(60, 46, 0, 50), DockStyle.Fill);
+            this.sysPnl_adduser = new SysFramework.Tools.SysPanel.SysPanel();
+            this.pnlXAddTop = new DevComponents.DotNetBar.PanelEx();
+            this.panelEx_Dgv = new DevComponents.DotNetBar.PanelEx();
+            this.panelEx_nxtbtn = new DevComponents.DotNetBar.PanelEx();
+            this.sysPnl_adduser.Dock = this.pnlXAddTop.Dock = this.panelEx_Dgv.Dock = this.panelEx_nxtbtn.Dock = DockStyle.Fill;
+            this.tlp_Adduser.Controls.Add(this.sysPnl_adduser, 0, 0);
+            this.tlp_Adduser.Controls.Add(this.pnlXAddTop, 0, 1);
+            this.tlp_Adduser.Controls.Add(this.panelEx_Dgv, 0, 2);
+            this.tlp_Adduser.Controls.Add(this.panelEx_nxtbtn, 0, 3);
+
+            this.pictBox_Adduser = new System.Windows.Forms.PictureBox();
+            this.syslbl_adduser = new SysFramework.Tools.SysLabel.SysLabel();
+            this.separator1 = new DevComponents.DotNetBar.Separator();
+            SetHeading(this.sysPnl_adduser, this.pictBox_Adduser, this.syslbl_adduser, this.separator1, "Add source and destination users");
+
+            this.btnAddUser = Put(this.pnlXAddTop, new DevComponents.DotNetBar.ButtonX(), 10, 8, 110, 28, "Add user");
+            this.btnAddCSV = Put(this.pnlXAddTop, new DevComponents.DotNetBar.ButtonX(), 130, 8, 110, 28, "Add CSV");
+            this.btn_Removeuser = Put(this.pnlXAddTop, new DevComponents.DotNetBar.ButtonX(), 250, 8, 110, 28, "Remove");
+            this.lbl_sampleCsv = Put(this.pnlXAddTop, new DevComponents.DotNetBar.LabelItem(), 380, 13, 120, 20, "Sample CSV");
+            this.lbl_sampleCsv.ForeColor = System.Drawing.Color.Blue;
+            this.lbl_sampleCsv.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Underline);
+            this.lbl_sampleCsv.Cursor = Cursors.Hand;
+            this.btnAddUser.Click += new System.EventHandler(this.btnAddUser_Click);
+            this.btnAddCSV.Click += new System.EventHandler(this.btnAddCSV_Click);
+            this.btn_Removeuser.Click += new System.EventHandler(this.btn_Removeuser_Click);
+            this.lbl_sampleCsv.Click += new System.EventHandler(this.lbl_sampleCsv_Click);
+
+            this.DGV_SingleUser = DockIn(this.panelEx_Dgv, new SysFramework.Tools.SysDataGridView.SysDataGridView(), DockStyle.Fill);
+            this.SourceID = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "SourceID", HeaderText = "Source user id", FillWeight = 200 };
+            this.sourceAuth = new System.Windows.Forms.DataGridViewButtonColumn { Name = "sourceAuth", HeaderText = "Source", Text = "Authenticate", UseColumnTextForButtonValue = true };
+            this.DestinationID = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "DestinationID", HeaderText = "Destination user id", FillWeight = 200 };
+            this.DestAuth = new System.Windows.Forms.DataGridViewButtonColumn { Name = "DestAuth", HeaderText = "Destination", Text = "Authenticate", UseColumnTextForButtonValue = true };
+            this.DGV_SingleUser.Columns.AddRange(new DataGridViewColumn[] { this.SourceID, this.sourceAuth, this.DestinationID, this.DestAuth });
+            this.DGV_SingleUser.CellContentClick += new DataGridViewCellEventHandler(this.DGV_SingleUser_CellContentClick);
+            this.DGV_SingleUser.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.DGV_SingleUser_CellBeginEdit);
+            this.DGV_SingleUser.MouseHover += new System.EventHandler(this.DGV_UserEntries_MouseHover);
+
+            this.DGV_DomainUsers = DockIn(this.panelEx_Dgv, new SysFramework.Tools.SysDataGridView.SysDataGridView(), DockStyle.Fill);
+            this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "dataGridViewTextBoxColumn1", HeaderText = "Source user id" };
+            this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "dataGridViewTextBoxColumn2", HeaderText = "Destination user id" };
+            this.DGV_DomainUsers.Columns.AddRange(new DataGridViewColumn[] { this.dataGridViewTextBoxColumn1, this.dataGridViewTextBoxColumn2 });
+            this.DGV_DomainUsers.Visible = false;
+            this.DGV_DomainUsers.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.DGV_DomainUsers_CellBeginEdit);
+            this.DGV_DomainUsers.CellEndEdit += new DataGridViewCellEventHandler(this.DGV_DomainUsers_CellEndEdit);
+
+            this.sysLabel_note = DockIn(this.panelEx_Dgv, new SysFramework.Tools.SysLabel.SysLabel(), DockStyle.Bottom);
+            this.sysLabel_note.Text = "Note: authenticate the source user of a row first, then its destination user.";
+            this.sysLabel_note.Height = 24;
+            this.sysLabel_note.SendToBack();
+
+            this.panelEx_nxtbtn.Padding = new Padding(10, 8, 20, 8);
+            this.lbl_progress = Put(this.panelEx_nxtbtn, new System.Windows.Forms.Label(), 10, 15, 300, 20, "Authenticating . ");
+            this.lbl_progress.Visible = false;
+            this.btnAdduserNXT = DockIn(this.panelEx_nxtbtn, new DevComponents.DotNetBar.ButtonX(), DockStyle.Right);
+            this.btnAdduserNXT.Text = "Next";
+            this.btnAdduserNXT.Width = 110;
+            this.btnAdduserNXT.Click += new System.EventHandler(this.btnAdduserNXT_Click);
+
+            #endregion
+
+            #region Settings
+
+            this.tlpSettings = DockIn(this.settingSNPanel, NewScreenLayout(60, 0, 130, 50), DockStyle.Fill);
+            this.pnl_settingtop = new DevComponents.DotNetBar.PanelEx();
+            this.pnlSettingMid = new DevComponents.DotNetBar.PanelEx();
+            this.pnlSettingMid2 = new DevComponents.DotNetBar.PanelEx();
+            this.pnlXSettingBottom = new DevComponents.DotNetBar.PanelEx();
+            this.pnl_settingtop.Dock = this.pnlSettingMid.Dock = this.pnlSettingMid2.Dock = this.pnlXSettingBottom.Dock = DockStyle.Fill;
+            this.tlpSettings.Controls.Add(this.pnl_settingtop, 0, 0);
+            this.tlpSettings.Controls.Add(this.pnlSettingMid, 0, 1);
+            this.tlpSettings.Controls.Add(this.pnlSettingMid2, 0, 2);
+            this.tlpSettings.Controls.Add(this.pnlXSettingBottom, 0, 3);
+
+            this.syspanl_Setting = DockIn(this.pnl_settingtop, new SysFramework.Tools.SysPanel.SysPanel(), DockStyle.Fill);
+            this.pictBoxSetting = new System.Windows.Forms.PictureBox();
+            this.syslbl_MigrationSetting = new SysFramework.Tools.SysLabel.SysLabel();
+            this.separator7 = new DevComponents.DotNetBar.Separator();
+            SetHeading(this.syspanl_Setting, this.pictBoxSetting, this.syslbl_MigrationSetting, this.separator7, "Migration settings");
+
+            this.sysGroupBox1 = DockIn(this.pnlSettingMid, new SysFramework.Tools.SysGroupBox.SysGroupBox(), DockStyle.Fill);
+            this.sysGroupBox1.Text = "Options";
+            this.lbl_permission = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 30, 220, 22, "Migrate permissions");
+            this.swtBtn_permission = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 30, 66, 22, null);
+            this.lbl_deleted = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 70, 220, 22, "Migrate deleted items");
+            this.swtbtn_Deleteditems = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 70, 66, 22, null);
+            this.lbl_DletedNote = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 330, 72, 420, 20, "Items in the source user's trash are migrated too.");
+            this.lbl_Sharedfile = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 110, 220, 22, "Migrate shared files");
+            this.swtbtn_SharedFile = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 110, 66, 22, null);
+            this.sysLbl_SharedNote = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 330, 112, 420, 20, "Files other users shared with the source user are migrated too.");
+            this.lbl_hierarchy = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 150, 220, 22, "Keep folder hierarchy");
+            this.swtbtn_hierarchy = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 150, 66, 22, null);
+            this.sysLabel_incremental = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 190, 700, 20, "The options apply to every user pair of this migration.");
+            this.lbl_DletedNote.Visible = this.sysLbl_SharedNote.Visible = false;
+            this.swtBtn_permission.ValueChanged += new System.EventHandler(this.swtBtn_permission_ValueChanged);
+            this.swtbtn_Deleteditems.ValueChanged += new System.EventHandler(this.swtbtn_Deleteditems_ValueChanged);
+            this.swtbtn_SharedFile.ValueChanged += new System.EventHandler(this.swtbtn_SharedFile_ValueChanged);
+            this.swtbtn_hierarchy.ValueChanged += new System.EventHandler(this.swtbtn_hierarchy_ValueChanged);
+
+            this.groupBox1 = DockIn(this.pnlSettingMid2, new System.Windows.Forms.GroupBox(), DockStyle.Fill);
+            this.groupBox1.Text = "Date filter";
+            this.lblDateFiler = Put(this.groupBox1, new DevComponents.DotNetBar.LabelX(), 20, 30, 220, 22, "Filter items by date");
+            this.swtBtn_Date = Put(this.groupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 30, 66, 22, null);
+            this.lbl_From = Put(this.groupBox1, new DevComponents.DotNetBar.LabelX(), 20, 72, 50, 22, "From");
+            this.dtPickerFrom = Put(this.groupBox1, new DevComponents.Editors.DateTimeAdv.DateTimeInput(), 75, 70, 150, 24, null);
+            this.lbl_To = Put(this.groupBox1, new DevComponents.DotNetBar.LabelX(), 250, 72, 40, 22, "To");
+            this.dtPickerTO = Put(this.groupBox1, new DevComponents.Editors.DateTimeAdv.DateTimeInput(), 295, 70, 150, 24, null);
+            this.syslbl_dtFilter = Put(this.groupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 330, 32, 420, 20, "Only items within the selected date range are migrated.");
+            this.dtPickerFrom.Format = this.dtPickerTO.Format = DateTimePickerFormat.Short;
+            this.dtPickerFrom.Enabled = this.dtPickerTO.Enabled = false;
+            this.syslbl_dtFilter.Visible = false;
+            this.swtBtn_Date.ValueChanged += new System.EventHandler(this.swtBtn_Date_ValueChanged);
+
+            this.pnlXSettingBottom.Padding = new Padding(10, 8, 20, 8);
+            this.btnStartExport = DockIn(this.pnlXSettingBottom, new DevComponents.DotNetBar.ButtonX(), DockStyle.Right);
+            this.btnStartExport.Text = "Start";
+            this.btnStartExport.Width = 110;
+            this.btnStartExport.Click += new System.EventHandler(this.btnStartExport_Click);
+
+            #endregion
+
+            #region Start
+
+            this.tblPnl_export = DockIn(this.Start_SideNav, NewScreenLayout(60, 0, 50), DockStyle.Fill);
+            this.sysPnlExportTOp = new SysFramework.Tools.SysPanel.SysPanel();
+            this.DGV_Export = new SysFramework.Tools.SysDataGridView.SysDataGridView();
+            this.sysPnlExportBottom = new SysFramework.Tools.SysPanel.SysPanel();
+            this.sysPnlExportTOp.Dock = this.DGV_Export.Dock = this.sysPnlExportBottom.Dock = DockStyle.Fill;
+            this.tblPnl_export.Controls.Add(this.sysPnlExportTOp, 0, 0);
+            this.tblPnl_export.Controls.Add(this.DGV_Export, 0, 1);
+            this.tblPnl_export.Controls.Add(this.sysPnlExportBottom, 0, 2);
+
+            this.pictBoxExport = new System.Windows.Forms.PictureBox();
+            this.sysLbl_ExportWindow = new SysFramework.Tools.SysLabel.SysLabel();
+            SetHeading(this.sysPnlExportTOp, this.pictBoxExport, this.sysLbl_ExportWindow, null, "Migration");
+
+            this.dataGridViewTextBoxColumn3 = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "dataGridViewTextBoxColumn3", HeaderText = "Source user", FillWeight = 200 };
+            this.dataGridViewTextBoxColumn4 = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "dataGridViewTextBoxColumn4", HeaderText = "Destination user", FillWeight = 200 };
+            this.Count = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "Count", HeaderText = "Count" };
+            this.Status = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "Status", HeaderText = "Status" };
+            this.DGV_Export.Columns.AddRange(new DataGridViewColumn[] { this.dataGridViewTextBoxColumn3, this.dataGridViewTextBoxColumn4, this.Count, this.Status });
+            this.DGV_Export.ReadOnly = true;
+
+            this.pauseBTN = Put(this.sysPnlExportBottom, new DevComponents.DotNetBar.ButtonX(), 10, 8, 36, 32, null);
+            this.stopBTN = Put(this.sysPnlExportBottom, new DevComponents.DotNetBar.ButtonX(), 52, 8, 36, 32, null);
+            this.lblStatus = Put(this.sysPnlExportBottom, new System.Windows.Forms.Label(), 100, 15, 560, 20, "Initializing migration process...");
+            this.lnkLblSave = Put(this.sysPnlExportBottom, new System.Windows.Forms.LinkLabel(), 670, 15, 120, 20, "Save report");
+            this.pauseBTN.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.pause;
+            this.pauseBTN.Tooltip = "Pause";
+            this.stopBTN.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.stop2;
+            this.stopBTN.Tooltip = "Stop";
+            this.pauseBTN.Enabled = this.stopBTN.Enabled = false;
+            this.lnkLblSave.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            this.lnkLblSave.Visible = false;
+            this.pauseBTN.Click += new System.EventHandler(this.pauseBTN_Click);
+            this.pauseBTN.MouseHover += new System.EventHandler(this.pauseBTN_MouseHover);
+            this.stopBTN.Click += new System.EventHandler(this.stopBTN_Click);
+            this.stopBTN.MouseHover += new System.EventHandler(this.stopBTN_MouseHover);
+            this.lnkLblSave.Click += new System.EventHandler(this.lnkLblSave_Click);
+
+            #endregion
+
+            #region Upgrade
+
+            this.pnlUpgrade = DockIn(this.UpgradeSNPanel, new System.Windows.Forms.Panel(), DockStyle.Fill);
+            this.pictboxUpgrade = new System.Windows.Forms.PictureBox();
+            this.sysLabel5 = new SysFramework.Tools.SysLabel.SysLabel();
+            SetHeading(this.pnlUpgrade, this.pictboxUpgrade, this.sysLabel5, null, "Upgrade to the full version");
+            this.tlp_UpgradeLisc = Put(this.pnlUpgrade, new System.Windows.Forms.TableLayoutPanel(), 20, 70, 600, 48, null);
+            this.tlp_UpgradeLisc.ColumnCount = 2;
+            this.tlp_UpgradeLisc.CellBorderStyle = TableLayoutPanelCellBorderStyle.Single;
+            this.sysLabel3 = new SysFramework.Tools.SysLabel.SysLabel { Text = "Demo version", AutoSize = true };
+            this.sysLabel13 = new SysFramework.Tools.SysLabel.SysLabel { Text = "Migrates 50 items only", AutoSize = true };
+            this.sysLabel14 = new SysFramework.Tools.SysLabel.SysLabel { Text = "Full version", AutoSize = true };
+            this.sysLabel15 = new SysFramework.Tools.SysLabel.SysLabel { Text = "Migrates every item", AutoSize = true };
+            this.tlp_UpgradeLisc.Controls.Add(this.sysLabel3, 0, 0);
+            this.tlp_UpgradeLisc.Controls.Add(this.sysLabel13, 1, 0);
+            this.tlp_UpgradeLisc.Controls.Add(this.sysLabel14, 0, 1);
+            this.tlp_UpgradeLisc.Controls.Add(this.sysLabel15, 1, 1);
+            this.sysLabel16 = Put(this.pnlUpgrade, new SysFramework.Tools.SysLabel.SysLabel(), 20, 175, 600, 22, "Buy the full version to migrate without the demo limit.");
+            this.pictBoxImage = Put(this.pnlUpgrade, new System.Windows.Forms.PictureBox(), 640, 70, 120, 120, null);
+            this.pictBoxImage.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.logo;
+            this.metroTilePanel2 = Put(this.pnlUpgrade, new DevComponents.DotNetBar.Metro.MetroTilePanel(), 20, 210, 220, 100, null);
+            this.itemContainer2 = DockIn(this.metroTilePanel2, new DevComponents.DotNetBar.ItemContainer(), DockStyle.Fill);
+            this.mti_buy = Put(this.itemContainer2, new DevComponents.DotNetBar.Metro.MetroTileItem(), 0, 0, 200, 90, "Buy now");
+            this.lnkLblBUY = Put(this.pnlUpgrade, new System.Windows.Forms.LinkLabel(), 20, 320, 300, 22, "Buy the full version online");
+            this.mti_buy.Click += new System.EventHandler(this.metroTileItem1_Click);
+            this.lnkLblBUY.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+
+            #endregion
+
+            #region About us
+
+            this.pnlAbtUs = DockIn(this.AbputusSNPanel, new System.Windows.Forms.Panel(), DockStyle.Fill);
+            this.tlp_Aboutus = DockIn(this.pnlAbtUs, NewScreenLayout(260, 0), DockStyle.Fill);
+            this.panel1 = new System.Windows.Forms.Panel();
+            this.panel2 = new System.Windows.Forms.Panel();
+            this.panel1.Dock = this.panel2.Dock = DockStyle.Fill;
+            this.tlp_Aboutus.Controls.Add(this.panel1, 0, 0);
+            this.tlp_Aboutus.Controls.Add(this.panel2, 0, 1);
+
+            this.pictBoxAbtus = new System.Windows.Forms.PictureBox();
+            this.sysLbl_name = new SysFramework.Tools.SysLabel.SysLabel();
+            SetHeading(this.panel1, this.pictBoxAbtus, this.sysLbl_name, null, ValbeRia.StaticClass.CompanyName + " " + ValbeRia.StaticClass.ProductName);
+            this.sysLabel6 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 70, 150, 22, "Product page:");
+            this.lnkAppURL = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 70, 500, 22, null);
+            this.sysLabel7 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 100, 150, 22, "Contact support:");
+            this.linklbl_Conatctsupport = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 100, 500, 22, null);
+            this.sysLabel8 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 130, 150, 22, "Blog:");
+            this.lblbLink_blog = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 130, 500, 22, null);
+            this.sysLabel9 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 160, 150, 22, "FAQ:");
+            this.lblLink_faq = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 160, 500, 22, null);
+            this.sysLabel10 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 190, 150, 22, "Submit a ticket:");
+            this.lnklbl_ticket = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 190, 500, 22, null);
+            this.sysLabel11 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 220, 150, 22, "Company:");
+            this.lbl_prinovexurl = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 220, 500, 22, ValbeRia.StaticClass.CompanyName);
+            this.lnkAppURL.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linklbl_Applink_LinkClicked);
+            this.linklbl_Conatctsupport.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linklbl_Conatctsupport_LinkClicked);
+            this.lblbLink_blog.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lblbLink_blog_LinkClicked);
+            this.lblLink_faq.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lblLink_faq_LinkClicked);
+            this.lnklbl_ticket.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnklbl_ticket_LinkClicked);
+            this.lbl_prinovexurl.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lbl_prinovex_LinkClicked);
+
+            this.sysLabel19 = Put(this.panel2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 5, 400, 22, "Other products");
+            this.sysLabel19.Font = new System.Drawing.Font("Arial", 10.25F, System.Drawing.FontStyle.Bold);
+            this.line4 = Put(this.panel2, new DevComponents.DotNetBar.Controls.Line(), 20, 28, 700, 6, null);
+            this.sysLabel1 = Put(this.panel2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 40, 400, 20, "Google Apps email backup");
+            this.lnkLbl_Gapps = Put(this.panel2, new System.Windows.Forms.LinkLabel(), 430, 40, 200, 20, "Learn more");
+            this.line1 = Put(this.panel2, new DevComponents.DotNetBar.Controls.Line(), 20, 62, 700, 6, null);
+            this.sysLabel17 = Put(this.panel2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 72, 400, 20, "Gmail backup");
+            this.lnkLbl_Gmail = Put(this.panel2, new System.Windows.Forms.LinkLabel(), 430, 72, 200, 20, "Learn more");
+            this.line2 = Put(this.panel2, new DevComponents.DotNetBar.Controls.Line(), 20, 94, 700, 6, null);
+            this.sysLabel18 = Put(this.panel2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 104, 400, 20, "Google Apps to Office 365 migration");
+            this.lnkLbl_GsuitOff = Put(this.panel2, new System.Windows.Forms.LinkLabel(), 430, 104, 200, 20, "Learn more");
+            this.line3 = Put(this.panel2, new DevComponents.DotNetBar.Controls.Line(), 20, 126, 700, 6, null);
+            this.sysLabel12 = Put(this.panel2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 136, 400, 20, "Office 365 express migrator");
+            this.lnklbl_O365 = Put(this.panel2, new System.Windows.Forms.LinkLabel(), 430, 136, 200, 20, "Learn more");
+            this.sysLabel20 = Put(this.panel2, new SysFramework.Tools.SysLabel.SysLabel(), 20, 168, 700, 20, "Each link opens the product page in the web browser.");
+            this.line1.ForeColor = this.line2.ForeColor = this.line3.ForeColor = this.line4.ForeColor = System.Drawing.Color.Silver;
+            this.lnkLbl_Gapps.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkLbl_Gapps_LinkClicked);
+            this.lnkLbl_Gmail.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkLbl_Gmail_LinkClicked);
+            this.lnkLbl_GsuitOff.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkLbl_GsuitOff_LinkClicked);
+            this.lnklbl_O365.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnklbl_O365_LinkClicked);
+
+            #endregion
+
+            #region Form
+
+            this.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular);
+            this.BackColor = System.Drawing.Color.White;
+            this.ClientSize = new System.Drawing.Size(1000, 640);
+            this.MinimumSize = new System.Drawing.Size(900, 600);
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Controls.Add(this.tableLayoutPanel_Main);
+            this.Load += new System.EventHandler(this.Form1_Load);
+            this.FormClosing += new FormClosingEventHandler(this.AppForm_FormClosing);
+            this.HelpButtonClick += new System.EventHandler(this.AppForm_HelpButtonClick);
+            this.SettingsButtonClick += new System.EventHandler(this.AppForm_SettingsButtonClick);
+            this.HelpButtonClicked += new CancelEventHandler(this.Form1_HelpButtonClicked);
+            this.ResumeLayout(false);
+
+            #endregion
+        }
+
+        #endregion
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

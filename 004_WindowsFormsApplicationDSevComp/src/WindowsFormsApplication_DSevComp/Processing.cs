@@ -16,11 +16,10 @@ namespace WindowsFormsApplication_DSevComp
         {
             this.Text = StaticClass.CompanyName + " " + StaticClass.ProductName;
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.ControlBox = false;
             this.ShowInTaskbar = false;
             this.ClientSize = new Size(340, 90);
-            this.BackColor = Color.White;
 
             lblProcessing.Dock = DockStyle.Fill;
             lblProcessing.TextAlign = ContentAlignment.MiddleCenter;

@@ -33,12 +33,11 @@ namespace WindowsFormsApplication_DSevComp
         {
             this.Text = StaticClass.CompanyName + " " + StaticClass.ProductName;
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.ShowInTaskbar = false;
             this.ClientSize = new Size(440, 150);
-            this.BackColor = Color.White;
 
             pictIcon.Location = new Point(16, 30);
             pictIcon.Size = new Size(32, 32);
