@@ -3,9 +3,9 @@
 # probe's host when it does not resolve, builds the solution and starts the stand-in Google
 # server (stubs/GoogleServer) on 127.0.0.1:8790 with its data under $GOOGLE_STANDIN_DATA.
 cd "$(dirname "${BASH_SOURCE[0]}")/.."
-if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null; then
+if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null || ! command -v xdg-open >/dev/null; then
     export DEBIAN_FRONTEND=noninteractive
-    { apt-get update -qq && apt-get install -y -qq mono-complete xvfb xauth; } >/dev/null || exit 1
+    { apt-get update -qq && apt-get install -y -qq mono-complete xvfb xauth xdg-utils; } >/dev/null || exit 1
 fi
 # The reader's and the writer's connectivity probe resolves www.google.com.
 getent hosts www.google.com >/dev/null || echo "127.0.0.1 www.google.com" >> /etc/hosts
