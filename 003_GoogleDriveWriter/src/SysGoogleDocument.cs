@@ -119,6 +119,7 @@ namespace GoogleDriveWriter
             m_DriveFoldersTable.Columns.Add("FolderPath", typeof(string));
             m_DriveFoldersTable.Columns.Add("Folder", typeof(Folder));
             m_DriveFoldersTable.PrimaryKey = new DataColumn[1] { m_DriveFoldersTable.Columns[0] };
+            m_DriveFoldersTable.RemotingFormat = SerializationFormat.Binary;
 
             m_FileIDTable = new DataTable();
             m_FileIDTable.Columns.Add("UniqueID", typeof(string));

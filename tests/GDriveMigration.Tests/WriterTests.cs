@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using TORTEZA.SysMessagingItems;
@@ -252,10 +253,18 @@ namespace GDriveMigration.Tests
             l_Run.Writer.AppendChunk(null, l_Chunks[0]);
             Assert.True(Wait(() => l_Run.Chunks() == 1));
             Assert.True(l_Run.Writer.StopMailboxWriter());
+            Thread.Sleep(500); // the upload thread sees the stop flag and ends; a chunk appended now waits in the queue
             l_Run.Writer.AppendChunk(null, l_Chunks[1]);
             string l_SavePath = Path.Combine(l_Run.Work, "Serialize", l_Run.Destination + ".dat");
             Directory.CreateDirectory(Path.GetDirectoryName(l_SavePath));
             l_Run.Writer.Serialize(l_SavePath);
+            // the saved state holds the chunk waiting in the queue (the 13th of the 15 values the writer saves)
+            using (FileStream l_File = File.OpenRead(l_SavePath))
+            {
+                BinaryFormatter l_Formatter = new BinaryFormatter();
+                object[] l_Saved = Enumerable.Range(0, 15).Select(i => l_Formatter.Deserialize(l_File)).ToArray();
+                Assert.Equal(1, ((DocumentChunk)((System.Collections.Queue)l_Saved[12]).Peek()).ChunkIndex);
+            }
             Assert.Empty(l_Run.Drive()[l_Run.Source + "/half.bin"]);
 
             l_Run.Writer.Deseriallize(l_SavePath);
