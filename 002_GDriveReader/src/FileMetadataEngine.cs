@@ -1,3 +1,15 @@
+using Logger;
+using System.Net.Http;
+using Google.Apis.Drive.v2;
+using System.Data.SqlClient;
+using Google.Apis.Drive.v2.Data;
+using Google.Apis.Auth.OAuth2;
+using System.Security.Cryptography;
+using Google.Apis.Auth.OAuth2.Responses;
+using Google.Apis.Requests;
+
+using System.Net.Sockets;
+
 namespace GDrive.Reader
 {
     internal partial class FileMetadataEngine

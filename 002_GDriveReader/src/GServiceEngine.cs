@@ -6,6 +6,7 @@ using System.Threading;
 using System.Net;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Drive.v2;
+using Google.Apis.Drive.v2.Data;
 using Google.Apis.Util.Store;
 using Google.Apis.Services;
 using System.Security.Cryptography.X509Certificates;
