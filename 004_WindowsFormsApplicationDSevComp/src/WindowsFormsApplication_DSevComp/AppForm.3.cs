@@ -169,7 +169,7 @@ namespace WindowsFormsApplication_DSevComp
                     
                     if (!String.IsNullOrEmpty(srcUsr))
                     {
-                        m_objPresenter.m_UserDataTable.Rows.Remove(m_objPresenter.m_UserDataTable.Rows.Find(srcUsr));
+                        m_objPresenter.m_DomainUserTable.Rows.Remove(m_objPresenter.m_DomainUserTable.Rows.Find(srcUsr));
                     }
                 }
             }
