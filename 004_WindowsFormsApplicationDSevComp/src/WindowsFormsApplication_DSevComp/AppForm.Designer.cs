@@ -171,7 +171,7 @@ namespace WindowsFormsApplication_DSevComp
                     ValbeRia.StaticClass.IsPause = false;
                     ValbeRia.StaticClass.IsResume = true;
 
-                    DataGridViewRow PendingItem = DGV_Export.Rows.Cast<DataGridViewRow>().Where(W => W.Cells[3].Value.ToString().Trim().Equals("Pending")).First();
+                    DataGridViewRow PendingItem = DGV_Export.Rows.Cast<DataGridViewRow>().Where(W => W.Cells[3].Value.ToString().Trim().Equals("Paused")).First();
 
                     PendingItem.Cells[3].Value = "In-Progress";
 
@@ -1096,7 +1096,6 @@ namespace WindowsFormsApplication_DSevComp
             this.stopBTN.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.stop2;
             this.stopBTN.Tooltip = "Stop";
             this.pauseBTN.Enabled = this.stopBTN.Enabled = false;
-            this.lnkLblSave.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.lnkLblSave.Visible = false;
             this.pauseBTN.Click += new System.EventHandler(this.pauseBTN_Click);
             this.pauseBTN.MouseHover += new System.EventHandler(this.pauseBTN_MouseHover);

@@ -459,6 +459,9 @@ namespace ValbeRia.Model
                Thread ReaderStop = new Thread(new ParameterizedThreadStart(m_ReaderManager.StopReader));
                ReaderStop.IsBackground =false;
                ReaderStop.Start(m_Sourceuser);
+               // A pause saves the writer only once the reader has handed it its last item.
+               if (StaticClass.IsPause)
+                   ReaderStop.Join();
 
                Thread WriterStop = new Thread(new ParameterizedThreadStart(m_WriterManager.StopWriter));
                WriterStop.IsBackground = false;

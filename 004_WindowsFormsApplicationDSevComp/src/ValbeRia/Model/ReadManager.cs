@@ -338,6 +338,7 @@ namespace ValbeRia.Model
                 if (m_iCdriveReader.DeSerialize(m_Serializedpath))
                 {
                     m_iCdriveReader.Resume();
+                    m_LastErrorCode = m_iCdriveReader.GetLastErrorCode(out m_LastErrorCodeMSG);
                 }
                 else
                 {
