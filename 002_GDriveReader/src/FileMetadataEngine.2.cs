@@ -29,32 +29,13 @@ namespace GDrive.Reader
                 var Request = fileService.Permissions.List(p_File.Id.ToString());
 
                 var Response = Request.Execute();
-                FilePermission filePermission;
                 foreach (Google.Apis.Drive.v2.Data.Permission eachPerm in Response.Items)
                 {
                     // A failure on one permission is logged and skipped, so the rest of the
                     // response is still copied.
                     try
                     {
-                        filePermission = new FilePermission();
-                        filePermission.AdditionalRoles = eachPerm.AdditionalRoles;
-                        filePermission.AuthKey = eachPerm.AuthKey;
-                        filePermission.Domain = eachPerm.Domain;
-                        filePermission.EmailID = eachPerm.EmailAddress;
-                        filePermission.Etag = eachPerm.ETag;
-                        filePermission.ExpireDate = eachPerm.ExpirationDate;
-                        // The raw expiry string is kept beside the parsed date.
-                        filePermission.ExpireDTRaw = eachPerm.ExpirationDateRaw;
-                        filePermission.PermsionID = eachPerm.Id;
-                        filePermission.Kind = eachPerm.Kind;
-                        filePermission.Name = eachPerm.Name;
-                        filePermission.Photolink = eachPerm.PhotoLink;
-                        filePermission.Role = eachPerm.Role;
-                        filePermission.SelfLink = eachPerm.SelfLink;
-                        filePermission.Type = eachPerm.Type;
-                        filePermission.value = eachPerm.Value;
-                        filePermission.Withlink = eachPerm.WithLink;
-                        filePermissions.Add(filePermission);
+                        filePermissions.Add(ToFilePermission(eachPerm));
                     }
                     catch (Exception e)
                     {
@@ -184,26 +165,7 @@ namespace GDrive.Reader
                         propertyData.Parents.Add(new TORTEZA.SysMessagingItems.ParentReference() { IsRoot = parent.IsRoot, Kind = parent.Kind, ParentLink = parent.ParentLink, SelfLink = parent.SelfLink });
                 }
                 if (p_File.UserPermission != null)
-                {
-                    FilePermission userPermission = new FilePermission();
-                    userPermission.AdditionalRoles = p_File.UserPermission.AdditionalRoles;
-                    userPermission.AuthKey = p_File.UserPermission.AuthKey;
-                    userPermission.Domain = p_File.UserPermission.Domain;
-                    userPermission.EmailID = p_File.UserPermission.EmailAddress;
-                    userPermission.Etag = p_File.UserPermission.ETag;
-                    userPermission.ExpireDate = p_File.UserPermission.ExpirationDate;
-                    userPermission.ExpireDTRaw = p_File.UserPermission.ExpirationDateRaw;
-                    userPermission.PermsionID = p_File.UserPermission.Id;
-                    userPermission.Kind = p_File.UserPermission.Kind;
-                    userPermission.Name = p_File.UserPermission.Name;
-                    userPermission.Photolink = p_File.UserPermission.PhotoLink;
-                    userPermission.Role = p_File.UserPermission.Role;
-                    userPermission.SelfLink = p_File.UserPermission.SelfLink;
-                    userPermission.Type = p_File.UserPermission.Type;
-                    userPermission.value = p_File.UserPermission.Value;
-                    userPermission.Withlink = p_File.UserPermission.WithLink;
-                    propertyData.UserPermission = ToPermission(userPermission);
-                }
+                    propertyData.UserPermission = ToPermission(ToFilePermission(p_File.UserPermission));
                 if (p_File.Properties != null)
                 {
                     propertyData.Properties = new List<TORTEZA.SysMessagingItems.Property>();
@@ -253,6 +215,29 @@ namespace GDrive.Reader
                     propertyData.Permissions.Add(ToPermission(filePermission));
             }
             return propertyData;
+        }
+
+        private FilePermission ToFilePermission(Google.Apis.Drive.v2.Data.Permission eachPerm)
+        {
+            FilePermission filePermission = new FilePermission();
+            filePermission.AdditionalRoles = eachPerm.AdditionalRoles;
+            filePermission.AuthKey = eachPerm.AuthKey;
+            filePermission.Domain = eachPerm.Domain;
+            filePermission.EmailID = eachPerm.EmailAddress;
+            filePermission.Etag = eachPerm.ETag;
+            filePermission.ExpireDate = eachPerm.ExpirationDate;
+            // The raw expiry string is kept beside the parsed date.
+            filePermission.ExpireDTRaw = eachPerm.ExpirationDateRaw;
+            filePermission.PermsionID = eachPerm.Id;
+            filePermission.Kind = eachPerm.Kind;
+            filePermission.Name = eachPerm.Name;
+            filePermission.Photolink = eachPerm.PhotoLink;
+            filePermission.Role = eachPerm.Role;
+            filePermission.SelfLink = eachPerm.SelfLink;
+            filePermission.Type = eachPerm.Type;
+            filePermission.value = eachPerm.Value;
+            filePermission.Withlink = eachPerm.WithLink;
+            return filePermission;
         }
 
         private TORTEZA.SysMessagingItems.Permission ToPermission(FilePermission p_FilePermission)
