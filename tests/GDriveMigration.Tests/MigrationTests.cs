@@ -61,24 +61,7 @@ namespace GDriveMigration.Tests
             /// <summary>The destination's files by path, folders left out; a Google document by its export.</summary>
             public Dictionary<string, byte[]> DestinationFiles()
             {
-                Dictionary<string, byte[]> l_Files = new Dictionary<string, byte[]>();
-                ReadFolder(StandIn.Drive(Destination, DestinationToken), "root", "", l_Files);
-                return l_Files;
-            }
-
-            private static void ReadFolder(Google.Apis.Drive.v2.DriveService p_Drive, string p_FolderId, string p_Path, Dictionary<string, byte[]> p_Files)
-            {
-                Google.Apis.Drive.v2.FilesResource.ListRequest l_Request = p_Drive.Files.List();
-                l_Request.Q = "'" + p_FolderId + "' in parents and trashed = false";
-                l_Request.MaxResults = 1000;
-                foreach (Google.Apis.Drive.v2.Data.File l_File in l_Request.Execute().Items)
-                {
-                    if (l_File.MimeType == StandIn.FolderMimeType)
-                        ReadFolder(p_Drive, l_File.Id, p_Path + l_File.Title + "/", p_Files);
-                    else
-                        // Add throws on a second file with the same path, so a duplicate shows.
-                        p_Files.Add(p_Path + l_File.Title, p_Drive.HttpClient.GetByteArrayAsync(l_File.DownloadUrl ?? l_File.ExportLinks.Values.First()).Result);
-                }
+                return StandIn.ReadDrive(Destination, DestinationToken).Where(f => f.Value != null).ToDictionary(f => f.Key, f => f.Value);
             }
 
             public void AssertCopied()
