@@ -67,6 +67,8 @@ namespace GDrive.Reader
 
         /// <summary>Ids of the files read to their last chunk.</summary>
         private List<string> m_ReadFileIDs = new List<string>();
+        /// <summary>Ids of the documents the first complete listing found: a resumed reading keeps to them.</summary>
+        private List<string> m_ListedFileIDs = null;
         /// <summary>The last chunk raised (without its data) or, before the first, the document just raised.</summary>
         private OutputData m_LastOutput = null;
         private int m_DocumentCount = 0;
@@ -107,6 +109,7 @@ namespace GDrive.Reader
         internal void StartDataReading(string p_UserID)
         {
             m_ReadFileIDs = new List<string>();
+            m_ListedFileIDs = null;
             m_LastOutput = null;
             m_DocumentCount = 0;
             m_StopProcess = false;
@@ -159,6 +162,12 @@ namespace GDrive.Reader
                         if (l_File.MimeType != FolderMimeType)
                             AddDocument(l_File, l_Root, l_Documents);
                 }
+                // Files that came into the drive since (such as the destination's copies shared
+                // back with the user by the permission migration) are not read.
+                if (m_ListedFileIDs != null)
+                    l_Documents.RemoveAll(d => !m_ListedFileIDs.Contains(d.documentFile.Id));
+                else if (!m_StopProcess)
+                    m_ListedFileIDs = l_Documents.ConvertAll(d => d.documentFile.Id);
                 for (int i = 0; i < l_Documents.Count; i++)
                 {
                     if (m_StopProcess)
@@ -515,7 +524,7 @@ namespace GDrive.Reader
                     m_FolderCollection, m_ReadFileIDs, m_LastOutput, m_DocumentCount, m_TokenPath, m_IsAdminAccount,
                     m_ServiceEmailAccount, m_P12Key, m_P12Password, m_AppName, m_ReadMetaData, m_ReadPermissions,
                     m_IsTrasedItems, m_SharedFiles, m_FolderHieratchy, m_IsDatefilter, m_FromDT, m_ToDT,
-                    m_IncludeFileTypeList, m_ExcludeFileTypeList, m_MigratedIDTable, m_DemoVersion, m_DemoSizeLimit };
+                    m_IncludeFileTypeList, m_ExcludeFileTypeList, m_MigratedIDTable, m_DemoVersion, m_DemoSizeLimit, m_ListedFileIDs };
                 using (FileStream l_Stream = new FileStream(p_Path, FileMode.Create))
                     new BinaryFormatter().Serialize(l_Stream, l_State);
             }
@@ -557,6 +566,7 @@ namespace GDrive.Reader
                 m_MigratedIDTable = (DataTable)l_State[i++];
                 m_DemoVersion = (bool)l_State[i++];
                 m_DemoSizeLimit = (int)l_State[i++];
+                m_ListedFileIDs = (List<string>)l_State[i++];
             }
             if (eveOndeserilze != null)
                 eveOndeserilze(l_State);

@@ -83,6 +83,8 @@ namespace GoogleDriveWriter
                     m_ObjSysGoogleDocument.m_GDevAppName = CommonClass.GoogleDevAppName;
 
                 m_ObjSysGoogleDocument.m_UserID = p_objCreateParam.UserId;
+                m_ObjSysGoogleDocument.m_TempPath = p_objCreateParam.tempPath;
+                m_ObjSysGoogleDocument.m_TokenPath = p_objCreateParam.tokenPath ?? "";
                 m_ObjSysGoogleDocument.m_IsAdminLogin = true;
                 // A null result from service-account authentication counts as sign-in failure.
                 if (null == m_ObjSysGoogleDocument.AuthenticateServiceAccount(p_objCreateParam.ServiceAccID, p_objCreateParam.UserId, p_objCreateParam.GoogleDevAppName, p_objCreateParam.P12Password, p_objCreateParam.P12keyBytes))

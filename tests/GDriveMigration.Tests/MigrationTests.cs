@@ -170,6 +170,9 @@ namespace GDriveMigration.Tests
         {
             Pair l_Pair = new Pair(300, 8);
             Run l_Run = new Run(l_Pair);
+            // As the Settings screen allows: the copies, shared back with the source user by the
+            // permission migration, then show in the source's shared files.
+            StaticClass.Permissions = true;
             l_Run.Presenter.StartMigration();
             Assert.True(l_Run.FileExported.WaitOne(Timeout), "no file was exported");
             l_Run.Pause();
