@@ -124,9 +124,11 @@ namespace GDrive.Reader
                 {
                     UserCred = (UserCredential)m_UserCredentaiTable.Rows.Find(p_Userid)[2];
                     // Blocking on Result wraps token refresh failures in AggregateException, which
-                    // is what sends them to the retry path below. The returned flag is not
-                    // checked, so a client is still built after a failed refresh.
+                    // is what sends them to the retry path below. A refused refresh builds no
+                    // client, so the caller sees the ref argument unchanged.
                     Status = UserCred.RefreshTokenAsync(CancellationToken.None).Result;
+                    if (!Status)
+                        return;
                     p_GDriveService = new DriveService
                     (   new BaseClientService.Initializer()
                         {
@@ -224,6 +226,7 @@ namespace GDrive.Reader
                             );
                         // An existing row is kept as it is, so a new token path or credential for
                         // a known user is not recorded.
+                        lock (m_LockObject)
                         if (this.m_UserCredentaiTable.Rows.Find(p_userID) == null)
                         {
                             _row = this.m_UserCredentaiTable.NewRow();
@@ -311,6 +314,7 @@ namespace GDrive.Reader
                 }
                 // Only a client that passed the root check is stored, and the token path stays
                 // null because service accounts have no file store.
+                lock (m_LockObject)
                 if (this.m_UserCredentaiTable.Rows.Find(p_UserID) == null)
                 {
                     if (l_DriveService != null)
@@ -385,10 +389,8 @@ namespace GDrive.Reader
             catch (Exception exc)
             {
                 CommonClass.ObjLogger.LogError(ClassName, "InternetConnectionCheck", exc);
-                // The slower retry result is ignored, so this always reports false once the first
-                // lookup fails, even if a later attempt succeeds.
-                CheckInternet();
-                return false;
+                // The slower retry decides once the first lookup fails.
+                return CheckInternet();
             }
         }
     }

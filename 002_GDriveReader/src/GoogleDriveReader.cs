@@ -158,9 +158,8 @@ namespace GDrive.Reader
                 m_ObjDataReader.m_FolderCollection.Add(p_objCustomFolder.GoogleFileID, p_objCustomFolder);
                 m_ObjDataReader.m_UniqueParentID = "000_000_000_000";
 
-                // This is raised without a null check, so with no subscriber it throws, the catch
-                // logs it, and the three DataReader assignments below are skipped.
-                eGetFolder(p_RootFolder);
+                if (eGetFolder != null)
+                    eGetFolder(p_RootFolder);
 
 
                 m_ObjDataReader.m_ReaderGUID = m_ReaderGuid;
@@ -322,6 +321,7 @@ namespace GDrive.Reader
                 // DataReader.
                 GenerateReaderAndMailboxId();
                 m_ObjDataReader.StartDataReading(m_UserID);
+                p_BoolScan = true;
             }
             catch (Exception Ex)
             {
@@ -438,8 +438,8 @@ namespace GDrive.Reader
         }
 
         /// <summary>
-        /// Login is repeated on each call, using the POC parameters from this request, before the
-        /// chunk range is set and the chunk is fetched.
+        /// Login is repeated on each call, using the POC parameters from this request or, without
+        /// them, those stored by Scan, before the chunk range is set and the chunk is fetched.
         /// </summary>
         public void GetDocumentChunk(DownloadParams p_DownParams, string p_DocId)
         {
@@ -460,10 +460,8 @@ namespace GDrive.Reader
 
                 if (m_IsAdminCreadentails == true)
                 {
-                    // In admin mode POCParamObject is read directly here, so a request without it
-                    // throws and the error is logged instead of a chunk being fetched.
                     Google.Apis.Drive.v2.DriveService p_DriveService =
-                        m_ObjDataReader.AuthenticateServiceAccount(p_ODownParams.POCParamObject.ServiceAccountEmail, m_UserID, p_ODownParams.POCParamObject.GoogleDeveloperAppName, p_ODownParams.POCParamObject.ServiceAccountP12Pass, p_ODownParams.POCParamObject.ServiceAccountP12Key);
+                        m_ObjDataReader.AuthenticateServiceAccount(m_ObjDataReader.m_ServiceEmailAccount, m_UserID, m_ObjDataReader.m_AppName, m_ObjDataReader.m_P12Password, m_ObjDataReader.m_P12Key);
 
                     if (p_DriveService == null)
                         return;                   
@@ -511,7 +509,7 @@ namespace GDrive.Reader
                 if (m_IsAdminCreadentails == true)
                 {
                     Google.Apis.Drive.v2.DriveService p_DriveService =
-                        m_ObjDataReader.AuthenticateServiceAccount(p_ODownParams.POCParamObject.ServiceAccountEmail, m_UserID, p_ODownParams.POCParamObject.GoogleDeveloperAppName, p_ODownParams.POCParamObject.ServiceAccountP12Pass, p_ODownParams.POCParamObject.ServiceAccountP12Key);
+                        m_ObjDataReader.AuthenticateServiceAccount(m_ObjDataReader.m_ServiceEmailAccount, m_UserID, m_ObjDataReader.m_AppName, m_ObjDataReader.m_P12Password, m_ObjDataReader.m_P12Key);
 
                     if (p_DriveService == null)
                         return;
@@ -567,6 +565,7 @@ namespace GDrive.Reader
                 }
 
                 m_ObjDataReader.Resume(m_UserID);
+                p_blBoolResume = true;
             }
             catch (Exception Ex)
             {
@@ -614,8 +613,7 @@ namespace GDrive.Reader
         }
 
         /// <summary>
-        /// The return value is false even when the DataReader saves without error; failures are
-        /// only logged.
+        /// True when the DataReader saves without error; failures are logged and give false.
         /// </summary>
         public bool Serialize(string p_strSerialiseFilePath)
         {
@@ -623,6 +621,7 @@ namespace GDrive.Reader
             try
             {               
                 m_ObjDataReader.SerializeReader(p_strSerialiseFilePath);
+                p_blBoolSerialize = true;
             }
             catch (Exception Ex)
             {

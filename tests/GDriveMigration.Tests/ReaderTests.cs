@@ -119,7 +119,8 @@ namespace GDriveMigration.Tests
             string l_TopId = StandIn.Put(l_User, "top.txt", l_Top);
             StandIn.Put(l_User, "old.txt", StandIn.Bytes(10, 5), p_Trashed: true);
 
-            Run l_Run = Scan(l_User, Options());
+            Run l_Run = NewRun(l_User);
+            Assert.True(l_Run.Reader.Scan(Options()));
 
             Assert.Equal(l_User, Assert.IsType<Mailbox>(l_Run.Events[0]).m_strMailboxName);
             Folder l_Root = Assert.IsType<Folder>(l_Run.Events[1]);
@@ -290,9 +291,9 @@ namespace GDriveMigration.Tests
             Assert.Equal(5, l_Run.Reader.GetLastErrorCode(out l_Message));
             Assert.Empty(l_Run.Of<ClsMailboxCompletion>());
             Assert.Equal(2, l_Run.Chunks(l_BigId).Count);
-            l_Run.Reader.Serialize(l_State);
+            Assert.True(l_Run.Reader.Serialize(l_State));
             Assert.True(l_Run.Reader.DeSerialize(l_State));
-            l_Run.Reader.Resume();
+            Assert.True(l_Run.Reader.Resume());
 
             AssertCompleted(l_Run, l_User);
             Assert.Equal(3, l_Run.Of<Folder>().Count);
