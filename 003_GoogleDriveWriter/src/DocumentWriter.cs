@@ -87,7 +87,7 @@ namespace GoogleDriveWriter
                 m_ObjSysGoogleDocument.m_TokenPath = p_objCreateParam.tokenPath ?? "";
                 m_ObjSysGoogleDocument.m_IsAdminLogin = true;
                 // A null result from service-account authentication counts as sign-in failure.
-                if (null == m_ObjSysGoogleDocument.AuthenticateServiceAccount(p_objCreateParam.ServiceAccID, p_objCreateParam.UserId, p_objCreateParam.GoogleDevAppName, p_objCreateParam.P12Password, p_objCreateParam.P12keyBytes))
+                if (null == m_ObjSysGoogleDocument.AuthenticateServiceAccount(m_ObjSysGoogleDocument.m_ServiceAccID, p_objCreateParam.UserId, m_ObjSysGoogleDocument.m_GDevAppName, m_ObjSysGoogleDocument.m_P12Password, m_ObjSysGoogleDocument.m_P12KeyBytes))
                 {
                     throw new Exception();
                 }
@@ -238,8 +238,8 @@ namespace GoogleDriveWriter
 
         /// <summary>
         /// Clears the stop flags and signs in again using the stored credentials. It then rereads
-        /// app data, rebuilds the resume request and restarts the dequeue thread. It always returns
-        /// false, even when these steps succeed.
+        /// app data, rebuilds the resume request and restarts the dequeue thread. It returns
+        /// whether the sign-in succeeded.
         /// </summary>
         public bool Resume()
         {
@@ -256,18 +256,16 @@ namespace GoogleDriveWriter
                 }
                 if (m_ObjSysGoogleDocument.m_IsAdminLogin)
                 {
-                    // The admin sign-in here passes m_AppName. The constructor sets m_GDevAppName
-                    // instead.
-                    m_ObjSysGoogleDocument.AuthenticateServiceAccount
-                    (m_ObjSysGoogleDocument.m_MailboxParam.ServiceAccID,
+                    l_IsSucess = null != m_ObjSysGoogleDocument.AuthenticateServiceAccount
+                    (m_ObjSysGoogleDocument.m_ServiceAccID,
                     m_ObjSysGoogleDocument.m_UserID,
-                    m_ObjSysGoogleDocument.m_AppName,
+                    m_ObjSysGoogleDocument.m_GDevAppName,
                     m_ObjSysGoogleDocument.m_P12Password,
                     m_ObjSysGoogleDocument.m_P12KeyBytes);
                 }
                 else
                 {
-                    m_ObjSysGoogleDocument.AuthenticateGoogleUser(m_ObjSysGoogleDocument.m_UserID, m_ObjSysGoogleDocument.m_TokenPath, 
+                    l_IsSucess = m_ObjSysGoogleDocument.AuthenticateGoogleUser(m_ObjSysGoogleDocument.m_UserID, m_ObjSysGoogleDocument.m_TokenPath, 
                        m_ObjSysGoogleDocument.m_ClientID, m_ObjSysGoogleDocument.m_ClientSecret);
                 }
 
@@ -276,21 +274,23 @@ namespace GoogleDriveWriter
                 StartDequeThread();
                 
             }
-            catch (Exception)
+            catch (Exception ex)
             {               
+                l_IsSucess = false;
+                CommonClass.ObjLogger.LogError(ClassName, "Resume", ex);
             }
             return l_IsSucess;
         }
 
         /// <summary>
-        /// Always returns false. Failures are only logged.
+        /// Returns whether the state was saved. Failures are only logged.
         /// </summary>
         public bool Serialize(string p_Path)
         {
             bool l_IsSucess = false;
             try
             {
-                m_ObjSysGoogleDocument.SerializeWriter(p_Path);
+                l_IsSucess = m_ObjSysGoogleDocument.SerializeWriter(p_Path);
             }
             catch (Exception ex)
             {
@@ -300,8 +300,8 @@ namespace GoogleDriveWriter
         }
 
         /// <summary>
-        /// Checks connectivity before loading saved state. It always returns false whatever the
-        /// outcome.
+        /// Checks connectivity before loading saved state. It returns whether the state was
+        /// loaded.
         /// </summary>
         public bool Deseriallize(string p_DeserializePath)
         {
@@ -313,7 +313,7 @@ namespace GoogleDriveWriter
                     return false;
                 }
                 
-                m_ObjSysGoogleDocument.DeserializeWriter(p_DeserializePath);
+                l_IsSucess = m_ObjSysGoogleDocument.DeserializeWriter(p_DeserializePath);
             }
             catch (Exception ex)
             {
@@ -326,11 +326,10 @@ namespace GoogleDriveWriter
         {
             try
             {
-                // Once CheckInternet has recorded a network error, this returns false at once
-                // without trying DNS again. Nothing in this class clears that code, so after one
-                // outage every later call fails here.
+                // A network error that CheckInternet recorded is cleared, so that each call tries
+                // DNS again; a failed lookup sets it again.
                 if (m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_LastErrorCode == LastErrorCode.NetConnectionDisconnected )
-                    return false;
+                    m_LastErrorCode = LastErrorCode.Other;
                 // Reachability is judged only by whether the host name resolves. The returned
                 // entry is not used.
                 IPHostEntry ip = Dns.GetHostEntry("www.google.com");
@@ -340,10 +339,8 @@ namespace GoogleDriveWriter
             {
                 CommonClass.ObjLogger.LogError(ClassName, "InternetConnectionCheck",ex);
                 // Only the fallback retries: three DNS attempts 10 seconds apart, so this call can
-                // block for about 30 seconds. Its result is ignored, and the only lasting effect
-                // is m_LastErrorCode being set when an attempt fails.
-                CheckInternet();
-                return false;   
+                // block for about 30 seconds. A failed attempt also sets m_LastErrorCode.
+                return CheckInternet();
             }
            
            

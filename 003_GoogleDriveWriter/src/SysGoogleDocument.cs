@@ -204,7 +204,8 @@ namespace GoogleDriveWriter
                             DocumentChunk m_ObjDocChunk = new DocumentChunk();
                             try
                             {
-                                m_ObjDocChunk = (DocumentChunk)m_ChunkQueue.Dequeue();
+                                lock (m_QueueLock)
+                                    m_ObjDocChunk = (DocumentChunk)m_ChunkQueue.Dequeue();
                                 retstatus = false;
                                 if (m_MigratedFileIDMapping.Keys.Contains(m_ObjDocChunk.FileID))
                                 {
@@ -258,15 +259,17 @@ namespace GoogleDriveWriter
                                 m_RetryCount = 0;
                                 int NumOrResetCounter = 0;
 
-                                if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                    m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
+                                lock (m_Lock)
+                                    if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                                        m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
                                 m_IsUploading = true;
                                 retstatus = UploadDataRequest(m_ObjDocChunk, false, ref NumOrResetCounter);
                                 m_IsUploading = false;
                                 if (m_ObjDocChunk.IsEOF && retstatus)
                                 {
-                                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                        m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                                    lock (m_Lock)
+                                        if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                                            m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
                                     string p_newFileID = null;
                                     lock (m_DTLock)
                                         p_newFileID = m_FileIDTable.Rows.Find(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID)[1].ToString();
@@ -289,15 +292,17 @@ namespace GoogleDriveWriter
                                 }
                                 if (m_ObjDocChunk.IsEOF && !retstatus)
                                 {
-                                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                        m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                                    lock (m_Lock)
+                                        if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                                            m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
                                     GC.Collect();
                                 }
 
-                                if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                {
-                                    m_CurrentFiles[((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID] = m_ObjDocChunk.EndOffset.ToString();
-                                }
+                                lock (m_Lock)
+                                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                                    {
+                                        m_CurrentFiles[((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID] = m_ObjDocChunk.EndOffset.ToString();
+                                    }
                                 if ((m_StopProcess || m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_LastErrorCode == LastErrorCode.NetConnectionDisconnected) && (!retstatus))
                                 {
                                     lock (m_QueueLock)
@@ -425,8 +430,9 @@ namespace GoogleDriveWriter
 
                 int NumOrResetCounter = 0;
                 m_ObjDocChunk = (DocumentChunk)p_docChunk;
-                if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                    m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
+                lock (m_Lock)
+                    if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                        m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
 
                 retstatus = UploadDataRequest(m_ObjDocChunk, true, ref NumOrResetCounter);
                 if (retstatus)
@@ -466,8 +472,9 @@ namespace GoogleDriveWriter
                 {
                     eveOnUploadChunk(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
                 }
-                if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                    m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                lock (m_Lock)
+                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                        m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
 
             }
             catch (Exception ex)
@@ -1730,8 +1737,8 @@ namespace GoogleDriveWriter
                             {
                                 Google.Apis.Drive.v2.Data.File g_folder = new Google.Apis.Drive.v2.Data.File();
                                 g_folder.MimeType = "application/vnd.google-apps.folder";
-                                g_folder.Title = ss;
-                                g_folder.OriginalFilename = ss;
+                                g_folder.Title = p_Path.Substring(p_Path.LastIndexOf('\\') + 1);
+                                g_folder.OriginalFilename = g_folder.Title;
                                 if (l_parentReference.Id != null)
                                 {
                                     g_folder.Parents = new List<Google.Apis.Drive.v2.Data.ParentReference>();
@@ -1814,8 +1821,7 @@ namespace GoogleDriveWriter
                 CommonClass.ObjLogger.LogError(ClassName, "InternetConnectionCheck", ex);
                 if (m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_LastErrorCode == LastErrorCode.NetConnectionDisconnected)
                     return false;
-                CheckInternet();
-                return false;
+                return CheckInternet();
             }
 
         }
@@ -1878,9 +1884,12 @@ namespace GoogleDriveWriter
                 p_FolderReferanceID = p_objFolder.m_objFolderID.m_strUniqueFolderID;
                 string tmpstr = ((DocumentItem)p_objParams.objGenericMsgItem).Propertydata.Id;
                 // an item already migrated and still present is skipped
-                if (m_MigratedFileIDMapping.Keys.Contains(tmpstr))
+                string l_MigratedID = null;
+                lock (m_LockFileID)
+                    m_MigratedFileIDMapping.TryGetValue(tmpstr, out l_MigratedID);
+                if (l_MigratedID != null)
                 {
-                    if (CheckGfile(m_MigratedFileIDMapping[tmpstr]))
+                    if (CheckGfile(l_MigratedID))
                         return true;
                     else
                     {
@@ -1935,7 +1944,8 @@ namespace GoogleDriveWriter
                     gfile = l_FilesInsert.Execute();
                     returnStatus = true;
                     AssignPermission(ref gfile, l_PropertyData);
-                    m_FileIDTable.Rows.Add(new object[] { ((GenericItemID)((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID).m_strUniqueGenericID, gfile.Id });
+                    lock (m_DTLock)
+                        m_FileIDTable.Rows.Add(new object[] { ((GenericItemID)((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID).m_strUniqueGenericID, gfile.Id });
                 }
                 l_RequestURL = CommonClass.DriveUploadURL + "/" + gfile.Id + "?uploadType=resumable";
                 if (m_IsAdminLogin)
@@ -1964,7 +1974,8 @@ namespace GoogleDriveWriter
             try
             {
                 object[] obj = new object[] { fileid, newFileid, isFOlder };
-                m_AppDataQueue.Enqueue(obj);
+                lock (m_QueueLock)
+                    m_AppDataQueue.Enqueue(obj);
 
             }
             catch (Exception ex)
@@ -1995,7 +2006,8 @@ namespace GoogleDriveWriter
                 }
 
                 docChunk = p_DocumentChunk;
-                m_ChunkQueue.Enqueue(docChunk);
+                lock (m_QueueLock)
+                    m_ChunkQueue.Enqueue(docChunk);
             }
             catch (Exception ex)
             {
@@ -2047,7 +2059,7 @@ namespace GoogleDriveWriter
                     {
                         try
                         {
-                            if (t_FileList.NextPageToken == null)
+                            if (t_FileList.NextPageToken == null || t_FileList.Items.Count > 0)
                             {
 
                                 break;
@@ -2058,6 +2070,7 @@ namespace GoogleDriveWriter
                         catch (Exception ex)
                         {
                             CommonClass.ObjLogger.LogError(ClassName, "ReadAppDataFolder :: while ", ex);
+                            break;
                         }
                     }
                 }
@@ -2085,7 +2098,7 @@ namespace GoogleDriveWriter
                     {
                         try
                         {
-                            if (t_FileList.NextPageToken == null)
+                            if (t_FileList.NextPageToken == null || t_FileList.Items.Count > 0)
                             {
 
                                 break;
@@ -2096,6 +2109,7 @@ namespace GoogleDriveWriter
                         catch (Exception ex)
                         {
                             CommonClass.ObjLogger.LogError(ClassName, "ReadAppDataFolder :: while ", ex);
+                            break;
                         }
                     }
                 }
@@ -2265,13 +2279,16 @@ namespace GoogleDriveWriter
                         }
                         if (m_AppDataQueue != null && m_AppDataQueue.Count > 0)
                         {
-                            object[] obj1 = (object[])m_AppDataQueue.Dequeue();
+                            object[] obj1;
+                            lock (m_QueueLock)
+                                obj1 = (object[])m_AppDataQueue.Dequeue();
                             string fileid = (string)obj1[0];
                             string newid = (string)obj1[1];
                             bool isFolder = (bool)obj1[2];
                             if (!AppendToAppdata(fileid, newid, isFolder))
                             {
-                                m_AppDataQueue.Enqueue(obj1);
+                                lock (m_QueueLock)
+                                    m_AppDataQueue.Enqueue(obj1);
                             }
                         }
                         if (!InternetConnectionCheck())
@@ -2326,8 +2343,9 @@ namespace GoogleDriveWriter
             return l_MigratedTable;
         }
 
-        internal void SerializeWriter(string p_path)
+        internal bool SerializeWriter(string p_path)
         {
+            bool l_Result = false;
 
             Stream l_OStream = null;
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter l_BinaryFormatter = null;
@@ -2382,6 +2400,7 @@ namespace GoogleDriveWriter
                 if (m_CurrentFiles == null)
                     CommonClass.ObjLogger.LogError(ClassName, "SerializeWriter", "================= writer log 12=============");
                 l_BinaryFormatter.Serialize(l_OStream, m_CurrentFiles);
+                l_Result = true;
             }
             catch (Exception ex)
             {
@@ -2397,11 +2416,12 @@ namespace GoogleDriveWriter
                 catch (Exception ex)
                 { }
             }
-
+            return l_Result;
         }
 
-        internal void DeserializeWriter(string p_Path)
+        internal bool DeserializeWriter(string p_Path)
         {
+            bool l_Result = false;
 
             Stream l_OStream = null;
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter l_BinaryFormatter = null;
@@ -2440,6 +2460,7 @@ namespace GoogleDriveWriter
                 CommonClass.ObjLogger.LogError(ClassName, "DeserializeWriter", "================= LOG 15=============");
                 m_CurrentFiles = (Dictionary<string, string>)l_BinaryFormatter.Deserialize(l_OStream);
                 CommonClass.ObjLogger.LogError(ClassName, "DeserializeWriter", "================= LOG 16=============");
+                l_Result = true;
 
             }
             catch (Exception ex)
@@ -2467,7 +2488,7 @@ namespace GoogleDriveWriter
                 catch (Exception ex)
                 { }
             }
-
+            return l_Result;
         }
 
         internal void CreateResumeRequest()

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
@@ -86,7 +87,7 @@ namespace GDriveMigration.Tests
             }
         }
 
-        private static ImailBoxWriter2 Create(string p_Destination, string p_Source, string p_TokenPath, string p_TempPath)
+        private static ImailBoxWriter2 Create(string p_Destination, string p_Source, string p_TokenPath, string p_TempPath, Action<CreateMailboxWriterParams> p_Change = null)
         {
             CreateMailboxWriterParams l_Params = new CreateMailboxWriterParams();
             l_Params.ClientID = ConfigurationManager.AppSettings["ClientID"];
@@ -101,6 +102,8 @@ namespace GDriveMigration.Tests
             l_Params.UserId = p_Destination;
             l_Params.SourceUserID = p_Source;
             l_Params.SerializePath = Path.Combine(Path.GetDirectoryName(p_TempPath), "Serialize", p_Destination);
+            if (p_Change != null)
+                p_Change(l_Params);
             return (ImailBoxWriter2)new TORTEZA.WriterManager.WriterManager().GetWriter(
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GDrive.Writer.dll"), "GooglDriveWriterFactory", new object[] { l_Params });
         }
@@ -257,7 +260,7 @@ namespace GDriveMigration.Tests
             l_Run.Writer.AppendChunk(null, l_Chunks[1]);
             string l_SavePath = Path.Combine(l_Run.Work, "Serialize", l_Run.Destination + ".dat");
             Directory.CreateDirectory(Path.GetDirectoryName(l_SavePath));
-            l_Run.Writer.Serialize(l_SavePath);
+            Assert.True(l_Run.Writer.Serialize(l_SavePath));
             // the saved state holds the chunk waiting in the queue (the 13th of the 15 values the writer saves)
             using (FileStream l_File = File.OpenRead(l_SavePath))
             {
@@ -267,7 +270,10 @@ namespace GDriveMigration.Tests
             }
             Assert.Empty(l_Run.Drive()[l_Run.Source + "/half.bin"]);
 
-            l_Run.Writer.Deseriallize(l_SavePath);
+            // a connectivity check failed once while paused: the writer recorded a network error
+            FieldInfo l_Error = l_Run.Writer.GetType().GetField("m_LastErrorCode", BindingFlags.NonPublic | BindingFlags.Instance);
+            l_Error.SetValue(l_Run.Writer, Enum.Parse(l_Error.FieldType, "NetworkNotAvaliable"));
+            Assert.True(l_Run.Writer.Deseriallize(l_SavePath));
             l_Run.Writer.Resume();
             l_Run.Writer.AppendChunk(null, l_Chunks[2]);
             Assert.True(Wait(() => l_Run.Exported.Count == 1 && l_Run.Chunks() == 3));
@@ -275,6 +281,19 @@ namespace GDriveMigration.Tests
 
             Assert.All(l_Run.ChunkResults, Assert.True);
             Assert.Equal(l_Big, l_Run.Drive()[l_Run.Source + "/half.bin"]);
+        }
+
+        [Fact]
+        public void FolderWhoseParentIsMissingKeepsItsOwnName()
+        {
+            Run l_Run = new Run();
+            l_Run.Start();
+            Folder l_Root = l_Run.Root();
+            Assert.True(l_Run.Writer.AddFolder(l_Root));
+            // its parent "Missing" is never added
+            Assert.True(l_Run.Writer.AddFolder(l_Run.Sub(l_Run.Sub(l_Root, "Missing"), "Inner")));
+            l_Run.Writer.StopMailboxWriter();
+            Assert.Equal(new[] { "Inner", l_Run.Source }, l_Run.Drive().Keys.OrderBy(k => k, StringComparer.Ordinal));
         }
 
         [Fact]
@@ -291,6 +310,16 @@ namespace GDriveMigration.Tests
             l_Run.Writer.StopMailboxWriter();
             Assert.All(l_Run.ChunkResults, Assert.False);
             Assert.Empty(l_Run.Exported);
+        }
+
+        [Fact]
+        public void AdminSignInTakesDefaultsForSettingsLeftEmpty()
+        {
+            Run l_Run = new Run();
+            ImailBoxWriter2 l_Writer = Create(l_Run.Destination, l_Run.Source, null, Path.Combine(l_Run.Work, "temp"),
+                p => { p.IsAdminCredentials = true; p.ServiceAccID = null; p.P12Password = null; p.GoogleDevAppName = null; });
+            Assert.NotNull(l_Writer);
+            l_Writer.StopMailboxWriter();
         }
 
         [Fact]
