@@ -460,6 +460,8 @@ namespace WindowsFormsApplication_DSevComp
             catch (Exception ex)
             {
                 ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "bgWorker_adminAuth_DoWork", ex);
+                // A thrown check counts as a failed sign-in for the account it was run for.
+                e.Result = new object[] { false, true, true, e.Argument };
             }
         }
 
@@ -468,9 +470,8 @@ namespace WindowsFormsApplication_DSevComp
             try
             {
 
-                // If DoWork threw, the exception was logged there and e.Result stays null, so
-                // these casts throw and the catch below logs again; no alert is shown and the
-                // spinner stays visible.
+                // If DoWork threw, the exception was logged there and e.Result reports a failed
+                // sign-in, so the failure alert is shown and the spinner is hidden.
                 bool isAuthenticated = (bool)((object[])e.Result)[0];
                 bool isEmailValid = (bool)((object[])e.Result)[1];
 				bool isScopeAdded = (bool)((object[])e.Result)[2];

@@ -37,6 +37,8 @@ namespace WindowsFormsApplication_DSevComp
                 btnActionCell.Style.BackColor = Color.White;
                 btnActionCell.Style.SelectionBackColor = Color.White;
                 btnActionCell.Style.ForeColor = Color.MidnightBlue;
+                btnActionCell.Style.SelectionForeColor = Color.MidnightBlue;
+                btnActionCell.UseColumnTextForButtonValue = true;
                 
                 moreActionsStyle = new DataGridViewCellStyle();
                 moreActionsStyle.Font = new Font("Arial", 10.25f, FontStyle.Regular);
@@ -44,9 +46,11 @@ namespace WindowsFormsApplication_DSevComp
 
                 if (m_userOption == true)
                 {
-                    // The same button cell is passed for columns 1 and 3. The source and
-                    // destination address cells start empty.
-                    rowIndex = DGV_SingleUser.Rows.Add(null, btnActionCell, null, btnActionCell);
+                    // Columns 1 and 3 get the button cell set up above (a copy for column 3). The
+                    // source and destination address cells start empty.
+                    DataGridViewRow userRow = new DataGridViewRow();
+                    userRow.Cells.AddRange(new DataGridViewTextBoxCell(), btnActionCell, new DataGridViewTextBoxCell(), (DataGridViewCell)btnActionCell.Clone());
+                    rowIndex = DGV_SingleUser.Rows.Add(userRow);
                     DGV_SingleUser.Rows[rowIndex].Cells[0].Style = moreActionsStyle;
                     DGV_SingleUser.Rows[rowIndex].Cells[2].Style = moreActionsStyle;
                     // The destination cells start read-only and are unlocked only after the source
@@ -213,9 +217,8 @@ namespace WindowsFormsApplication_DSevComp
 
                     // The typed address counts as one match for its own row, so a count above 1
                     // means another row holds the same source address, ignoring case and
-                    // surrounding spaces. A row whose column 0 is empty makes the cast string
-                    // null, so Trim throws and the click ends in the catch below.
-                    counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => ((string)r.Cells[0].Value).Trim().ToLower() == f_EmilAddress.ToLower()).Count();
+                    // surrounding spaces. A row whose column 0 is empty never matches.
+                    counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == f_EmilAddress.ToLower()).Count();
                     if (counterMail > 1)
                     {
                         SysAlert alert = new SysAlert();
@@ -251,7 +254,7 @@ namespace WindowsFormsApplication_DSevComp
                     f_EmilAddress = DGV_SingleUser.Rows[e.RowIndex].Cells[2].Value.ToString();
                     f_EmilAddress = f_EmilAddress.Trim();
 
-                    // Unlike the source check, rows with an empty destination cell are skipped
+                    // As in the source check, rows with an empty destination cell are skipped
                     // here, so blank rows do not break the count.
                     counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => r.Cells[2].Value != null && r.Cells[2].Value.ToString().Trim().ToLower() == f_EmilAddress.ToLower()).Count();
                     if (counterMail > 1)
@@ -397,7 +400,7 @@ namespace WindowsFormsApplication_DSevComp
                         // The duplicate check compares only the source address, trimmed and
                         // case-insensitively, with every existing row. A matching pair is skipped
                         // and remembered so the completed handler can warn once.
-                        completeRow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => ((string)r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
+                        completeRow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
                         if (completeRow != null)
                         {
                             m_DuplcateID = true;
@@ -416,9 +419,9 @@ namespace WindowsFormsApplication_DSevComp
                 {
                     if (DGV_SingleUser.Rows != null && DGV_SingleUser.Rows.Count > 0)
                     {
-                        // If any existing row has an empty source cell, the cast gives null, Trim
-                        // throws, and the imported row is logged and dropped rather than added.
-                        completeRow = DGV_SingleUser.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => ((string)r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
+                        // An existing row with an empty source cell reads as empty text and does
+                        // not match.
+                        completeRow = DGV_SingleUser.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
                         if (completeRow != null)
                         {
                             m_DuplcateID = true;
@@ -473,7 +476,9 @@ namespace WindowsFormsApplication_DSevComp
                 foreach (string line in lines)
                 {
                     spliteRow = line;
-                    
+                    // Empty lines, such as one at the end of the file, hold no entry.
+                    if (String.IsNullOrWhiteSpace(spliteRow))
+                        continue;
                     try
                     {
                         // RemoveEmptyEntries drops empty fields, so a line with fewer than two
@@ -560,13 +565,15 @@ namespace WindowsFormsApplication_DSevComp
                 // The result array is unpacked by position in
                 // individualAuthWorker_RunWorkerCompleted, so the order auth, own-json,
                 // oauth-json, source flag, user id, row index must match on both sides. If this
-                // method throws, e.Result stays null and the completed handler fails its cast.
+                // method throws, the catch below reports a failed sign-in in the same order.
                 object[] objArray = { authSuccessFlag, useOwnJsonFile_Flag, oAuthJson, sourceUserFlag, f_UserId, rowIndex };
                 e.Result = objArray;
             }
             catch (System.Exception ex)
             {
                 ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "individualAuthWorker_DoWork", ex);
+                // A thrown sign-in counts as a failed one for the cell it was started from.
+                e.Result = new object[] { false, true, true, ((object[])e.Argument)[2], ((object[])e.Argument)[0], ((object[])e.Argument)[3] };
             }
         }
 
@@ -714,15 +721,17 @@ namespace WindowsFormsApplication_DSevComp
                         row0 = row.Cells[1].Value.ToString().Trim();
                         authSuccessFlag = m_objPresenter.AuthenticateUser(ref oAuthJson, false, row0, null);
 
+                        // A new array, as the source report above may still wait for the UI thread.
+                        objArray = new object[3];
                         objArray[0] = false;
                         objArray[1] = authSuccessFlag;
                         objArray[2] = row0;
                         if (authSuccessFlag == true)
                         {
                             // The destination columns are filled into the row added for the source
-                            // above. If the source failed, Find returns null, the assignment
-                            // throws, and the pair is logged and skipped.
-                            targetAdminRow = m_objPresenter.m_DomainUserTable.Rows.Find(row.Cells[0].Value.ToString());
+                            // above, found by the same trimmed id. If the source failed, Find
+                            // returns null, the assignment throws, and the pair is logged and skipped.
+                            targetAdminRow = m_objPresenter.m_DomainUserTable.Rows.Find(row.Cells[0].Value.ToString().Trim());
                             targetAdminRow[2] = row0;
                             targetAdminRow[3] = m_objPresenter.m_destAdminTokenPath;
                             // The value in column 4 is set to false for each pair whose

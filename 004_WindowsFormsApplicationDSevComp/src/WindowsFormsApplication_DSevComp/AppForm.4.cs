@@ -49,7 +49,7 @@ namespace WindowsFormsApplication_DSevComp
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsInProgress(DataGridViewRow row) => row.Cells[3].Value.ToString() == "In-Progress";
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool IsActiveOrPending(DataGridViewRow row) => !(row.Cells[3].Value != "In-Progress" && row.Cells[3].Value != "Paused") || row.Cells[3].Value == "Pending";
+        private static bool IsActiveOrPending(DataGridViewRow row) => !((string)row.Cells[3].Value != "In-Progress" && (string)row.Cells[3].Value != "Paused") || (string)row.Cells[3].Value == "Pending";
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsPaused(DataGridViewRow row) => row.Cells[3].Value.ToString() == "Paused";
 

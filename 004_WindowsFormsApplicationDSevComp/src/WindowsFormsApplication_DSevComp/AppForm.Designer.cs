@@ -171,9 +171,10 @@ namespace WindowsFormsApplication_DSevComp
                     ValbeRia.StaticClass.IsPause = false;
                     ValbeRia.StaticClass.IsResume = true;
 
-                    DataGridViewRow PendingItem = DGV_Export.Rows.Cast<DataGridViewRow>().Where(W => W.Cells[3].Value.ToString().Trim().Equals("Paused")).First();
+                    DataGridViewRow PendingItem = DGV_Export.Rows.Cast<DataGridViewRow>().Where(W => W.Cells[3].Value.ToString().Trim().Equals("Paused")).FirstOrDefault();
 
-                    PendingItem.Cells[3].Value = "In-Progress";
+                    if (PendingItem != null)
+                        PendingItem.Cells[3].Value = "In-Progress";
 
                     lblStatus.Text = "Resuming migration process. Please wait...";
 
@@ -238,6 +239,10 @@ namespace WindowsFormsApplication_DSevComp
                     if (ValbeRia.StaticClass.IsStop == true)
                     {
                         lblStatus.Text = "Migration is stopped.";
+                        pauseBTN.Enabled = false;
+                        stopBTN.Enabled = true;
+                        stopBTN.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.home;
+                        m_IsHomeScreen = true;
                     }
                     if ((ValbeRia.StaticClass.IsPause == false && ValbeRia.StaticClass.IsStop == false))
                     {
@@ -418,22 +423,26 @@ namespace WindowsFormsApplication_DSevComp
             try
             {
                 ((BackgroundWorker)sender).ReportProgress(0);
-                foreach (DataGridViewRow dr in DGV_Export.Rows)
+                // The grid is read on the UI thread, which is the one that updates it.
+                DGV_Export.Invoke(new InvokeMessage(delegate
                 {
-                    try
+                    foreach (DataGridViewRow dr in DGV_Export.Rows)
                     {
-                        DataRow tdr = m_objPresenter.m_MigrationDT.NewRow();
-                        tdr[0] = dr.Cells[0].Value.ToString();
-                        tdr[1] = dr.Cells[1].Value.ToString();
-                        tdr[2] = dr.Cells[2].Value.ToString();
-                        tdr[3] = dr.Cells[3].Value.ToString();
-                        m_objPresenter.m_MigrationDT.Rows.Add(tdr);
+                        try
+                        {
+                            DataRow tdr = m_objPresenter.m_MigrationDT.NewRow();
+                            tdr[0] = dr.Cells[0].Value.ToString();
+                            tdr[1] = dr.Cells[1].Value.ToString();
+                            tdr[2] = dr.Cells[2].Value.ToString();
+                            tdr[3] = dr.Cells[3].Value.ToString();
+                            m_objPresenter.m_MigrationDT.Rows.Add(tdr);
+                        }
+                        catch (Exception ex)
+                        {
+                            ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "f_BgReport_DoWork:: foreach", ex);
+                        }
                     }
-                    catch (Exception ex)
-                    {
-                        ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "f_BgReport_DoWork:: foreach", ex);
-                    }
-                }
+                }));
 
                 m_objPresenter.SaveReport(m_ReportPath);
             }

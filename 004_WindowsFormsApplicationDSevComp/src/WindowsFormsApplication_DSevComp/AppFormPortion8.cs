@@ -707,11 +707,12 @@ namespace WindowsFormsApplication_DSevComp
                         pauseBTN.Enabled = true;
                         stopBTN.Enabled = true;
                         lblStatus.Text = "Migration is paused";
-                        // This expects exactly one row whose status contains "Progress". First()
-                        // throws if none exists, and the error is logged.
+                        // The row whose status contains "Progress" becomes "Paused". With none,
+                        // for example between two users, no row changes.
                         DataGridViewRow pauserow = DGV_Export.Rows.Cast<DataGridViewRow>().Where
-                                    (r => r.Cells[3].Value.ToString().Contains("Progress")).First();
-                        pauserow.Cells[3].Value = "Paused";
+                                    (r => r.Cells[3].Value.ToString().Contains("Progress")).FirstOrDefault();
+                        if (pauserow != null)
+                            pauserow.Cells[3].Value = "Paused";
                     }
                     if (StaticClass.IsStop)
                     {
@@ -726,7 +727,7 @@ namespace WindowsFormsApplication_DSevComp
                         // ToArray takes the matching rows before any status changes, so the loop
                         // does not change the set it walks over.
                         DataGridViewRow[] stoprow = DGV_Export.Rows.Cast<DataGridViewRow>().Where
-                          (r => r.Cells[3].Value.ToString() == "Pending" || r.Cells[3].Value.ToString().Contains("Progress")).ToArray();
+                          (r => r.Cells[3].Value.ToString() == "Pending" || r.Cells[3].Value.ToString().Contains("Progress") || r.Cells[3].Value.ToString() == "Paused").ToArray();
 
                         foreach (DataGridViewRow row in stoprow)
                         {
