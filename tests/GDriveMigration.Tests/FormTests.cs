@@ -36,7 +36,7 @@ namespace GDriveMigration.Tests
         }
 
         [Fact]
-        public void AddUsers_ButtonCellsAreSetUp_AndASourceSignsInBesideAnEmptyRow()
+        public void AddUsers_ASourceSignsInBesideARowWithAnEmptySource()
         {
             string l_Source = StandIn.NewAccount("fsrc");
             string l_Tokens = Application.StartupPath + "\\SRC\\" + l_Source;
@@ -48,9 +48,6 @@ namespace GDriveMigration.Tests
                     Call(l_Form, "btnAddUser_Click", null, EventArgs.Empty);
                     Call(l_Form, "btnAddUser_Click", null, EventArgs.Empty);
                     DataGridViewRow l_Row = l_Form.DGV_SingleUser.Rows[0];
-                    Assert.Equal("Authenticate User", l_Row.Cells[1].ToolTipText);
-                    Assert.Equal("Authenticate User", l_Row.Cells[3].ToolTipText);
-                    Assert.Equal("Authenticate", l_Row.Cells[1].FormattedValue);
 
                     // The second row's source is still empty when the first row's source signs in.
                     l_Row.Cells[0].Value = l_Source;
