@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using TORTEZA.MailExaminerCommon;
+using TORTEZA.SysMessagingItems;
 using ValbeRia;
+using ValbeRia.Model;
 using Xunit;
 
 namespace GDriveMigration.Tests
@@ -254,6 +256,40 @@ namespace GDriveMigration.Tests
                 l_Pair.Source + "," + l_Pair.Destination + "," + (l_Pair.Expected.Count - 2) + ",Completed" }, File.ReadAllLines(Path.Combine(l_Folder, l_Reports[1])));
             Assert.Equal(new[] { "Source ID, File Path" }.Concat(l_Large.Select(f => l_Pair.Source + "," + f.Replace('/', '\\')).OrderBy(l => l, StringComparer.Ordinal)),
                 File.ReadAllLines(Path.Combine(l_Folder, l_Reports[0])).Take(1).Concat(File.ReadAllLines(Path.Combine(l_Folder, l_Reports[0])).Skip(1).OrderBy(l => l, StringComparer.Ordinal)));
+        }
+
+        [Fact]
+        public void ADestinationThatCannotSignIn_IsNotRead_AndTheRunStillEnds()
+        {
+            Pair l_First = new Pair(800), l_Second = new Pair(900);
+            // The second destination's account is gone by the time the migration starts.
+            Directory.Delete(Path.Combine(StandIn.DataFolder, l_Second.Destination), true);
+            Run l_Run = new Run(l_First, l_Second);
+            l_Run.Presenter.StartMigration();
+            Assert.True(l_Run.Completed.WaitOne(Timeout), "the migration did not complete");
+            l_First.AssertCopied();
+            Assert.Equal(new[] { l_First.Source }, l_Run.CompletedUsers);
+            Assert.Equal(0, l_Run.Count(l_Second.Source));
+
+            // Alone, that pair ends the run too, with nothing read.
+            Run l_Alone = new Run(l_Second);
+            l_Alone.Presenter.StartMigration();
+            Assert.True(l_Alone.Completed.WaitOne(Timeout), "the migration of the pair alone did not end");
+            Assert.Empty(l_Alone.CompletedUsers);
+        }
+
+        [Fact]
+        public void WriterManager_AddFolder_ReportsAnAddedFolder()
+        {
+            string l_Source = StandIn.NewAccount("msrc"), l_Destination = StandIn.NewAccount("mdst");
+            SysWriterManager l_Writer = new SysWriterManager();
+            DataTable l_Migrated = null;
+            StaticClass.AdminLogin = false;
+            Assert.True(l_Writer.CreateWriterInstance(l_Destination, l_Source, StandIn.SignIn(l_Destination), ref l_Migrated));
+            Folder l_Root = new Folder();
+            l_Root.m_objFolderID = new FolderID("reader", l_Source, "000_000_000_000");
+            l_Root.m_folderPath = l_Root.m_strFolderName = l_Source;
+            Assert.True(l_Writer.AddFolder(l_Root));
         }
 
         /// <summary>

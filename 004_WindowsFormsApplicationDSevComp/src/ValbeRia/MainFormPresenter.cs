@@ -132,7 +132,7 @@ namespace ValbeRia
 
         /// <summary>
         /// Unlike the other relays this one checks for subscribers; exceptions from the form's
-        /// handler are ignored without logging.
+        /// handler are logged.
         /// </summary>
         void m_ObjManagerClass_eveDriveFull(string p_userid)
         {
@@ -142,7 +142,9 @@ namespace ValbeRia
                     eveDriveFull(p_userid);
             }
             catch (Exception ex)
-            { }
+            {
+                StaticClass.ObjLogger.LogError(ClassName, "m_ObjManagerClass_eveDriveFull", ex);
+            }
         }
         /// <summary>
         /// event Can be used to update the grid
@@ -324,9 +326,8 @@ namespace ValbeRia
                             HttpClientInitializer = credential,
                             ApplicationName = StaticClass.ApplicationName,
                         });
-                        // The address compare is case-sensitive and exact, so a differently cased
-                        // entry of the same account counts as a mismatch.
-                        if (p_Emailid != service.About.Get().Execute().User.EmailAddress)
+                        // The address compare ignores letter case, as Google's addresses do.
+                        if (!string.Equals(p_Emailid, service.About.Get().Execute().User.EmailAddress, StringComparison.OrdinalIgnoreCase))
                         {
                             p_isSocpes = true;
                             p_IsSameUser = false;
@@ -439,7 +440,7 @@ namespace ValbeRia
                         // A mismatch returns true with p_IsSameuserID false and removes the cached
                         // token, so the caller can tell a wrong account from a failed sign-in, and
                         // the next attempt prompts again.
-                        if (p_userID != service.About.Get().Execute().User.EmailAddress)
+                        if (!string.Equals(p_userID, service.About.Get().Execute().User.EmailAddress, StringComparison.OrdinalIgnoreCase))
                         {
                             p_IsSameuserID = false;
                             if (Directory.Exists(tokenPath))
@@ -474,15 +475,15 @@ namespace ValbeRia
             catch (System.Exception ex)
             {
                 StaticClass.ObjLogger.LogError(ClassName, "AuthenticateGoogleUser", ex);
-                // For an expired or revoked token the method deletes the token path and calls
-                // itself once per such failure to start a fresh sign-in; the result of that inner
-                // call is not returned to the caller.
+                // For an expired or revoked token the method deletes the token folder and calls
+                // itself once per such failure to start a fresh sign-in, and returns the result of
+                // that inner call.
                 if (ex.InnerException != null && ex.InnerException.Message.Contains("Token has been expired or revoked"))
                 {
                     try
                     {
-                        System.IO.File.Delete(tokenPath);
-                        AuthenticateUser(p_userID, p_SrcUserid, p_IsSourceUser, ref p_IsSameuserID);
+                        Directory.Delete(tokenPath, true);
+                        bResult = AuthenticateUser(p_userID, p_SrcUserid, p_IsSourceUser, ref p_IsSameuserID);
                     }
                     catch (Exception exp)
                     { }
@@ -848,11 +849,11 @@ namespace ValbeRia
         /// </summary>
         internal void SaveReport(string p_ReportPath)
         {
+            FileStream objFilestream = null;
+            StreamWriter objStreamWriter = null;
             try
             {
                 string filepath = p_ReportPath;
-                FileStream objFilestream = null;
-                StreamWriter objStreamWriter = null;
                 string reportDate = System.DateTime.Now.ToString("dd-MM-yyyy HH-mm-ss");
                 filepath = p_ReportPath + "\\" + m_MigrationReport + "-" + reportDate + ".csv";
                 // FileMode.Create overwrites a file of the same name, which only happens if two
@@ -878,8 +879,8 @@ namespace ValbeRia
                     StaticClass.ObjLogger.LogError(ClassName, "SaveReport :: foreach 1 ", ex);
                 }
             }
-            // If a row write or the loop throws before this point, the streams stay open until
-            // collected, because they are not in a using block.
+            // If a row write or the loop throws before this point, the finally below closes the
+            // file.
             objStreamWriter.Close();
             objStreamWriter = null;
             objFilestream.Close();
@@ -921,6 +922,11 @@ namespace ValbeRia
             catch (System.Exception exp)
             {
                         StaticClass.ObjLogger.LogError(ClassName, "SaveReport", exp);
+            }
+            finally
+            {
+                if (objFilestream != null)
+                    objFilestream.Close();
             }
         }
         #endregion

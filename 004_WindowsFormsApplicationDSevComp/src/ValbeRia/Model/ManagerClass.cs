@@ -378,15 +378,23 @@ namespace ValbeRia.Model
                            p_TargetTokenPath = (String)m_GoogleUserTable.Rows[icounter][3];                         
                        }
                        // On a normal start the current user's source and target are recorded and
-                       // the writer is set up before the reader. Resume only restarts the user
-                       // whose pair matches the recorded one, then clears the flag so later users
-                       // start normally.
+                       // the writer is set up before the reader. A user whose writer could not be
+                       // created is not read, as none of its chunks could be written: it ends as
+                       // read through with no chunk, so the run goes on and can complete. Resume
+                       // only restarts the user whose pair matches the recorded one, then clears
+                       // the flag so later users start normally.
                        if (!StaticClass.IsResume)
                        {
                            m_Sourceuser = p_Srcuserid;
                            m_Destiuser = p_TargetUserId;
                            WriteGDriveData(p_TargetUserId, p_Srcuserid, p_TargetTokenPath);
-                           m_ReaderManager.InitializeReaderObject(p_Srcuserid, p_ScrTokenPath, p_TargetUserId);
+                           if (m_WriterManager.m_ObjMailBoxWriter != null)
+                               m_ReaderManager.InitializeReaderObject(p_Srcuserid, p_ScrTokenPath, p_TargetUserId);
+                           else
+                           {
+                               m_ChunkCountTable.Rows.Add(p_Srcuserid, 0, 0);
+                               m_ReaderManager.m_LastErrorCode = 2;
+                           }
                        }
                       
                        else

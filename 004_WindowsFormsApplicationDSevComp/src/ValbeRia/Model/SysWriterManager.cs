@@ -124,11 +124,13 @@ namespace ValbeRia.Model
         {
             try
             {
-                // Any error here, including one from a handler, is swallowed without logging.
+                // Any error here, including one from a handler, is logged.
                 eveDriveFull();
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriter_OnExportDriveFull", ex);
+            }
         }
 
         void m_ObjMailBoxWriter_eveChunkAppend(string p_FileId, int p_ChunkIndex, bool p_status)
@@ -213,6 +215,7 @@ namespace ValbeRia.Model
                     // new one is ignored.
                     if (!m_FolderDictionary.Keys.Contains(p_OBjFolder.m_objFolderID.m_strUniqueFolderID))
                         m_FolderDictionary.Add(p_OBjFolder.m_objFolderID.m_strUniqueFolderID,p_OBjFolder);
+                    result = true;
                 }
                 
             }
