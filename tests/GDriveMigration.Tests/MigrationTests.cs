@@ -196,6 +196,23 @@ namespace GDriveMigration.Tests
         }
 
         [Fact]
+        public void PauseBetweenTwoUsers_ResumeMigratesTheNextOne()
+        {
+            Pair l_First = new Pair(350), l_Second = new Pair(360);
+            Run l_Run = new Run(l_First, l_Second);
+            // Paused as the first user completes, before the second one starts.
+            l_Run.Presenter.eveMailboxxomplete += c => { if (c.Source == l_First.Source) l_Run.Pause(); };
+            l_Run.Presenter.StartMigration();
+            Assert.True(l_Run.Stopped.WaitOne(Timeout), "the migration did not pause");
+            Assert.Empty(l_Second.DestinationFiles());
+
+            l_Run.Resume();
+            Assert.True(l_Run.Completed.WaitOne(Timeout), "the resumed migration did not complete");
+            l_First.AssertCopied();
+            l_Second.AssertCopied();
+        }
+
+        [Fact]
         public void Stop_EndsTheMigrationWithoutCompletingIt()
         {
             Pair l_First = new Pair(400, 8), l_Second = new Pair(500);

@@ -348,7 +348,10 @@ namespace ValbeRia.Model
        {
            try
            {
-               
+               // A pause that came after the recorded user had completed leaves nothing of it to
+               // resume, so the remaining users start as on a normal start.
+               if (StaticClass.IsResume && (bool)m_GoogleUserTable.Rows.Find(m_Sourceuser)[4])
+                   StaticClass.IsResume = false;
                for (int icounter = 0; icounter < m_GoogleUserTable.Rows.Count; icounter++)
                {
                    try
