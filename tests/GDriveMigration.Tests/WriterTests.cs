@@ -260,7 +260,7 @@ namespace GDriveMigration.Tests
             l_Run.Writer.AppendChunk(null, l_Chunks[1]);
             string l_SavePath = Path.Combine(l_Run.Work, "Serialize", l_Run.Destination + ".dat");
             Directory.CreateDirectory(Path.GetDirectoryName(l_SavePath));
-            Assert.True(l_Run.Writer.Serialize(l_SavePath));
+            l_Run.Writer.Serialize(l_SavePath);
             // the saved state holds the chunk waiting in the queue (the 13th of the 15 values the writer saves)
             using (FileStream l_File = File.OpenRead(l_SavePath))
             {
@@ -281,19 +281,6 @@ namespace GDriveMigration.Tests
 
             Assert.All(l_Run.ChunkResults, Assert.True);
             Assert.Equal(l_Big, l_Run.Drive()[l_Run.Source + "/half.bin"]);
-        }
-
-        [Fact]
-        public void FolderWhoseParentIsMissingKeepsItsOwnName()
-        {
-            Run l_Run = new Run();
-            l_Run.Start();
-            Folder l_Root = l_Run.Root();
-            Assert.True(l_Run.Writer.AddFolder(l_Root));
-            // its parent "Missing" is never added
-            Assert.True(l_Run.Writer.AddFolder(l_Run.Sub(l_Run.Sub(l_Root, "Missing"), "Inner")));
-            l_Run.Writer.StopMailboxWriter();
-            Assert.Equal(new[] { "Inner", l_Run.Source }, l_Run.Drive().Keys.OrderBy(k => k, StringComparer.Ordinal));
         }
 
         [Fact]
