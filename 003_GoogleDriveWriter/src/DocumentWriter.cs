@@ -326,13 +326,13 @@ namespace GoogleDriveWriter
         {
             try
             {
-                // A network error that CheckInternet recorded is cleared, so that each call tries
-                // DNS again; a failed lookup sets it again.
-                if (m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_LastErrorCode == LastErrorCode.NetConnectionDisconnected )
-                    m_LastErrorCode = LastErrorCode.Other;
                 // Reachability is judged only by whether the host name resolves. The returned
                 // entry is not used.
                 IPHostEntry ip = Dns.GetHostEntry("www.google.com");
+                // A network error that CheckInternet recorded is cleared once a lookup succeeds,
+                // as SysGoogleDocument.InternetConnectionCheck does.
+                if (m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_LastErrorCode == LastErrorCode.NetConnectionDisconnected )
+                    m_LastErrorCode = LastErrorCode.Other;
                 return true;
             }
             catch (Exception ex)
