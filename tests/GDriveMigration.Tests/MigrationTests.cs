@@ -63,7 +63,7 @@ namespace GDriveMigration.Tests
             /// <summary>The destination's files by path, folders left out; a Google document by its export.</summary>
             public Dictionary<string, byte[]> DestinationFiles()
             {
-                return StandIn.ReadDrive(Destination, DestinationToken).Where(f => f.Value != null).ToDictionary(f => f.Key, f => f.Value);
+                return StandIn.ReadDrive(Destination).Where(f => f.Value != null).ToDictionary(f => f.Key, f => f.Value);
             }
 
             public void AssertCopied()

@@ -77,7 +77,7 @@ namespace GDriveMigration.Tests
 
             public Dictionary<string, byte[]> Drive()
             {
-                return StandIn.ReadDrive(Destination, TokenPath);
+                return StandIn.ReadDrive(Destination);
             }
 
             public int Chunks()
