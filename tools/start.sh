@@ -4,6 +4,6 @@
 export GOOGLE_STANDIN_DATA=${GOOGLE_STANDIN_DATA:-$PWD/standin-data}
 source "$(dirname "$0")/prepare.sh" || exit 1
 trap 'kill $SERVER_PID 2>/dev/null' EXIT
-cd 004_WindowsFormsApplicationDSevComp/bin/Debug
+cd WindowsFormsApplication_DSevComp/bin/Debug
 if [ -n "${DISPLAY:-}" ]; then mono WindowsFormsApplication_DSevComp.exe
 else xvfb-run -a -s "-screen 0 1280x900x24" mono WindowsFormsApplication_DSevComp.exe; fi
