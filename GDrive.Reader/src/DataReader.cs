@@ -256,7 +256,7 @@ namespace GDrive.Reader
             return l_Folder;
         }
 
-        private ProeprtyData ReadProperties(Google.Apis.Drive.v2.Data.File p_File)
+        private PropertyData ReadProperties(Google.Apis.Drive.v2.Data.File p_File)
         {
             GServiceEngine l_Engine = this;
             return m_MetadataEngine.ReadFileProperties(p_File, m_UserID, ref l_Engine);

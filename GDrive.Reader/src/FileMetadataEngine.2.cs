@@ -54,13 +54,13 @@ namespace GDrive.Reader
         }
 
         /// <summary>
-        /// The file's ProeprtyData: id, title and mime type always, the rest of its metadata when
+        /// The file's PropertyData: id, title and mime type always, the rest of its metadata when
         /// m_ReadMetaData, its permissions when m_ReadPermissions.
         /// </summary>
-        internal TORTEZA.SysMessagingItems.ProeprtyData ReadFileProperties(Google.Apis.Drive.v2.Data.File p_File, String p_UserID,
+        internal TORTEZA.SysMessagingItems.PropertyData ReadFileProperties(Google.Apis.Drive.v2.Data.File p_File, String p_UserID,
                                                             ref GServiceEngine p_ServiceEngine)
         {
-            TORTEZA.SysMessagingItems.ProeprtyData propertyData = new TORTEZA.SysMessagingItems.ProeprtyData();
+            TORTEZA.SysMessagingItems.PropertyData propertyData = new TORTEZA.SysMessagingItems.PropertyData();
             propertyData.Id = p_File.Id;
             propertyData.Title = p_File.Title;
             propertyData.MimeType = p_File.MimeType;
@@ -129,11 +129,11 @@ namespace GDrive.Reader
                     propertyData.Labels.Trashed = p_File.Labels.Trashed;
                     propertyData.Labels.Viewed = p_File.Labels.Viewed;
                 }
-                propertyData.LasModifyningUserDisplayName = p_File.LastModifyingUserName;
+                propertyData.LastModifyingUserDisplayName = p_File.LastModifyingUserName;
                 if (p_File.LastModifyingUser != null)
                 {
                     propertyData.LastModifyingUser = p_File.LastModifyingUser.EmailAddress;
-                    propertyData.LasModifyningUserDisplayName = p_File.LastModifyingUser.DisplayName;
+                    propertyData.LastModifyingUserDisplayName = p_File.LastModifyingUser.DisplayName;
                     propertyData.LastmodifiedAuthenticateduser = p_File.LastModifyingUser.IsAuthenticatedUser;
                     propertyData.LastModifiedPermissionID = p_File.LastModifyingUser.PermissionId;
                 }

@@ -228,7 +228,7 @@ namespace GDrive.Reader
                 p_objdownParams = (DownloadParams)p_objScanParams;
                 m_ObjDataReader.m_DemoSizeLimit = p_objScanParams.demolimit.Docdemolimit;
                 m_ObjDataReader.m_Domainname = p_objdownParams.Domain;
-                m_ObjDataReader.m_IncludeFolderList = p_objdownParams.IncludeFoldrList;
+                m_ObjDataReader.m_IncludeFolderList = p_objdownParams.IncludeFolderList;
                 m_ObjDataReader.m_IsIncludeFolder = p_objdownParams.IsIncludeFolders;
                 m_ObjDataReader.m_ScanMode = p_objdownParams.m_objMode;
                 m_ObjDataReader.m_ScanType = p_objdownParams.m_objScanType;
@@ -246,7 +246,7 @@ namespace GDrive.Reader
 
                 m_ObjDataReader.m_TokenPath = m_TokenPath;
                 m_ObjDataReader.m_SharedFiles = p_objdownParams.ReadSharedFolder;
-                m_ObjDataReader.m_FolderHieratchy = p_objScanParams.m_bMaintainFolderHiearchy;
+                m_ObjDataReader.m_FolderHieratchy = p_objScanParams.m_bMaintainFolderHierarchy;
                 m_ObjDataReader.m_DemoVersion = p_objScanParams.m_blIsDemoVersion;
                 m_ObjDataReader.m_MigratedIDTable = p_objdownParams.MigratedItemsTable;
                 m_ObjDataReader.m_IsIncremental = p_objdownParams.IncrementalReading;

@@ -303,7 +303,7 @@ namespace GoogleDriveWriter
         /// Checks connectivity before loading saved state. It returns whether the state was
         /// loaded.
         /// </summary>
-        public bool Deseriallize(string p_DeserializePath)
+        public bool Deserialize(string p_DeserializePath)
         {
             bool l_IsSucess = false;
             try
@@ -317,7 +317,7 @@ namespace GoogleDriveWriter
             }
             catch (Exception ex)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "Deseriallize", ex);
+                CommonClass.ObjLogger.LogError(ClassName, "Deserialize", ex);
             }
             return l_IsSucess;
         }

@@ -635,7 +635,7 @@ namespace GoogleDriveWriter
                 var l_converttype = (string)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[3];
                 var l_Permissions = (List<TORTEZA.SysMessagingItems.Permission>)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[4];
                 var l_UserPermission = (TORTEZA.SysMessagingItems.Permission)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[5];
-                TORTEZA.SysMessagingItems.ProeprtyData l_PropertyData = new TORTEZA.SysMessagingItems.ProeprtyData();
+                TORTEZA.SysMessagingItems.PropertyData l_PropertyData = new TORTEZA.SysMessagingItems.PropertyData();
                 l_PropertyData.Title = l_title;
                 l_PropertyData.MimeType = l_converttype;
                 l_PropertyData.Permissions = l_Permissions;
@@ -1273,7 +1273,7 @@ namespace GoogleDriveWriter
             return returnStatus;
         }
 
-        private void AssignProperties(ref Google.Apis.Drive.v2.Data.File p_GoogleFile, TORTEZA.SysMessagingItems.ProeprtyData p_PropertyData, string p_ParentID)
+        private void AssignProperties(ref Google.Apis.Drive.v2.Data.File p_GoogleFile, TORTEZA.SysMessagingItems.PropertyData p_PropertyData, string p_ParentID)
         {
             try
             {
@@ -1358,12 +1358,12 @@ namespace GoogleDriveWriter
                     {
                         p_GoogleFile.LastModifyingUser = new Google.Apis.Drive.v2.Data.User();
 
-                        p_GoogleFile.LastModifyingUser.DisplayName = p_PropertyData.LasModifyningUserDisplayName;
+                        p_GoogleFile.LastModifyingUser.DisplayName = p_PropertyData.LastModifyingUserDisplayName;
                         p_GoogleFile.LastModifyingUser.EmailAddress = p_PropertyData.LastModifyingUser;
                         p_GoogleFile.LastModifyingUser.IsAuthenticatedUser = p_PropertyData.LastmodifiedAuthenticateduser;
                         p_GoogleFile.LastModifyingUser.PermissionId = p_PropertyData.LastModifiedPermissionID;
                     }
-                    p_GoogleFile.LastModifyingUserName = p_PropertyData.LasModifyningUserDisplayName;
+                    p_GoogleFile.LastModifyingUserName = p_PropertyData.LastModifyingUserDisplayName;
                     p_GoogleFile.LastViewedByMeDate = p_PropertyData.LastViewedByMeDate;
                     p_GoogleFile.LastViewedByMeDateRaw = p_PropertyData.LastViewedByMeDateRaw;
                     p_GoogleFile.MarkedViewedByMeDate = p_PropertyData.MarkedViewedByMeDate;
@@ -1483,7 +1483,7 @@ namespace GoogleDriveWriter
             }
         }
 
-        internal void AssignPermission(ref Google.Apis.Drive.v2.Data.File p_GoogleFile, TORTEZA.SysMessagingItems.ProeprtyData p_PropertyData)
+        internal void AssignPermission(ref Google.Apis.Drive.v2.Data.File p_GoogleFile, TORTEZA.SysMessagingItems.PropertyData p_PropertyData)
         {
             try
             {
@@ -1877,7 +1877,7 @@ namespace GoogleDriveWriter
 
             DriveService l_DriveService = null;
             Google.Apis.Drive.v2.FilesResource.InsertRequest l_FilesInsert = null;
-            TORTEZA.SysMessagingItems.ProeprtyData l_PropertyData;
+            TORTEZA.SysMessagingItems.PropertyData l_PropertyData;
 
             try
             {

@@ -85,7 +85,7 @@ namespace GDriveMigration.Tests
             DownloadParams l_Options = new DownloadParams();
             l_Options.demolimit = new ItemDownloadlimit { Docdemolimit = 50 };
             l_Options.m_blIsDemoVersion = true;
-            l_Options.m_bMaintainFolderHiearchy = true;
+            l_Options.m_bMaintainFolderHierarchy = true;
             l_Options.m_objMode = Mode.DWNLD;
             l_Options.m_objGetParams = new GetParams { ObjectFilter = new FilterOption() };
             return l_Options;
@@ -174,7 +174,7 @@ namespace GDriveMigration.Tests
             StandIn.Put(l_User, "A/gone.txt", StandIn.Bytes(10, 2), p_Trashed: true);
             StandIn.Put(l_User, "old.txt", StandIn.Bytes(10, 3), p_Trashed: true);
             DownloadParams l_Options = Options();
-            l_Options.m_bMaintainFolderHiearchy = false;
+            l_Options.m_bMaintainFolderHierarchy = false;
             l_Options.m_objGetParams.ObjectFilter.bExcludeDelItem = true;
 
             Run l_Run = Scan(l_User, l_Options);
@@ -231,7 +231,7 @@ namespace GDriveMigration.Tests
             Run l_Full = Scan(l_User, l_Options);
 
             Assert.Equal(new[] { "own.txt" }, l_Plain.DocumentNames());
-            ProeprtyData l_PlainData = l_Plain.Document("own.txt").Propertydata;
+            PropertyData l_PlainData = l_Plain.Document("own.txt").Propertydata;
             Assert.Equal(l_OwnId, l_PlainData.Id);
             Assert.Null(l_PlainData.ModifiedDate);
             Assert.Null(l_PlainData.Permissions);
@@ -239,7 +239,7 @@ namespace GDriveMigration.Tests
             Assert.Equal(new[] { "own.txt", "shared.txt" }, l_Full.DocumentNames());
             Assert.Equal(l_User + "\\shared.txt", l_Full.Document("shared.txt").FilePath);
             Assert.Equal(l_Shared, l_Full.Content(l_SharedId));
-            ProeprtyData l_FullData = l_Full.Document("own.txt").Propertydata;
+            PropertyData l_FullData = l_Full.Document("own.txt").Propertydata;
             Assert.NotNull(l_FullData.ModifiedDate);
             Assert.Contains(l_FullData.Permissions, p => p.EmailAddress == l_Owner && p.Role == "writer");
             AssertCompleted(l_Full, l_User);

@@ -117,7 +117,7 @@ namespace GDriveMigration.Tests
             if (p_Parent != null)
             {
                 l_Folder.m_parentFolderID = p_Parent.m_objFolderID.m_strUniqueFolderID;
-                l_Folder.Propertydata = new ProeprtyData { Id = "src-" + p_Id, Title = l_Folder.m_strFolderName, MimeType = StandIn.FolderMimeType };
+                l_Folder.Propertydata = new PropertyData { Id = "src-" + p_Id, Title = l_Folder.m_strFolderName, MimeType = StandIn.FolderMimeType };
             }
             return l_Folder;
         }
@@ -129,7 +129,7 @@ namespace GDriveMigration.Tests
             l_Doc.FileName = p_Name;
             l_Doc.FolderPath = p_Folder.m_folderPath;
             l_Doc.FilePath = p_Folder.m_folderPath + "\\" + p_Name;
-            l_Doc.Propertydata = new ProeprtyData { Id = "src-" + Guid.NewGuid().ToString("N"), Title = p_Name, MimeType = "application/octet-stream" };
+            l_Doc.Propertydata = new PropertyData { Id = "src-" + Guid.NewGuid().ToString("N"), Title = p_Name, MimeType = "application/octet-stream" };
             return l_Doc;
         }
 
@@ -273,7 +273,7 @@ namespace GDriveMigration.Tests
             // a connectivity check failed once while paused: the writer recorded a network error
             FieldInfo l_Error = l_Run.Writer.GetType().GetField("m_LastErrorCode", BindingFlags.NonPublic | BindingFlags.Instance);
             l_Error.SetValue(l_Run.Writer, Enum.Parse(l_Error.FieldType, "NetworkNotAvaliable"));
-            Assert.True(l_Run.Writer.Deseriallize(l_SavePath));
+            Assert.True(l_Run.Writer.Deserialize(l_SavePath));
             l_Run.Writer.Resume();
             l_Run.Writer.AppendChunk(null, l_Chunks[2]);
             Assert.True(Wait(() => l_Run.Exported.Count == 1 && l_Run.Chunks() == 3));

@@ -75,7 +75,7 @@ namespace TORTEZA.MailExaminerCommon
         public ItemDownloadlimit demolimit;
         public GetParams m_objGetParams;
         public bool m_blIsDemoVersion;
-        public bool m_bMaintainFolderHiearchy;
+        public bool m_bMaintainFolderHierarchy;
         public List<string> IncludeFileTypes;
         public List<string> ExcludeFileTypes;
     }
@@ -85,7 +85,7 @@ namespace TORTEZA.MailExaminerCommon
     {
         public string Domain;
         public bool IsIncludeFolders;
-        public List<string> IncludeFoldrList;
+        public List<string> IncludeFolderList;
         public Mode m_objMode;
         public ScanType m_objScanType;
         public bool ReadMetaData;

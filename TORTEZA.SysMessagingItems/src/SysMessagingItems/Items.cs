@@ -54,7 +54,7 @@ namespace TORTEZA.SysMessagingItems
         public string m_strFolderName;
         public string m_folderPath;
         public string m_parentFolderID;
-        public ProeprtyData Propertydata;
+        public PropertyData Propertydata;
     }
 
     [Serializable]
@@ -85,7 +85,7 @@ namespace TORTEZA.SysMessagingItems
         public string FileName;
         public string FilePath;
         public string FolderPath;
-        public ProeprtyData Propertydata;
+        public PropertyData Propertydata;
     }
 
     /// <summary>

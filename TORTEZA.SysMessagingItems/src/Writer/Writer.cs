@@ -82,7 +82,7 @@ namespace TORTEZA.Writer.IMailboxWriter
         bool AddItem(Folder p_objFolder, TORTEZA.Writer.CreateParams p_objParams);
         DataTable GetMigratedIDCollection(string p_dataFilePath);
         bool Serialize(string p_Path);
-        bool Deseriallize(string p_DeserializePath);
+        bool Deserialize(string p_DeserializePath);
         bool Resume();
         bool StopMailboxWriter();
     }

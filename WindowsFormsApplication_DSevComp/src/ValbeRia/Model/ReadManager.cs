@@ -123,7 +123,7 @@ namespace ValbeRia.Model
                     ObjScanParam.demolimit.Docdemolimit = 50;
                     ObjScanParam.IsIncludeFolders = false;                    
                     ObjScanParam.m_blIsDemoVersion = StaticClass.DEMOVERSION;
-                    ObjScanParam.m_bMaintainFolderHiearchy = StaticClass.FolderHierarchy;
+                    ObjScanParam.m_bMaintainFolderHierarchy = StaticClass.FolderHierarchy;
                     ObjScanParam.m_objMode = TORTEZA.MailExaminerCommon.Mode.DWNLD;
                     ObjScanParam.ReadMetaData = false;
                     ObjScanParam.ReadPermissions = StaticClass.Permissions;

@@ -329,7 +329,7 @@ namespace ValbeRia.Model
                     m_IsStopped = false;
                     // Needs a path set by an earlier pause in this instance. Otherwise it uses
                     // whatever path CreateWriterInstance left.
-                    m_ObjMailBoxWriter.Deseriallize(m_SerializePath);
+                    m_ObjMailBoxWriter.Deserialize(m_SerializePath);
                     m_ObjMailBoxWriter.Resume();
                 }
                 catch (Exception ex)

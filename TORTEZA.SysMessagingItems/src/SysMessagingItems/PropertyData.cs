@@ -7,7 +7,7 @@ namespace TORTEZA.SysMessagingItems
     /// The metadata of a drive file or folder, carried from the reader to the writer.
     /// </summary>
     [Serializable]
-    public class ProeprtyData
+    public class PropertyData
     {
         public string Id;
         public string Title;
@@ -36,7 +36,7 @@ namespace TORTEZA.SysMessagingItems
         public FileLabels Labels;
         /// <summary>The last modifying user's email address.</summary>
         public string LastModifyingUser;
-        public string LasModifyningUserDisplayName;
+        public string LastModifyingUserDisplayName;
         public bool? LastmodifiedAuthenticateduser;
         public string LastModifiedPermissionID;
         public DateTime? LastViewedByMeDate;
