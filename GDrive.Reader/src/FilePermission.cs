@@ -37,7 +37,7 @@ namespace GDrive.Reader
         internal string DateRaw;
 
         /// <summary>The ID for this permission. Values for group and domain types are well-known.</summary>
-        internal string PermsionID;
+        internal string PermissionID;
 
         /// <summary>A link to the profile photo, if available.</summary>
         internal string Photolink;

@@ -7,7 +7,6 @@ namespace GDrive.Reader
 {
     partial class FileMetadataEngine
     {
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private List<FilePermission> ReadFilePermissions(Google.Apis.Drive.v2.Data.File p_File, String p_UserID, 
                                                             ref GServiceEngine p_ServiceEngine)
         {
@@ -26,7 +25,7 @@ namespace GDrive.Reader
                     p_ServiceEngine.GetGoogleDriveService(p_UserID, ref fileService, 0);
                 // Only one List call is made and no page token is followed, so only the
                 // permissions in this single response are collected.
-                var Request = fileService.Permissions.List(p_File.Id.ToString());
+                var Request = fileService.Permissions.List(p_File.Id);
 
                 var Response = Request.Execute();
                 foreach (Google.Apis.Drive.v2.Data.Permission eachPerm in Response.Items)
@@ -228,7 +227,7 @@ namespace GDrive.Reader
             filePermission.ExpireDate = eachPerm.ExpirationDate;
             // The raw expiry string is kept beside the parsed date.
             filePermission.ExpireDTRaw = eachPerm.ExpirationDateRaw;
-            filePermission.PermsionID = eachPerm.Id;
+            filePermission.PermissionID = eachPerm.Id;
             filePermission.Kind = eachPerm.Kind;
             filePermission.Name = eachPerm.Name;
             filePermission.Photolink = eachPerm.PhotoLink;
@@ -251,7 +250,7 @@ namespace GDrive.Reader
             permission.ETag = p_FilePermission.Etag;
             permission.ExpirationDate = p_FilePermission.ExpireDate;
             permission.ExpirationDateRaw = p_FilePermission.ExpireDTRaw;
-            permission.Id = p_FilePermission.PermsionID;
+            permission.Id = p_FilePermission.PermissionID;
             permission.Kind = p_FilePermission.Kind;
             permission.Name = p_FilePermission.Name;
             permission.PhotoLink = p_FilePermission.Photolink;
