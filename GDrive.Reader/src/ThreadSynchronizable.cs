@@ -2,7 +2,7 @@ using System.Threading;
 
 namespace GDrive.Reader
 {
-    public class ThreadSyncronizable
+    public class ThreadSynchronizable
     {
         /// <summary>
         /// One event per thread, matching threadCount.
