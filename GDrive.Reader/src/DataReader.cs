@@ -26,7 +26,7 @@ namespace GDrive.Reader
         internal delegate void Percentage(int p_Percentage);
         internal delegate void OnSetLastErrorCode(LastErrorCode p_LastErrorCode);
         internal delegate void OnNetworkFailure();
-        internal delegate void OnDeserilize(object p_Params);
+        internal delegate void OnDeserialize(object p_Params);
         internal delegate void OnMailBoxCompletion(ClsMailboxCompletion p_Obj);
 
         internal event OnDocumentFound eveDocumentFound;
@@ -35,7 +35,7 @@ namespace GDrive.Reader
         internal event Percentage evePercentage;
         internal event OnSetLastErrorCode eveLastErrorCode;
         internal event OnNetworkFailure eveNetConnection;
-        internal event OnDeserilize eveOndeserilze;
+        internal event OnDeserialize eveOnDeserialize;
         internal event OnMailBoxCompletion eveMailboxCompletion;
         #endregion
 
@@ -82,13 +82,13 @@ namespace GDrive.Reader
         internal ScanType m_ScanType;
         internal bool m_ReadMetaData = false;
         internal bool m_ReadPermissions = false;
-        internal bool m_IsTrasedItems = false;
+        internal bool m_IsTrashedItems = false;
         internal bool m_IsDatefilter = false;
         internal DateTime m_FromDT;
         internal DateTime m_ToDT;
         internal string m_TokenPath = null;
         internal bool m_SharedFiles = false;
-        internal bool m_FolderHieratchy = false;
+        internal bool m_FolderHierarchy = false;
         internal bool m_DemoVersion = true;
         internal DataTable m_MigratedIDTable = null;
         internal bool m_IsIncremental = false;
@@ -99,7 +99,7 @@ namespace GDrive.Reader
         internal List<string> m_IncludeFileTypeList = null;
         internal List<string> m_ExcludeFileTypeList = null;
         internal long m_FromOffset = 0;
-        internal long m_ToOffser = 0;
+        internal long m_ToOffset = 0;
         #endregion
 
         #region reading
@@ -206,7 +206,7 @@ namespace GDrive.Reader
                 if (m_StopProcess)
                     return;
                 if (l_File.MimeType == FolderMimeType)
-                    ReadFolder(p_Service, l_File.Id, m_FolderHieratchy ? AddFolder(p_Service, l_File, p_Folder) : p_Folder, p_Documents);
+                    ReadFolder(p_Service, l_File.Id, m_FolderHierarchy ? AddFolder(p_Service, l_File, p_Folder) : p_Folder, p_Documents);
                 else
                     AddDocument(l_File, p_Folder, p_Documents);
             }
@@ -214,7 +214,7 @@ namespace GDrive.Reader
 
         private string TrashedQuery()
         {
-            return m_IsTrasedItems ? "" : " and trashed = false";
+            return m_IsTrashedItems ? "" : " and trashed = false";
         }
 
         private List<Google.Apis.Drive.v2.Data.File> ListFiles(DriveService p_Service, string p_Query)
@@ -450,7 +450,7 @@ namespace GDrive.Reader
             }
         }
 
-        /// <summary>Raises the bytes m_FromOffset to m_ToOffser of a file as one chunk.</summary>
+        /// <summary>Raises the bytes m_FromOffset to m_ToOffset of a file as one chunk.</summary>
         internal void FetchFileChunk(string p_DocId, string p_UserID)
         {
             try
@@ -464,7 +464,7 @@ namespace GDrive.Reader
                 if (!SetDownload(ref l_Data, out l_Extension))
                     return;
                 l_Data.rangeFrom = m_FromOffset;
-                l_Data.rangeTo = m_ToOffser;
+                l_Data.rangeTo = m_ToOffset;
                 OutputData l_Output = new OutputData();
                 l_Output.FileID = p_DocId;
                 l_Output.Data = ReadContent(l_Service, ref l_Data);
@@ -523,7 +523,7 @@ namespace GDrive.Reader
                 object[] l_State = new object[] { m_UserID, m_ReaderGUID, m_MailboxObj, m_strRootFolderId, m_UniqueParentID,
                     m_FolderCollection, m_ReadFileIDs, m_LastOutput, m_DocumentCount, m_TokenPath, m_IsAdminAccount,
                     m_ServiceEmailAccount, m_P12Key, m_P12Password, m_AppName, m_ReadMetaData, m_ReadPermissions,
-                    m_IsTrasedItems, m_SharedFiles, m_FolderHieratchy, m_IsDatefilter, m_FromDT, m_ToDT,
+                    m_IsTrashedItems, m_SharedFiles, m_FolderHierarchy, m_IsDatefilter, m_FromDT, m_ToDT,
                     m_IncludeFileTypeList, m_ExcludeFileTypeList, m_MigratedIDTable, m_DemoVersion, m_DemoSizeLimit, m_ListedFileIDs };
                 using (FileStream l_Stream = new FileStream(p_Path, FileMode.Create))
                     new BinaryFormatter().Serialize(l_Stream, l_State);
@@ -555,9 +555,9 @@ namespace GDrive.Reader
                 m_AppName = (string)l_State[i++];
                 m_ReadMetaData = (bool)l_State[i++];
                 m_ReadPermissions = (bool)l_State[i++];
-                m_IsTrasedItems = (bool)l_State[i++];
+                m_IsTrashedItems = (bool)l_State[i++];
                 m_SharedFiles = (bool)l_State[i++];
-                m_FolderHieratchy = (bool)l_State[i++];
+                m_FolderHierarchy = (bool)l_State[i++];
                 m_IsDatefilter = (bool)l_State[i++];
                 m_FromDT = (DateTime)l_State[i++];
                 m_ToDT = (DateTime)l_State[i++];
@@ -568,8 +568,8 @@ namespace GDrive.Reader
                 m_DemoSizeLimit = (int)l_State[i++];
                 m_ListedFileIDs = (List<string>)l_State[i++];
             }
-            if (eveOndeserilze != null)
-                eveOndeserilze(l_State);
+            if (eveOnDeserialize != null)
+                eveOnDeserialize(l_State);
             return true;
         }
         #endregion
@@ -577,7 +577,7 @@ namespace GDrive.Reader
         /// <summary>Forgets the signed-in user: a later read signs in again.</summary>
         internal void LogOutReader()
         {
-            m_UserCredentaiTable.Clear();
+            m_UserCredentialTable.Clear();
         }
     }
 }

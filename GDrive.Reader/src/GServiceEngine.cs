@@ -22,7 +22,7 @@ namespace GDrive.Reader
     internal class GServiceEngine
     {
 
-        internal DataTable m_UserCredentaiTable = new DataTable();
+        internal DataTable m_UserCredentialTable = new DataTable();
 
         internal string m_AppName = null;
 
@@ -38,12 +38,12 @@ namespace GDrive.Reader
         {
             // Column order matters: the Get methods read the credential by index 2, so inserting a
             // column before it breaks the cast.
-            m_UserCredentaiTable.Columns.Add("UserId", typeof(string));
-            m_UserCredentaiTable.Columns.Add("TokenPath", typeof(string));
-            m_UserCredentaiTable.Columns.Add("UserCredentail", typeof(Object));
+            m_UserCredentialTable.Columns.Add("UserId", typeof(string));
+            m_UserCredentialTable.Columns.Add("TokenPath", typeof(string));
+            m_UserCredentialTable.Columns.Add("UserCredential", typeof(Object));
             // UserId is the key, so Rows.Find returns null for a user never authenticated and
             // adding the same user twice would throw.
-            m_UserCredentaiTable.PrimaryKey = new DataColumn[] { m_UserCredentaiTable.Columns[0] };
+            m_UserCredentialTable.PrimaryKey = new DataColumn[] { m_UserCredentialTable.Columns[0] };
         }
         #endregion
 
@@ -57,7 +57,6 @@ namespace GDrive.Reader
             // Retries only on AggregateException, every 5 seconds; the counter starts from the
             // caller's value, so passing 0 allows about 10 more attempts, roughly 50 seconds plus
             // the connection checks.
-            DriveService g_Service = null;
             try
             {
                 // When offline, this returns with p_DriveService unchanged and only the shared
@@ -72,12 +71,11 @@ namespace GDrive.Reader
                     // If the user was never added, Find returns null and indexing it throws
                     // NullReferenceException, which falls to the general catch and leaves
                     // p_DriveService unchanged.
-                    g_Service = new DriveService(new BaseClientService.Initializer()
+                    p_DriveService = new DriveService(new BaseClientService.Initializer()
                     {
                         ApplicationName = m_AppName,
-                        HttpClientInitializer = ((ServiceAccountCredential)m_UserCredentaiTable.Rows.Find(p_UserId)[2])
+                        HttpClientInitializer = ((ServiceAccountCredential)m_UserCredentialTable.Rows.Find(p_UserId)[2])
                     });
-                    p_DriveService = g_Service;
                 }
             }
             catch (AggregateException exception)
@@ -101,7 +99,6 @@ namespace GDrive.Reader
             catch (Exception p_Exception)
             {
                 CommonClass.ObjLogger.LogError(this.ClassName, " GetDriveServiceFromServiceAccount ", p_Exception);
-                g_Service = null;
             }
         }
 
@@ -122,7 +119,7 @@ namespace GDrive.Reader
                 }
                 lock (m_LockObject)
                 {
-                    UserCred = (UserCredential)m_UserCredentaiTable.Rows.Find(p_Userid)[2];
+                    UserCred = (UserCredential)m_UserCredentialTable.Rows.Find(p_Userid)[2];
                     // Blocking on Result wraps token refresh failures in AggregateException, which
                     // is what sends them to the retry path below. A refused refresh builds no
                     // client, so the caller sees the ref argument unchanged.
@@ -173,7 +170,6 @@ namespace GDrive.Reader
             (string p_userID, string p_TokenPath, string p_ClientID, string p_ClientSecret)
         {
             Boolean l_status = false;
-            string _tokenpath = null;
             List<string> _listofServices = new List<string>();
             UserCredential _credential = null;
             FileDataStore _datastore = null;
@@ -181,11 +177,10 @@ namespace GDrive.Reader
             DriveService _UserService = null;
             try
             {
-                _tokenpath = p_TokenPath;
                 // FileDataStore with true treats the path as a full folder path, so the folder is
                 // created here before the store uses it.
-                if (!Directory.Exists(_tokenpath))
-                    Directory.CreateDirectory(_tokenpath);
+                if (!Directory.Exists(p_TokenPath))
+                    Directory.CreateDirectory(p_TokenPath);
                 _listofServices.Add(DriveService.Scope.Drive);
                 _listofServices.Add(DriveService.Scope.DriveMetadata);
                 _listofServices.Add(DriveService.Scope.DriveAppdata);
@@ -203,7 +198,7 @@ namespace GDrive.Reader
                     _cs.ClientId = CommonClass.ClientID;
                     _cs.ClientSecret = CommonClass.ClientSecret;
                 }
-                _datastore = new FileDataStore(_tokenpath, true);
+                _datastore = new FileDataStore(p_TokenPath, true);
                 // The first run for a user may open a browser login; later runs reuse the token
                 // saved under the token path for this user ID.
                 _credential = GoogleWebAuthorizationBroker.AuthorizeAsync
@@ -227,13 +222,13 @@ namespace GDrive.Reader
                         // An existing row is kept as it is, so a new token path or credential for
                         // a known user is not recorded.
                         lock (m_LockObject)
-                        if (this.m_UserCredentaiTable.Rows.Find(p_userID) == null)
+                        if (this.m_UserCredentialTable.Rows.Find(p_userID) == null)
                         {
-                            _row = this.m_UserCredentaiTable.NewRow();
+                            _row = this.m_UserCredentialTable.NewRow();
                             _row["UserId"] = p_userID;
-                            _row["TokenPath"] = _tokenpath;
-                            _row["UserCredentail"] = _credential;
-                            this.m_UserCredentaiTable.Rows.Add(_row);
+                            _row["TokenPath"] = p_TokenPath;
+                            _row["UserCredential"] = _credential;
+                            this.m_UserCredentialTable.Rows.Add(_row);
                         }
                     }
                 }
@@ -248,18 +243,16 @@ namespace GDrive.Reader
         /// <summary>
         /// This method authenticates the user through Service account.
         /// </summary>
-        /// <param name="p_ServiceAccoutEmail">Services Email, Project Account Email</param>
+        /// <param name="p_ServiceAccountEmail">Services Email, Project Account Email</param>
         /// <param name="p_UserID">Users Email</param>
         /// <param name="p_AppName"> Application Name, it should be a name of the application created in the Project Account. </param>
         /// <param name="p_P12Password">P12 Key password string</param>
         /// <param name="p_p12Key">P12 key as byte array</param>
         /// <returns>DriveService associated with the user.</returns>
         internal DriveService AuthenticateServiceAccount
-            (string p_ServiceAccoutEmail, string p_UserID, string p_AppName, string p_P12Password, Byte[] p_p12Key)
+            (string p_ServiceAccountEmail, string p_UserID, string p_AppName, string p_P12Password, Byte[] p_p12Key)
         {
             DriveService l_DriveService = null;
-            Byte[] _encodedKey = null;
-            String _accountEmail = String.Empty;
             List<string> _listofServices = new List<string>();
             try
             {
@@ -267,12 +260,10 @@ namespace GDrive.Reader
                 _listofServices.Add(DriveService.Scope.DriveMetadata);
                 _listofServices.Add(DriveService.Scope.DriveAppdata);
                 _listofServices.Add(DriveService.Scope.DriveFile);
-                _accountEmail = p_ServiceAccoutEmail;
-                _encodedKey = p_p12Key;
                 // MachineKeySet puts the private key in the machine store, so it also works
                 // without a loaded user profile, such as under a service account.
                 X509Certificate2 _X509Key = new X509Certificate2(
-                    _encodedKey,
+                    p_p12Key,
                     p_P12Password,
                     X509KeyStorageFlags.Exportable | X509KeyStorageFlags.MachineKeySet);
                 ServiceAccountCredential _serviceAccountCredential = null;
@@ -281,7 +272,7 @@ namespace GDrive.Reader
                     // Setting User acts on behalf of that mailbox owner; this needs domain-wide
                     // delegation for the listed scopes.
                     _serviceAccountCredential = new ServiceAccountCredential(
-                        new ServiceAccountCredential.Initializer(_accountEmail)
+                        new ServiceAccountCredential.Initializer(p_ServiceAccountEmail)
                         {
                             User = p_UserID,
                             Scopes = _listofServices
@@ -305,7 +296,7 @@ namespace GDrive.Reader
                         HttpClientInitializer = _serviceAccountCredential
                     });
                     // Now test to see if the service-account has access to GDrive. Get GDrive root folder details.
-                    Google.Apis.Drive.v2.Data.File l_Root = l_DriveService.Files.Get("root").Execute();
+                    l_DriveService.Files.Get("root").Execute();
                 }
                 catch (Exception p_Exception)
                 {
@@ -315,15 +306,15 @@ namespace GDrive.Reader
                 // Only a client that passed the root check is stored, and the token path stays
                 // null because service accounts have no file store.
                 lock (m_LockObject)
-                if (this.m_UserCredentaiTable.Rows.Find(p_UserID) == null)
+                if (this.m_UserCredentialTable.Rows.Find(p_UserID) == null)
                 {
                     if (l_DriveService != null)
                     {
-                        DataRow _row = this.m_UserCredentaiTable.NewRow();
+                        DataRow _row = this.m_UserCredentialTable.NewRow();
                         _row[0] = p_UserID;
                         _row[1] = null;
                         _row[2] = _serviceAccountCredential;
-                        this.m_UserCredentaiTable.Rows.Add(_row);
+                        this.m_UserCredentialTable.Rows.Add(_row);
                     }
                 }
             }
@@ -349,12 +340,11 @@ namespace GDrive.Reader
             {
                 int i = 0;
 
-                var key = new object();
                 while (i < 3)
                 {
                     try
                     {
-                        IPHostEntry e = Dns.GetHostEntry("www.google.com");
+                        Dns.GetHostEntry("www.google.com");
                         status = true;
                         break;
                     }
@@ -383,7 +373,7 @@ namespace GDrive.Reader
             // resolver even when HTTP traffic to the drive would fail.
             try
             {
-                IPHostEntry e = Dns.GetHostEntry("www.google.com");
+                Dns.GetHostEntry("www.google.com");
                 return true;
             }
             catch (Exception exc)

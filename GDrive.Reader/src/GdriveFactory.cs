@@ -14,16 +14,16 @@ namespace GDrive.Reader
 
         public override object CreateInstance(object[] args)
         {
-            object o = null;
+            object l_Reader = null;
             try
             {
-                o = new GoogleDriveReader((CreateParam)args[0], (string)args[1]);
+                l_Reader = new GoogleDriveReader((CreateParam)args[0], (string)args[1]);
             }
             catch (Exception ex)
             {
                 CommonClass.ObjLogger.LogError(ClassName, "CreateInstance", ex);
             }
-            return o;
+            return l_Reader;
         }
 
         public GdriveFactory()

@@ -58,7 +58,7 @@ namespace GDrive.Reader
         #endregion       
         #endregion        
 
-        #region Consturctor and Destructor
+        #region Constructor and Destructor
         /// <summary>
         /// The key must equal CommonClass.ReaderKey and the parameters must not be null, or
         /// construction fails. The parameters are also cast to CreateCloudParams, which throws for
@@ -79,7 +79,7 @@ namespace GDrive.Reader
                 this.m_IsDemoVersion = true;
                 this.m_StrDestpath = null;
                 this.m_StrSourcePath = null;
-                this.m_IsAdminCreadentails = false;
+                this.m_IsAdminCredentials = false;
                 this.m_objMailbox = null;
                 m_ObjDataReader = new DataReader();
                 // This check runs after the DataReader is created but before any parameters are
@@ -91,7 +91,7 @@ namespace GDrive.Reader
 
                 CreateCloudParams objCreateInstanceParams = (CreateCloudParams)p_objCreateInstanceParams;
                 this.m_IsDemoVersion = p_objCreateInstanceParams.m_IsDemoVersion;
-                this.m_IsAdminCreadentails = objCreateInstanceParams.UseImpersonation;
+                this.m_IsAdminCredentials = objCreateInstanceParams.UseImpersonation;
                 this.m_UserID = p_objCreateInstanceParams.UserName;
                 this.m_DeserialisePath = p_objCreateInstanceParams.m_strDeSerialiseFilePath;
                 this.m_TokenPath = objCreateInstanceParams.TokenPath;
@@ -220,10 +220,8 @@ namespace GDrive.Reader
             {
 
                 #region assigning scan parameters to data reader and predefined params
-                // The new DownloadParams is replaced on the next line by the cast scan parameters;
-                // the cast throws if the caller passed a ScanParams that is not a DownloadParams,
+                // The cast throws if the caller passed a ScanParams that is not a DownloadParams,
                 // and that exception is logged by the catch.
-                m_ObjDataReader.m_ObjDownloadParams = new DownloadParams();
                 m_ObjDataReader.m_ObjDownloadParams = (DownloadParams)p_objScanParams;
                 p_objdownParams = (DownloadParams)p_objScanParams;
                 m_ObjDataReader.m_DemoSizeLimit = p_objScanParams.demolimit.Docdemolimit;
@@ -234,7 +232,7 @@ namespace GDrive.Reader
                 m_ObjDataReader.m_ScanType = p_objdownParams.m_objScanType;
                 m_ObjDataReader.m_ReadMetaData = p_objdownParams.ReadMetaData;
                 m_ObjDataReader.m_ReadPermissions = p_objdownParams.ReadPermissions;
-                m_ObjDataReader.m_IsTrasedItems = p_objScanParams.m_objGetParams.ObjectFilter.bExcludeDelItem;
+                m_ObjDataReader.m_IsTrashedItems = p_objScanParams.m_objGetParams.ObjectFilter.bExcludeDelItem;
                 // The date filter is turned on only when both ends are set; if either is
                 // DateTime.MinValue, m_IsDatefilter keeps whatever value it held before.
                 if (p_objScanParams.m_objGetParams.ObjectFilter.ObjDateMailFrom != DateTime.MinValue && p_objScanParams.m_objGetParams.ObjectFilter.ObjDateMailTo != DateTime.MinValue)
@@ -246,11 +244,11 @@ namespace GDrive.Reader
 
                 m_ObjDataReader.m_TokenPath = m_TokenPath;
                 m_ObjDataReader.m_SharedFiles = p_objdownParams.ReadSharedFolder;
-                m_ObjDataReader.m_FolderHieratchy = p_objScanParams.m_bMaintainFolderHierarchy;
+                m_ObjDataReader.m_FolderHierarchy = p_objScanParams.m_bMaintainFolderHierarchy;
                 m_ObjDataReader.m_DemoVersion = p_objScanParams.m_blIsDemoVersion;
                 m_ObjDataReader.m_MigratedIDTable = p_objdownParams.MigratedItemsTable;
                 m_ObjDataReader.m_IsIncremental = p_objdownParams.IncrementalReading;
-                m_ObjDataReader.m_IsAdminAccount = m_IsAdminCreadentails;
+                m_ObjDataReader.m_IsAdminAccount = m_IsAdminCredentials;
                 // Service account details are copied only when POC parameters are supplied;
                 // otherwise the earlier values on the DataReader remain, which is what the service
                 // account login below reads.
@@ -278,7 +276,7 @@ namespace GDrive.Reader
 
                 // A service account login impersonates m_UserID; a null DriveService means the
                 // login did not succeed.
-                if (m_IsAdminCreadentails == true)
+                if (m_IsAdminCredentials == true)
                 {
                     Google.Apis.Drive.v2.DriveService p_DriveService =
                         m_ObjDataReader.AuthenticateServiceAccount(m_ObjDataReader.m_ServiceEmailAccount, m_UserID, m_ObjDataReader.m_AppName, m_ObjDataReader.m_P12Password, m_ObjDataReader.m_P12Key);
@@ -303,13 +301,13 @@ namespace GDrive.Reader
                 m_ObjDataReader.evePercentage -= new DataReader.Percentage(m_ObjDataReader_evePercentage);
                 m_ObjDataReader.eveLastErrorCode -= new DataReader.OnSetLastErrorCode(m_ObjDataReader_eveLastErrorCode);
                 m_ObjDataReader.eveNetConnection -= new DataReader.OnNetworkFailure(m_ObjDataReader_eveNetConnection);
-                m_ObjDataReader.eveOndeserilze -= new DataReader.OnDeserilize(m_ObjDataReader_eveOndeserilze);
+                m_ObjDataReader.eveOnDeserialize -= new DataReader.OnDeserialize(m_ObjDataReader_eveOnDeserialize);
                 m_ObjDataReader.eveMailboxCompletion -= new DataReader.OnMailBoxCompletion(m_ObjDataReader_eveMailboxCompletion);
                 // The completion and deserialise handlers are attached before the mailbox and root
                 // folder are generated, so they are in place before any reading begins.
                 m_ObjDataReader.eveMailboxCompletion += new DataReader.OnMailBoxCompletion(m_ObjDataReader_eveMailboxCompletion);
                   
-                m_ObjDataReader.eveOndeserilze += new DataReader.OnDeserilize(m_ObjDataReader_eveOndeserilze);
+                m_ObjDataReader.eveOnDeserialize += new DataReader.OnDeserialize(m_ObjDataReader_eveOnDeserialize);
                 m_ObjDataReader.eveDocumentFound += new DataReader.OnDocumentFound(m_ObjDataReader_eveDocumentFound);
                 m_ObjDataReader.eveOnDocChunk += new DataReader.OnDocumentChunk(m_ObjDataReader_eveOnDocChunk);
                 m_ObjDataReader.eveOnFolderFound += new DataReader.OnFolderFound(m_ObjDataReader_eveOnFolderFound);
@@ -342,7 +340,7 @@ namespace GDrive.Reader
         /// The first element of the deserialised parameters becomes both the user id and the source
         /// path, so a resumed scan continues as the saved user.
         /// </summary>
-        private void m_ObjDataReader_eveOndeserilze(object p_Params)
+        private void m_ObjDataReader_eveOnDeserialize(object p_Params)
         {
             
             try
@@ -354,7 +352,7 @@ namespace GDrive.Reader
             }
             catch (Exception Ex)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "m_ObjDataReader_eveOndeserilze", Ex);
+                CommonClass.ObjLogger.LogError(ClassName, "m_ObjDataReader_eveOnDeserialize", Ex);
             }
         }
 
@@ -449,7 +447,7 @@ namespace GDrive.Reader
                 p_ODownParams = p_DownParams;
                 m_DemoLimitCount =p_ODownParams.demolimit.Docdemolimit;
                 m_ObjDataReader.m_Domainname = p_ODownParams.Domain;
-                m_ObjDataReader.m_IsAdminAccount = m_IsAdminCreadentails;
+                m_ObjDataReader.m_IsAdminAccount = m_IsAdminCredentials;
                 if (p_ODownParams.POCParamObject != null)
                 {
                     m_ObjDataReader.m_ServiceEmailAccount = p_ODownParams.POCParamObject.ServiceAccountEmail;
@@ -458,7 +456,7 @@ namespace GDrive.Reader
                     m_ObjDataReader.m_AppName = p_ODownParams.POCParamObject.GoogleDeveloperAppName;
                 }
 
-                if (m_IsAdminCreadentails == true)
+                if (m_IsAdminCredentials == true)
                 {
                     Google.Apis.Drive.v2.DriveService p_DriveService =
                         m_ObjDataReader.AuthenticateServiceAccount(m_ObjDataReader.m_ServiceEmailAccount, m_UserID, m_ObjDataReader.m_AppName, m_ObjDataReader.m_P12Password, m_ObjDataReader.m_P12Key);
@@ -475,7 +473,7 @@ namespace GDrive.Reader
                 // The offset range must be set before FetchFileChunk, which reads it from the
                 // DataReader.
                 m_ObjDataReader.m_FromOffset = p_ODownParams.StartOffset;
-                m_ObjDataReader.m_ToOffser = p_ODownParams.EndOffset;
+                m_ObjDataReader.m_ToOffset = p_ODownParams.EndOffset;
 
                 m_ObjDataReader.FetchFileChunk(p_DocId, m_UserID);
             }
@@ -497,7 +495,7 @@ namespace GDrive.Reader
                 p_ODownParams = p_DownloadParams;
                 m_DemoLimitCount = p_ODownParams.demolimit.Docdemolimit;
                 m_ObjDataReader.m_Domainname = p_ODownParams.Domain;
-                m_ObjDataReader.m_IsAdminAccount = m_IsAdminCreadentails;
+                m_ObjDataReader.m_IsAdminAccount = m_IsAdminCredentials;
                 if (p_ODownParams.POCParamObject != null)
                 {
                     m_ObjDataReader.m_ServiceEmailAccount = p_ODownParams.POCParamObject.ServiceAccountEmail;
@@ -506,7 +504,7 @@ namespace GDrive.Reader
                     m_ObjDataReader.m_AppName = p_ODownParams.POCParamObject.GoogleDeveloperAppName;
                 }
 
-                if (m_IsAdminCreadentails == true)
+                if (m_IsAdminCredentials == true)
                 {
                     Google.Apis.Drive.v2.DriveService p_DriveService =
                         m_ObjDataReader.AuthenticateServiceAccount(m_ObjDataReader.m_ServiceEmailAccount, m_UserID, m_ObjDataReader.m_AppName, m_ObjDataReader.m_P12Password, m_ObjDataReader.m_P12Key);
@@ -546,7 +544,7 @@ namespace GDrive.Reader
                 if (m_ObjDataReader == null)
                     m_ObjDataReader = new DataReader();
 
-                if (m_IsAdminCreadentails == true)
+                if (m_IsAdminCredentials == true)
                 {
                     Google.Apis.Drive.v2.DriveService p_DriveService =
                         m_ObjDataReader.AuthenticateServiceAccount(m_ObjDataReader.m_ServiceEmailAccount, m_UserID, m_ObjDataReader.m_AppName, m_ObjDataReader.m_P12Password, m_ObjDataReader.m_P12Key);
@@ -867,7 +865,7 @@ namespace GDrive.Reader
         string m_StrSourcePath = null;
         int m_DemoLimitCount = 0;
         bool m_IsDemoVersion = true;
-        bool m_IsAdminCreadentails = false;
+        bool m_IsAdminCredentials = false;
         TORTEZA.SysMessagingItems.Mailbox m_objMailbox = null;
         DataReader m_ObjDataReader = null;
         #endregion
