@@ -125,10 +125,10 @@ namespace GoogleDriveWriter
             // anything raised before that point is not forwarded.
             StartDequeThread();
             GetApplicationData();
-            m_ObjSysGoogleDocument.RunAppadataDeque();
+            m_ObjSysGoogleDocument.RunAppDataDeque();
             m_ObjSysGoogleDocument.eveOnUploadChunk+=new SysGoogleDocument.OnUploadChunk(m_ObjSysGoogleDocument_eveOnUploadChunk);
             m_ObjSysGoogleDocument.eveOnExportfailure += new SysGoogleDocument.OnexportFailure(m_ObjSysGoogleDocument_eveOnExportfailure);
-            m_ObjSysGoogleDocument.eveOnexportSucess += new SysGoogleDocument.OnexportSucess(m_ObjSysGoogleDocument_eveOnexportSucess);
+            m_ObjSysGoogleDocument.eveOnExportSuccess += new SysGoogleDocument.OnExportSuccess(m_ObjSysGoogleDocument_eveOnExportSuccess);
             m_ObjSysGoogleDocument.eveDriveFull += new SysGoogleDocument.OnDriveFull(m_ObjSysGoogleDocument_eveDriveFull);
         }
 
@@ -164,7 +164,7 @@ namespace GoogleDriveWriter
             try
             {
 
-                m_ObjSysGoogleDocument.GetSheeet();
+                m_ObjSysGoogleDocument.GetSheet();
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ namespace GoogleDriveWriter
         /// <summary>
         /// m_ItemCount counts successes even when nobody subscribes to OnExportSuccess.
         /// </summary>
-        void m_ObjSysGoogleDocument_eveOnexportSucess(ItemInfo p_ItemInfo)
+        void m_ObjSysGoogleDocument_eveOnExportSuccess(ItemInfo p_ItemInfo)
         {
             try
             {
@@ -205,7 +205,7 @@ namespace GoogleDriveWriter
             }
             catch (Exception ex)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "m_ObjSysGoogleDocument_eveOnexportSucess", ex);
+                CommonClass.ObjLogger.LogError(ClassName, "m_ObjSysGoogleDocument_eveOnExportSuccess", ex);
             }
         }
 

@@ -150,10 +150,10 @@ namespace GoogleDriveWriter
 
         #region Callbacks
         internal delegate void OnUploadChunk(string p_FileId, int p_ChunkIndex, bool p_status);
-        internal event OnexportSucess eveOnexportSucess;
+        internal event OnExportSuccess eveOnExportSuccess;
         internal delegate void OnexportFailure(ItemInfo p_ItemInfo);
         internal event OnexportFailure eveOnExportfailure;
-        internal delegate void OnexportSucess(ItemInfo p_ItemInfo);
+        internal delegate void OnExportSuccess(ItemInfo p_ItemInfo);
         internal event OnUploadChunk eveOnUploadChunk;
         internal event OnDriveFull eveDriveFull;
         internal delegate void OnDriveFull();
@@ -276,7 +276,7 @@ namespace GoogleDriveWriter
                                     EnqueAppData(m_ObjDocChunk.FileID, p_newFileID, false);
                                     ItemInfo p_ItemInfo = new ItemInfo();
                                     p_ItemInfo.OriginalFilePath = m_ObjDocChunk.SourcePath;
-                                    eveOnexportSucess(p_ItemInfo);
+                                    eveOnExportSuccess(p_ItemInfo);
                                     if (m_ObjDocChunk.TempFilePath != null)
                                     {
                                         try
@@ -359,7 +359,7 @@ namespace GoogleDriveWriter
                     EnqueAppData(m_ObjDocChunk.FileID, p_newFileID, false);
                     ItemInfo p_ItemInfo = new ItemInfo();
                     p_ItemInfo.OriginalFilePath = m_ObjDocChunk.SourcePath;
-                    eveOnexportSucess(p_ItemInfo);
+                    eveOnExportSuccess(p_ItemInfo);
                     if (m_ObjDocChunk.TempFilePath != null)
                     {
                         try
@@ -443,7 +443,7 @@ namespace GoogleDriveWriter
                     EnqueAppData(m_ObjDocChunk.FileID, p_newFileID, false);
                     ItemInfo p_ItemInfo = new ItemInfo();
                     p_ItemInfo.OriginalFilePath = m_ObjDocChunk.SourcePath;
-                    eveOnexportSucess(p_ItemInfo);
+                    eveOnExportSuccess(p_ItemInfo);
                     if (m_ObjDocChunk.TempFilePath != null)
                     {
                         try
@@ -936,7 +936,7 @@ namespace GoogleDriveWriter
             }
         }
 
-        private void CreateSpreasSheet()
+        private void CreateSpreadSheet()
         {
             try
             {
@@ -987,7 +987,7 @@ namespace GoogleDriveWriter
             }
             catch (Exception ex)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "CreateSpreasSheet", ex);
+                CommonClass.ObjLogger.LogError(ClassName, "CreateSpreadSheet", ex);
             }
         }
 
@@ -2131,7 +2131,7 @@ namespace GoogleDriveWriter
             }
         }
 
-        internal void GetSheeet()
+        internal void GetSheet()
         {
             try
             {
@@ -2162,13 +2162,13 @@ namespace GoogleDriveWriter
                             }
                             catch (Exception ex)
                             {
-                                CommonClass.ObjLogger.LogError(ClassName, "GetSheeet :: while ", ex);
+                                CommonClass.ObjLogger.LogError(ClassName, "GetSheet :: while ", ex);
                             }
                         }
                     }
                     if (t_FileList.Items.Count == 0)
                     {
-                        CreateSpreasSheet();
+                        CreateSpreadSheet();
 
                     }
                     else
@@ -2226,7 +2226,7 @@ namespace GoogleDriveWriter
                             }
                             catch (Exception ex)
                             {
-                                CommonClass.ObjLogger.LogError(ClassName, "GetSheeet:: foreach ", ex);
+                                CommonClass.ObjLogger.LogError(ClassName, "GetSheet:: foreach ", ex);
                             }
                         }
                         #endregion
@@ -2235,11 +2235,11 @@ namespace GoogleDriveWriter
             }
             catch (Exception ex)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "GetSheeet", ex);
+                CommonClass.ObjLogger.LogError(ClassName, "GetSheet", ex);
             }
         }
 
-        internal void RunAppadataDeque()
+        internal void RunAppDataDeque()
         {
             try
             {
@@ -2249,7 +2249,7 @@ namespace GoogleDriveWriter
             }
             catch (Exception ex)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "RunAppadataDeque", ex);
+                CommonClass.ObjLogger.LogError(ClassName, "RunAppDataDeque", ex);
             }
         }
 
