@@ -31,7 +31,7 @@ namespace GoogleDriveWriter
         #endregion "Events"
 
         private string ClassName;
-        private string m_SrializePath;
+        private string m_SerializePath;
         private SysGoogleDocument m_ObjSysGoogleDocument;
         private LastErrorCode m_LastErrorCode;
         internal int m_ItemCount;
@@ -45,7 +45,7 @@ namespace GoogleDriveWriter
         public DocumentWriter(CreateMailboxWriterParams p_objCreateParam) 
         {
             ClassName = "DocumentWriter";
-            m_SrializePath = null;
+            m_SerializePath = null;
             m_ObjSysGoogleDocument = new SysGoogleDocument();
             m_LastErrorCode = LastErrorCode.Other;
             m_ItemCount = 0;
@@ -56,8 +56,8 @@ namespace GoogleDriveWriter
                 throw new Exception();
             if (String.IsNullOrEmpty(p_objCreateParam.tempPath))
                 throw new Exception();
-            m_SrializePath = p_objCreateParam.SerializePath;
-            m_ObjSysGoogleDocument.m_SerializePAth = m_SrializePath;
+            m_SerializePath = p_objCreateParam.SerializePath;
+            m_ObjSysGoogleDocument.m_SerializePAth = m_SerializePath;
             m_ObjSysGoogleDocument.m_MailboxParam = p_objCreateParam;
             m_ObjSysGoogleDocument.m_SourceID = p_objCreateParam.SourceUserID;
             if (p_objCreateParam.IsAdminCredentials)
@@ -243,7 +243,7 @@ namespace GoogleDriveWriter
         /// </summary>
         public bool Resume()
         {
-            bool l_IsSucess = false;            
+            bool l_IsSuccess = false;            
             try
             {
                 m_Stop = false;
@@ -256,7 +256,7 @@ namespace GoogleDriveWriter
                 }
                 if (m_ObjSysGoogleDocument.m_IsAdminLogin)
                 {
-                    l_IsSucess = null != m_ObjSysGoogleDocument.AuthenticateServiceAccount
+                    l_IsSuccess = null != m_ObjSysGoogleDocument.AuthenticateServiceAccount
                     (m_ObjSysGoogleDocument.m_ServiceAccID,
                     m_ObjSysGoogleDocument.m_UserID,
                     m_ObjSysGoogleDocument.m_GDevAppName,
@@ -265,7 +265,7 @@ namespace GoogleDriveWriter
                 }
                 else
                 {
-                    l_IsSucess = m_ObjSysGoogleDocument.AuthenticateGoogleUser(m_ObjSysGoogleDocument.m_UserID, m_ObjSysGoogleDocument.m_TokenPath, 
+                    l_IsSuccess = m_ObjSysGoogleDocument.AuthenticateGoogleUser(m_ObjSysGoogleDocument.m_UserID, m_ObjSysGoogleDocument.m_TokenPath, 
                        m_ObjSysGoogleDocument.m_ClientID, m_ObjSysGoogleDocument.m_ClientSecret);
                 }
 
@@ -276,10 +276,10 @@ namespace GoogleDriveWriter
             }
             catch (Exception ex)
             {               
-                l_IsSucess = false;
+                l_IsSuccess = false;
                 CommonClass.ObjLogger.LogError(ClassName, "Resume", ex);
             }
-            return l_IsSucess;
+            return l_IsSuccess;
         }
 
         /// <summary>
@@ -287,16 +287,16 @@ namespace GoogleDriveWriter
         /// </summary>
         public bool Serialize(string p_Path)
         {
-            bool l_IsSucess = false;
+            bool l_IsSuccess = false;
             try
             {
-                l_IsSucess = m_ObjSysGoogleDocument.SerializeWriter(p_Path);
+                l_IsSuccess = m_ObjSysGoogleDocument.SerializeWriter(p_Path);
             }
             catch (Exception ex)
             {
                 CommonClass.ObjLogger.LogError(ClassName, "Serialize", ex);
             }
-            return l_IsSucess;
+            return l_IsSuccess;
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace GoogleDriveWriter
         /// </summary>
         public bool Deserialize(string p_DeserializePath)
         {
-            bool l_IsSucess = false;
+            bool l_IsSuccess = false;
             try
             {
                 if (!InternetConnectionCheck())
@@ -313,13 +313,13 @@ namespace GoogleDriveWriter
                     return false;
                 }
                 
-                l_IsSucess = m_ObjSysGoogleDocument.DeserializeWriter(p_DeserializePath);
+                l_IsSuccess = m_ObjSysGoogleDocument.DeserializeWriter(p_DeserializePath);
             }
             catch (Exception ex)
             {
                 CommonClass.ObjLogger.LogError(ClassName, "Deserialize", ex);
             }
-            return l_IsSucess;
+            return l_IsSuccess;
         }
 
         internal bool InternetConnectionCheck()
@@ -431,14 +431,14 @@ namespace GoogleDriveWriter
         /// </summary>
         public bool AddFolder(Folder p_objFolder)
         {
-            bool l_IsSucess = false;
+            bool l_IsSuccess = false;
             try
             {
                 int l_retryCount = 0;
-                l_IsSucess = m_ObjSysGoogleDocument.CreateFolder(p_objFolder);
-                if (!l_IsSucess)
+                l_IsSuccess = m_ObjSysGoogleDocument.CreateFolder(p_objFolder);
+                if (!l_IsSuccess)
                 {
-                    while (!l_IsSucess && l_retryCount < 3)
+                    while (!l_IsSuccess && l_retryCount < 3)
                     {
                         // Retries read SysGoogleDocument's own error code, not this class's
                         // m_LastErrorCode.
@@ -446,7 +446,7 @@ namespace GoogleDriveWriter
                         {
                             break;
                         }
-                        l_IsSucess = m_ObjSysGoogleDocument.CreateFolder(p_objFolder);
+                        l_IsSuccess = m_ObjSysGoogleDocument.CreateFolder(p_objFolder);
                         l_retryCount++;
                     }
                 }
@@ -455,7 +455,7 @@ namespace GoogleDriveWriter
             {
                 CommonClass.ObjLogger.LogError(ClassName, "AddFolder", ex);
             }
-            return l_IsSucess;
+            return l_IsSuccess;
         }
 
         public bool AddFolderItems(Folder p_objFolder, GenericMessageItem[] p_objItems)
@@ -469,21 +469,21 @@ namespace GoogleDriveWriter
         /// </summary>
         public bool AddItem(Folder p_objFolder, CreateParams p_objParams)
         {
-            bool l_IsSucess = false;
+            bool l_IsSuccess = false;
             try
             {
                 int l_retryCount = 0;
-                l_IsSucess = m_ObjSysGoogleDocument.AddItem(p_objFolder, p_objParams);
-                if (!l_IsSucess)
+                l_IsSuccess = m_ObjSysGoogleDocument.AddItem(p_objFolder, p_objParams);
+                if (!l_IsSuccess)
                 {
-                    while (!l_IsSucess && l_retryCount < 3)
+                    while (!l_IsSuccess && l_retryCount < 3)
                     {
                         if (m_ObjSysGoogleDocument.m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_ObjSysGoogleDocument.m_LastErrorCode == LastErrorCode.NetConnectionDisconnected)
                         {
                             break;
                         }
                         CommonClass.ObjLogger.LogError(ClassName, "AddItem", "======================= RETRY COUNT = " + l_retryCount + "============================================== ");
-                        l_IsSucess = m_ObjSysGoogleDocument.AddItem(p_objFolder, p_objParams);
+                        l_IsSuccess = m_ObjSysGoogleDocument.AddItem(p_objFolder, p_objParams);
                         l_retryCount++;
                     }
                 }
@@ -492,7 +492,7 @@ namespace GoogleDriveWriter
             {
                 CommonClass.ObjLogger.LogError(ClassName, "AddItem", ex);
             }
-            return l_IsSucess;
+            return l_IsSuccess;
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace GoogleDriveWriter
         internal Dictionary<object, object> m_CreatedfolderMapping = null;
         internal Dictionary<object, object> m_CreatedFileMapping = null;
         internal Dictionary<string, string> m_MigratedFileIDMapping = null;
-        internal Dictionary<string, string> m_WebResposeCollection = null;
+        internal Dictionary<string, string> m_WebResponseCollection = null;
         internal DataTable m_UserCredentialTable = null;
         internal DataTable m_DriveFoldersTable = null;
         internal DataTable m_FileIDTable = null;
@@ -90,7 +90,7 @@ namespace GoogleDriveWriter
         // object field for lock
         private object m_LockFileID = new object();
         private object m_DTLock = new object();
-        private object m_DTCreadLock = new object();
+        private object m_DTCredLock = new object();
         private object m_QueueLock = new object();
         private int m_MaxChunkCount = 7;
 
@@ -128,7 +128,7 @@ namespace GoogleDriveWriter
 
             m_ChunkQueue = new Queue();
             m_AppDataQueue = new Queue();
-            m_WebResposeCollection = new Dictionary<string, string>();
+            m_WebResponseCollection = new Dictionary<string, string>();
             m_CreatedfolderMapping = new Dictionary<object, object>();
             m_MigratedFileIDMapping = new Dictionary<string, string>();
             m_CreatedFileMapping = new Dictionary<object, object>();
@@ -504,7 +504,7 @@ namespace GoogleDriveWriter
             {
                 String l_SessionURL = null;
                 lock (m_Lock)
-                    l_SessionURL = m_WebResposeCollection[((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID];
+                    l_SessionURL = m_WebResponseCollection[((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID];
                 bool l_LastChunk = p_SingleRequest || f_ObjDocChunk.IsEOF;
                 HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(l_SessionURL);
                 httpRequest.Method = "PUT";
@@ -685,7 +685,7 @@ namespace GoogleDriveWriter
             { }
         }
 
-        private void InitiateResumeRequest(String p_RequestUri, String p_AccessToken, String p_UniqeFileid, bool p_Update, ref int p_trycount)
+        private void InitiateResumeRequest(String p_RequestUri, String p_AccessToken, String p_UniqueFileid, bool p_Update, ref int p_trycount)
         {
             try
             {
@@ -706,13 +706,13 @@ namespace GoogleDriveWriter
                             String l_locationResponseHeaders = httpResponse.Headers["Location"].ToString();
                             if (p_Update)
                             {
-                                m_WebResposeCollection[p_UniqeFileid] = l_locationResponseHeaders;
+                                m_WebResponseCollection[p_UniqueFileid] = l_locationResponseHeaders;
                             }
                             else
                             {
-                                if (!m_WebResposeCollection.Keys.Contains(p_UniqeFileid))
+                                if (!m_WebResponseCollection.Keys.Contains(p_UniqueFileid))
                                 {
-                                    m_WebResposeCollection.Add(p_UniqeFileid, l_locationResponseHeaders);
+                                    m_WebResponseCollection.Add(p_UniqueFileid, l_locationResponseHeaders);
                                 }
                             }
 
@@ -731,11 +731,11 @@ namespace GoogleDriveWriter
                 CommonClass.ObjLogger.LogError(ClassName, "InitiateResumeRequest", ex);
                 p_trycount = p_trycount + 1;
                 if (p_trycount < 3)
-                    InitiateResumeRequest(p_RequestUri, p_AccessToken, p_UniqeFileid, p_Update, ref p_trycount);
+                    InitiateResumeRequest(p_RequestUri, p_AccessToken, p_UniqueFileid, p_Update, ref p_trycount);
             }
         }
 
-        private HttpWebRequest StartResumableRequest(String p_RequestUri, String p_MimeType, String p_FileLength, String p_AccessToken, String p_UniqeFileid)
+        private HttpWebRequest StartResumableRequest(String p_RequestUri, String p_MimeType, String p_FileLength, String p_AccessToken, String p_UniqueFileid)
         {
             HttpWebRequest httpRequest = null;
             try
@@ -753,9 +753,9 @@ namespace GoogleDriveWriter
                 if (httpResponse.StatusCode == HttpStatusCode.OK)
                 {
                     String l_locationResponseHeaders = httpResponse.Headers["Location"].ToString();
-                    if (!m_WebResposeCollection.Keys.Contains(p_UniqeFileid))
+                    if (!m_WebResponseCollection.Keys.Contains(p_UniqueFileid))
                     {
-                        m_WebResposeCollection.Add(p_UniqeFileid, l_locationResponseHeaders);
+                        m_WebResponseCollection.Add(p_UniqueFileid, l_locationResponseHeaders);
                     }
                 }
             }
@@ -777,7 +777,7 @@ namespace GoogleDriveWriter
                     CommonClass.IsConnected = false;
                     return;
                 }
-                lock (m_DTCreadLock)
+                lock (m_DTCredLock)
                 {
                     if (m_IsAdminLogin)
                     {
@@ -998,7 +998,7 @@ namespace GoogleDriveWriter
             {
                 FilesResource.UpdateMediaUpload request = null;
                 Google.Apis.Drive.v2.Data.File t_File = null;
-                string conntent = System.Environment.NewLine + p_fileid + "  " + p_newid;
+                string content = System.Environment.NewLine + p_fileid + "  " + p_newid;
                 byte[] bytes = null;
 
                 if (p_IsFolder)
@@ -1019,14 +1019,14 @@ namespace GoogleDriveWriter
                             {
                                 m_CreatedfolderMapping.Add(p_fileid, p_newid);
                             }
-                            conntent = string.Join(System.Environment.NewLine, m_CreatedfolderMapping.Select(x => x.Key + "  " + x.Value));
+                            content = string.Join(System.Environment.NewLine, m_CreatedfolderMapping.Select(x => x.Key + "  " + x.Value));
                             m_ProcessingLock = false;
                         }
 
                         if (!InternetConnectionCheck())
                             return false;
                         t_File = m_AppdataDriveService.Files.Get(m_AppDataFolderID).Execute();
-                        bytes = System.Text.Encoding.ASCII.GetBytes(conntent);
+                        bytes = System.Text.Encoding.ASCII.GetBytes(content);
                         using (MemoryStream stream = new MemoryStream(bytes))
                         {
                             request = m_AppdataDriveService.Files.Update(t_File, t_File.Id, stream, "text/plain");
@@ -1053,14 +1053,14 @@ namespace GoogleDriveWriter
                                 {
                                     m_MigratedFileIDMapping.Add(p_fileid, p_newid);
                                 }
-                                conntent = string.Join(System.Environment.NewLine, m_MigratedFileIDMapping.Select(x => x.Key + "  " + x.Value));
+                                content = string.Join(System.Environment.NewLine, m_MigratedFileIDMapping.Select(x => x.Key + "  " + x.Value));
                             }
                             m_ProcessingLock = false;
                         }
                         if (!InternetConnectionCheck())
                             return false;
                         t_File = m_AppdataDriveService.Files.Get(m_AppDataFileID).Execute();
-                        bytes = System.Text.Encoding.ASCII.GetBytes(conntent);
+                        bytes = System.Text.Encoding.ASCII.GetBytes(content);
                         using (MemoryStream stream = new MemoryStream(bytes))
                         {
                             request = m_AppdataDriveService.Files.Update(t_File, t_File.Id, stream, "text/plain");
@@ -1137,7 +1137,7 @@ namespace GoogleDriveWriter
 
         #region General_Methods
 
-        internal Google.Apis.Drive.v2.DriveService AuthenticateServiceAccount(String p_ServiceAccoutEmail, String p_UserID, String p_AppName, String p_P12Password, byte[] p_p12Key)
+        internal Google.Apis.Drive.v2.DriveService AuthenticateServiceAccount(String p_ServiceAccountEmail, String p_UserID, String p_AppName, String p_P12Password, byte[] p_p12Key)
         {
             DriveService returnService = null;
 
@@ -1150,7 +1150,7 @@ namespace GoogleDriveWriter
                                            };
             try
             {
-                string filePath = p_ServiceAccoutEmail;
+                string filePath = p_ServiceAccountEmail;
                 serviceKey = p_p12Key;
 
                 X509Certificate2 certificate = new X509Certificate2(serviceKey, p_P12Password, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
@@ -1491,10 +1491,10 @@ namespace GoogleDriveWriter
                 {
                     DriveService m_service = new DriveService();
                     GetGoogleDriveService(m_UserID, ref m_service, 0);
-                    String l_PermisionId = null;
+                    String l_PermissionId = null;
                     if (!InternetConnectionCheck())
                         return;
-                    l_PermisionId = m_service.About.Get().Execute().PermissionId;
+                    l_PermissionId = m_service.About.Get().Execute().PermissionId;
 
                     if (p_GoogleFile.Permissions == null)
                         p_GoogleFile.Permissions = new List<Google.Apis.Drive.v2.Data.Permission>();
@@ -1537,11 +1537,11 @@ namespace GoogleDriveWriter
                                     newPermission.Value = headpermission.Value;
                                 newPermission.WithLink = headpermission.WithLink;
                                 p_GoogleFile.Permissions.Add(newPermission);
-                                PermissionsResource.InsertRequest inserReq = m_service.Permissions.Insert(newPermission, p_GoogleFile.Id);
-                                inserReq.Fields = "id";
-                                inserReq.SendNotificationEmails = false;
+                                PermissionsResource.InsertRequest insertReq = m_service.Permissions.Insert(newPermission, p_GoogleFile.Id);
+                                insertReq.Fields = "id";
+                                insertReq.SendNotificationEmails = false;
                                 InternetConnectionCheck();
-                                inserReq.Execute();
+                                insertReq.Execute();
                             }
                             catch (Exception ex)
                             {
@@ -1566,7 +1566,7 @@ namespace GoogleDriveWriter
                         newPermission.ETag = p_PropertyData.UserPermission.ETag;
                         newPermission.ExpirationDate = p_PropertyData.UserPermission.ExpirationDate;
                         newPermission.ExpirationDateRaw = p_PropertyData.UserPermission.ExpirationDateRaw;
-                        newPermission.Id = l_PermisionId;
+                        newPermission.Id = l_PermissionId;
                         newPermission.Kind = p_PropertyData.UserPermission.Kind;
                         newPermission.Name = p_PropertyData.UserPermission.Name;
                         newPermission.PhotoLink = p_PropertyData.UserPermission.PhotoLink;
@@ -1576,11 +1576,11 @@ namespace GoogleDriveWriter
                         newPermission.Value = p_PropertyData.UserPermission.Value;
                         newPermission.WithLink = p_PropertyData.UserPermission.WithLink;
                         p_GoogleFile.UserPermission = newPermission;
-                        PermissionsResource.InsertRequest inserReq = m_service.Permissions.Insert(newPermission, p_GoogleFile.Id);
-                        inserReq.Fields = "id";
-                        inserReq.SendNotificationEmails = false;
+                        PermissionsResource.InsertRequest insertReq = m_service.Permissions.Insert(newPermission, p_GoogleFile.Id);
+                        insertReq.Fields = "id";
+                        insertReq.SendNotificationEmails = false;
                         InternetConnectionCheck();
-                        inserReq.Execute();
+                        insertReq.Execute();
                     }
                 }
             }
@@ -1868,7 +1868,7 @@ namespace GoogleDriveWriter
             String l_RefName = null;
 
             DataRow row = null;
-            string p_FolderReferanceID = null;
+            string p_FolderReferenceID = null;
             string l_parentid = null;
 
 
@@ -1881,7 +1881,7 @@ namespace GoogleDriveWriter
 
             try
             {
-                p_FolderReferanceID = p_objFolder.m_objFolderID.m_strUniqueFolderID;
+                p_FolderReferenceID = p_objFolder.m_objFolderID.m_strUniqueFolderID;
                 string tmpstr = ((DocumentItem)p_objParams.objGenericMsgItem).Propertydata.Id;
                 // an item already migrated and still present is skipped
                 string l_MigratedID = null;
@@ -1969,11 +1969,11 @@ namespace GoogleDriveWriter
 
         }
 
-        internal void EnqueAppData(string fileid, string newFileid, bool isFOlder)
+        internal void EnqueAppData(string fileid, string newFileid, bool isFolder)
         {
             try
             {
-                object[] obj = new object[] { fileid, newFileid, isFOlder };
+                object[] obj = new object[] { fileid, newFileid, isFolder };
                 lock (m_QueueLock)
                     m_AppDataQueue.Enqueue(obj);
 
@@ -2382,9 +2382,9 @@ namespace GoogleDriveWriter
                 if (m_MigratedFileIDMapping == null)
                     CommonClass.ObjLogger.LogError(ClassName, "SerializeWriter", "================= writer log 6=============");
                 l_BinaryFormatter.Serialize(l_OStream, m_MigratedFileIDMapping);
-                if (m_WebResposeCollection == null)
+                if (m_WebResponseCollection == null)
                     CommonClass.ObjLogger.LogError(ClassName, "SerializeWriter", "================= writer log 7=============");
-                l_BinaryFormatter.Serialize(l_OStream, m_WebResposeCollection);
+                l_BinaryFormatter.Serialize(l_OStream, m_WebResponseCollection);
                 if (m_DriveFoldersTable == null)
                     CommonClass.ObjLogger.LogError(ClassName, "SerializeWriter", "================= writer log 8=============");
                 l_BinaryFormatter.Serialize(l_OStream, m_DriveFoldersTable);
@@ -2448,7 +2448,7 @@ namespace GoogleDriveWriter
                 CommonClass.ObjLogger.LogError(ClassName, "DeserializeWriter", "================= LOG 9=============");
                 m_MigratedFileIDMapping = (Dictionary<string, string>)l_BinaryFormatter.Deserialize(l_OStream);
                 CommonClass.ObjLogger.LogError(ClassName, "DeserializeWriter", "================= LOG 10=============");
-                m_WebResposeCollection = (Dictionary<string, string>)l_BinaryFormatter.Deserialize(l_OStream);
+                m_WebResponseCollection = (Dictionary<string, string>)l_BinaryFormatter.Deserialize(l_OStream);
                 CommonClass.ObjLogger.LogError(ClassName, "DeserializeWriter", "================= LOG 11=============");
                 m_DriveFoldersTable = (DataTable)l_BinaryFormatter.Deserialize(l_OStream);
                 CommonClass.ObjLogger.LogError(ClassName, "DeserializeWriter", "================= LOG 12=============");
@@ -2510,7 +2510,7 @@ namespace GoogleDriveWriter
                         {
 
 
-                            m_ResumableUploadURL = m_WebResposeCollection[uniqueKeyString];
+                            m_ResumableUploadURL = m_WebResponseCollection[uniqueKeyString];
                             m_ResumableUploadURL = m_ResumableUploadURL.Substring(m_ResumableUploadURL.IndexOf("&upload_id=") + 11, m_ResumableUploadURL.Length - (m_ResumableUploadURL.IndexOf("&upload_id=") + 11));
                             m_ResumableUploadURL = CommonClass.DriveUploadURL + "?uploadType=resumable&upload_id=" + m_ResumableUploadURL;
                             l_AccessToken = null;
