@@ -11,16 +11,16 @@ namespace GoogleDriveWriter
 
         public override TORTEZA.Writer.IMailboxWriter.IMailboxWriter CreateInstance(CreateMailboxWriterParams p_objCreateParam)
         {
-            TORTEZA.Writer.IMailboxWriter.IMailboxWriter o = null;
+            TORTEZA.Writer.IMailboxWriter.IMailboxWriter l_Writer = null;
             try
             {
-                o = new DocumentWriter(p_objCreateParam);
+                l_Writer = new DocumentWriter(p_objCreateParam);
             }
             catch (Exception ex)
             {
                 CommonClass.ObjLogger.LogError(ClassName, "", ex);
             }
-            return o;
+            return l_Writer;
         }
 
         public GooglDriveWriterFactory()

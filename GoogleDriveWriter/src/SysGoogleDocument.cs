@@ -161,7 +161,7 @@ namespace GoogleDriveWriter
 
 
         #region SSL_Certificate
-        public bool AlwaysAccept(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        public bool AcceptValidCertificate(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == SslPolicyErrors.None;
         }
@@ -257,13 +257,13 @@ namespace GoogleDriveWriter
                             {
 
                                 m_RetryCount = 0;
-                                int NumOrResetCounter = 0;
+                                int l_RetryCounter = 0;
 
                                 lock (m_Lock)
                                     if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
                                         m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
                                 m_IsUploading = true;
-                                retstatus = UploadDataRequest(m_ObjDocChunk, false, ref NumOrResetCounter);
+                                retstatus = UploadDataRequest(m_ObjDocChunk, false, ref l_RetryCounter);
                                 m_IsUploading = false;
                                 if (m_ObjDocChunk.IsEOF && retstatus)
                                 {
@@ -345,11 +345,11 @@ namespace GoogleDriveWriter
                 bool retstatus = false;
                 DocumentChunk m_ObjDocChunk = (DocumentChunk)state;
                 m_RetryCount = 0;
-                int NumOrResetCounter = 0;
+                int l_RetryCounter = 0;
                 if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
                     m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
                 m_IsUploading = true;
-                retstatus = UploadDataRequest(m_ObjDocChunk, false, ref NumOrResetCounter);
+                retstatus = UploadDataRequest(m_ObjDocChunk, false, ref l_RetryCounter);
                 m_IsUploading = false;
                 if (m_ObjDocChunk.IsEOF && retstatus)
                 {
@@ -409,9 +409,9 @@ namespace GoogleDriveWriter
                 var g_file = l_ObjGoogleDriveService.Files.Get(p_newFileID).Execute();
 
 
-                MemoryStream stream1 = new MemoryStream(f_ObjDocChunk.FileData);
+                MemoryStream l_ChunkStream = new MemoryStream(f_ObjDocChunk.FileData);
 
-                Google.Apis.Drive.v2.FilesResource.UpdateMediaUpload request = l_ObjGoogleDriveService.Files.Update(g_file, g_file.Id, stream1, g_file.MimeType);
+                Google.Apis.Drive.v2.FilesResource.UpdateMediaUpload request = l_ObjGoogleDriveService.Files.Update(g_file, g_file.Id, l_ChunkStream, g_file.MimeType);
                 request.NewRevision = false;
                 request.Upload();
                 retstatus = true;
@@ -428,13 +428,13 @@ namespace GoogleDriveWriter
             try
             {
 
-                int NumOrResetCounter = 0;
+                int l_RetryCounter = 0;
                 m_ObjDocChunk = (DocumentChunk)p_docChunk;
                 lock (m_Lock)
                     if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
                         m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
 
-                retstatus = UploadDataRequest(m_ObjDocChunk, true, ref NumOrResetCounter);
+                retstatus = UploadDataRequest(m_ObjDocChunk, true, ref l_RetryCounter);
                 if (retstatus)
                 {
                     string p_newFileID;
@@ -641,21 +641,21 @@ namespace GoogleDriveWriter
                 l_PropertyData.Permissions = l_Permissions;
                 l_PropertyData.UserPermission = l_UserPermission;
                 string mimetype = l_PropertyData.MimeType;
-                string l_FolderMimeType = null;
+                string l_OfficeMimeType = null;
 
                 switch (mimetype)
                 {
                     case "application/vnd.google-apps.presentation":
-                        l_FolderMimeType = "application/vnd.openxmlformats-officedocument.presentationml.presentation";
+                        l_OfficeMimeType = "application/vnd.openxmlformats-officedocument.presentationml.presentation";
                         break;
                     case "application/vnd.google-apps.spreadsheet":
-                        l_FolderMimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
+                        l_OfficeMimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                         break;
                     case "application/vnd.google-apps.document":
-                        l_FolderMimeType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
+                        l_OfficeMimeType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
                         break;
                 }
-                gfile.MimeType = l_PropertyData.MimeType = l_FolderMimeType;
+                gfile.MimeType = l_PropertyData.MimeType = l_OfficeMimeType;
                 gfile.Title = l_PropertyData.Title;
                 gfile.Parents = new List<Google.Apis.Drive.v2.Data.ParentReference>();
                 gfile.Parents = l_gfile.Parents;
@@ -1602,7 +1602,7 @@ namespace GoogleDriveWriter
             string l_GoogleParentId = null;
             string l_CurrentFolderpath = null;
             string m_strFolderid = null;
-            string p_GetEmailFolderid = null;
+            string l_MappedFolderID = null;
             DriveService m_GoogleDriveService = new DriveService();
             Google.Apis.Drive.v2.Data.ParentReference l_parentReference = new Google.Apis.Drive.v2.Data.ParentReference();
             try
@@ -1623,9 +1623,9 @@ namespace GoogleDriveWriter
 
                         if (m_CreatedfolderMapping.Keys.Contains(m_strFolderid))
                         {
-                            p_GetEmailFolderid = (string)m_CreatedfolderMapping[m_strFolderid];
+                            l_MappedFolderID = (string)m_CreatedfolderMapping[m_strFolderid];
                             bool p_insertrow = false;
-                            if (CheckGfile(p_GetEmailFolderid))
+                            if (CheckGfile(l_MappedFolderID))
                             {
                                 try { m_ExistingFolderRow = m_DriveFoldersTable.Rows.Find(p_Folder.m_objFolderID.m_strUniqueFolderID); }
                                 catch { }
@@ -1637,7 +1637,7 @@ namespace GoogleDriveWriter
                                 if (m_ExistingFolderRow != null)
                                 {
                                     m_ExistingFolderRow[0] = p_Folder.m_objFolderID.m_strUniqueFolderID;
-                                    m_ExistingFolderRow[1] = p_GetEmailFolderid;
+                                    m_ExistingFolderRow[1] = l_MappedFolderID;
                                     m_ExistingFolderRow[2] = l_ExistingFolderparent;
                                     m_ExistingFolderRow[3] = l_CurrentFolderpath;
                                     m_ExistingFolderRow[4] = p_Folder;
@@ -1645,7 +1645,7 @@ namespace GoogleDriveWriter
 
                                 if (p_insertrow)
                                     m_DriveFoldersTable.Rows.Add(m_ExistingFolderRow);
-                                l_parentReference.Id = p_GetEmailFolderid;
+                                l_parentReference.Id = l_MappedFolderID;
                                 return returnStatus = true;
                             }
                         }
@@ -1882,11 +1882,11 @@ namespace GoogleDriveWriter
             try
             {
                 p_FolderReferenceID = p_objFolder.m_objFolderID.m_strUniqueFolderID;
-                string tmpstr = ((DocumentItem)p_objParams.objGenericMsgItem).Propertydata.Id;
+                string l_SourceFileID = ((DocumentItem)p_objParams.objGenericMsgItem).Propertydata.Id;
                 // an item already migrated and still present is skipped
                 string l_MigratedID = null;
                 lock (m_LockFileID)
-                    m_MigratedFileIDMapping.TryGetValue(tmpstr, out l_MigratedID);
+                    m_MigratedFileIDMapping.TryGetValue(l_SourceFileID, out l_MigratedID);
                 if (l_MigratedID != null)
                 {
                     if (CheckGfile(l_MigratedID))
@@ -1895,7 +1895,7 @@ namespace GoogleDriveWriter
                     {
                         lock (m_LockFileID)
                         {
-                            m_MigratedFileIDMapping.Remove(tmpstr);
+                            m_MigratedFileIDMapping.Remove(l_SourceFileID);
                         }
 
                     }
@@ -1910,8 +1910,8 @@ namespace GoogleDriveWriter
                 {
                     lock (m_DTLock)
                     {
-                        string existingUnique_id = m_FileIDTable.Rows.Find(tmpstr)[0].ToString();
-                        existingGid_id = m_FileIDTable.Rows.Find(tmpstr)[1].ToString();
+                        string existingUnique_id = m_FileIDTable.Rows.Find(l_SourceFileID)[0].ToString();
+                        existingGid_id = m_FileIDTable.Rows.Find(l_SourceFileID)[1].ToString();
                         id_exist = true;
                     }
                 }
@@ -1920,7 +1920,7 @@ namespace GoogleDriveWriter
                 {
                         l_PropertyData = ((DocumentItem)p_objParams.objGenericMsgItem).Propertydata;
                         lock (m_DTLock)
-                            gfile = l_DriveService.Files.Get(m_FileIDTable.Rows.Find(tmpstr)[1].ToString()).Execute();
+                            gfile = l_DriveService.Files.Get(m_FileIDTable.Rows.Find(l_SourceFileID)[1].ToString()).Execute();
 
                         AssignPermission(ref gfile, l_PropertyData);
                         lock (m_DTLock)
@@ -1963,7 +1963,7 @@ namespace GoogleDriveWriter
             }
             catch (Exception e)
             {
-                CommonClass.ObjLogger.LogError(ClassName, "AddItemAsync", e);
+                CommonClass.ObjLogger.LogError(ClassName, "AddItem", e);
             }
             return returnStatus;
 
@@ -1973,9 +1973,9 @@ namespace GoogleDriveWriter
         {
             try
             {
-                object[] obj = new object[] { fileid, newFileid, isFolder };
+                object[] l_AppDataEntry = new object[] { fileid, newFileid, isFolder };
                 lock (m_QueueLock)
-                    m_AppDataQueue.Enqueue(obj);
+                    m_AppDataQueue.Enqueue(l_AppDataEntry);
 
             }
             catch (Exception ex)
@@ -2279,16 +2279,16 @@ namespace GoogleDriveWriter
                         }
                         if (m_AppDataQueue != null && m_AppDataQueue.Count > 0)
                         {
-                            object[] obj1;
+                            object[] l_AppDataEntry;
                             lock (m_QueueLock)
-                                obj1 = (object[])m_AppDataQueue.Dequeue();
-                            string fileid = (string)obj1[0];
-                            string newid = (string)obj1[1];
-                            bool isFolder = (bool)obj1[2];
+                                l_AppDataEntry = (object[])m_AppDataQueue.Dequeue();
+                            string fileid = (string)l_AppDataEntry[0];
+                            string newid = (string)l_AppDataEntry[1];
+                            bool isFolder = (bool)l_AppDataEntry[2];
                             if (!AppendToAppdata(fileid, newid, isFolder))
                             {
                                 lock (m_QueueLock)
-                                    m_AppDataQueue.Enqueue(obj1);
+                                    m_AppDataQueue.Enqueue(l_AppDataEntry);
                             }
                         }
                         if (!InternetConnectionCheck())
