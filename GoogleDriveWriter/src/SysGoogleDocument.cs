@@ -209,7 +209,7 @@ namespace GoogleDriveWriter
                                 retstatus = false;
                                 if (m_MigratedFileIDMapping.Keys.Contains(m_ObjDocChunk.FileID))
                                 {
-                                    eveOnUploadChunk(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
+                                    eveOnUploadChunk(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
                                     continue;
                                 }
 
@@ -217,7 +217,7 @@ namespace GoogleDriveWriter
                             catch (Exception ex)
                             {
                                 CommonClass.ObjLogger.LogError(ClassName, "DequeFileChunks :: While :: Check ::", ex);
-                                if (m_ObjDocChunk == null || m_ObjDocChunk.FileID == null || m_ObjDocChunk.DocumentID == null || ((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID == null)
+                                if (m_ObjDocChunk == null || m_ObjDocChunk.FileID == null || m_ObjDocChunk.DocumentID == null || m_ObjDocChunk.DocumentID.m_strUniqueGenericID == null)
                                 {
                                     if (m_ObjDocChunk != null)
                                         eveOnUploadChunk(null, m_ObjDocChunk.ChunkIndex, retstatus);
@@ -232,7 +232,7 @@ namespace GoogleDriveWriter
                                     CommonClass.ObjLogger.LogError(ClassName, "DequeFileChunks :: While :: Check ::", "f_ObjDocChunk.FileID == null");
                                 if (m_ObjDocChunk != null && m_ObjDocChunk.DocumentID == null)
                                     CommonClass.ObjLogger.LogError(ClassName, "DequeFileChunks :: While :: Check ::", "f_ObjDocChunk.DocumentID == null");
-                                if (m_ObjDocChunk != null && m_ObjDocChunk.DocumentID != null && ((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID == null)
+                                if (m_ObjDocChunk != null && m_ObjDocChunk.DocumentID != null && m_ObjDocChunk.DocumentID.m_strUniqueGenericID == null)
                                     CommonClass.ObjLogger.LogError(ClassName, "DequeFileChunks :: While :: Check ::", "f_ObjDocChunk.DocumentID.m_strUniqueGenericID == null");
                                 if (m_MigratedFileIDMapping == null)
                                     CommonClass.ObjLogger.LogError(ClassName, "DequeFileChunks :: While :: Check ::", "m_MigratedFileIDMapping==null");
@@ -260,19 +260,19 @@ namespace GoogleDriveWriter
                                 int l_RetryCounter = 0;
 
                                 lock (m_Lock)
-                                    if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                        m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
+                                    if (!m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                                        m_CurrentFiles.Add(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, "0");
                                 m_IsUploading = true;
                                 retstatus = UploadDataRequest(m_ObjDocChunk, false, ref l_RetryCounter);
                                 m_IsUploading = false;
                                 if (m_ObjDocChunk.IsEOF && retstatus)
                                 {
                                     lock (m_Lock)
-                                        if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                            m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                                        if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                                            m_CurrentFiles.Remove(m_ObjDocChunk.DocumentID.m_strUniqueGenericID);
                                     string p_newFileID = null;
                                     lock (m_DTLock)
-                                        p_newFileID = m_FileIDTable.Rows.Find(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID)[1].ToString();
+                                        p_newFileID = m_FileIDTable.Rows.Find(m_ObjDocChunk.DocumentID.m_strUniqueGenericID)[1].ToString();
                                     EnqueAppData(m_ObjDocChunk.FileID, p_newFileID, false);
                                     ItemInfo p_ItemInfo = new ItemInfo();
                                     p_ItemInfo.OriginalFilePath = m_ObjDocChunk.SourcePath;
@@ -293,15 +293,15 @@ namespace GoogleDriveWriter
                                 if (m_ObjDocChunk.IsEOF && !retstatus)
                                 {
                                     lock (m_Lock)
-                                        if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                                            m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                                        if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                                            m_CurrentFiles.Remove(m_ObjDocChunk.DocumentID.m_strUniqueGenericID);
                                     GC.Collect();
                                 }
 
                                 lock (m_Lock)
-                                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
+                                    if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
                                     {
-                                        m_CurrentFiles[((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID] = m_ObjDocChunk.EndOffset.ToString();
+                                        m_CurrentFiles[m_ObjDocChunk.DocumentID.m_strUniqueGenericID] = m_ObjDocChunk.EndOffset.ToString();
                                     }
                                 if ((m_StopProcess || m_LastErrorCode == LastErrorCode.NetworkNotAvaliable || m_LastErrorCode == LastErrorCode.NetConnectionDisconnected) && (!retstatus))
                                 {
@@ -316,7 +316,7 @@ namespace GoogleDriveWriter
                                 }
                                 else
                                 {
-                                    eveOnUploadChunk(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
+                                    eveOnUploadChunk(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
                                 }
                             }
                         }
@@ -346,16 +346,16 @@ namespace GoogleDriveWriter
                 DocumentChunk m_ObjDocChunk = (DocumentChunk)state;
                 m_RetryCount = 0;
                 int l_RetryCounter = 0;
-                if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                    m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
+                if (!m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                    m_CurrentFiles.Add(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, "0");
                 m_IsUploading = true;
                 retstatus = UploadDataRequest(m_ObjDocChunk, false, ref l_RetryCounter);
                 m_IsUploading = false;
                 if (m_ObjDocChunk.IsEOF && retstatus)
                 {
-                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                        m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
-                    string p_newFileID = m_FileIDTable.Rows.Find(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID)[1].ToString();
+                    if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                        m_CurrentFiles.Remove(m_ObjDocChunk.DocumentID.m_strUniqueGenericID);
+                    string p_newFileID = m_FileIDTable.Rows.Find(m_ObjDocChunk.DocumentID.m_strUniqueGenericID)[1].ToString();
                     EnqueAppData(m_ObjDocChunk.FileID, p_newFileID, false);
                     ItemInfo p_ItemInfo = new ItemInfo();
                     p_ItemInfo.OriginalFilePath = m_ObjDocChunk.SourcePath;
@@ -375,15 +375,15 @@ namespace GoogleDriveWriter
                 }
                 if (m_ObjDocChunk.IsEOF && !retstatus)
                 {
-                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                        m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                    if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                        m_CurrentFiles.Remove(m_ObjDocChunk.DocumentID.m_strUniqueGenericID);
 
 
                 }
 
-                if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                    m_CurrentFiles[((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID] = m_ObjDocChunk.EndOffset.ToString();
-                eveOnUploadChunk(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
+                if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                    m_CurrentFiles[m_ObjDocChunk.DocumentID.m_strUniqueGenericID] = m_ObjDocChunk.EndOffset.ToString();
+                eveOnUploadChunk(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
             }
             catch (Exception ex)
             {
@@ -404,7 +404,7 @@ namespace GoogleDriveWriter
                 Google.Apis.Drive.v2.DriveService l_ObjGoogleDriveService = new DriveService();
                 GetGoogleDriveService(m_UserID, ref l_ObjGoogleDriveService, 0);
 
-                string p_newFileID = m_FileIDTable.Rows.Find(((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[1].ToString();
+                string p_newFileID = m_FileIDTable.Rows.Find(f_ObjDocChunk.DocumentID.m_strUniqueGenericID)[1].ToString();
 
                 var g_file = l_ObjGoogleDriveService.Files.Get(p_newFileID).Execute();
 
@@ -431,15 +431,15 @@ namespace GoogleDriveWriter
                 int l_RetryCounter = 0;
                 m_ObjDocChunk = (DocumentChunk)p_docChunk;
                 lock (m_Lock)
-                    if (!m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                        m_CurrentFiles.Add(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, "0");
+                    if (!m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                        m_CurrentFiles.Add(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, "0");
 
                 retstatus = UploadDataRequest(m_ObjDocChunk, true, ref l_RetryCounter);
                 if (retstatus)
                 {
                     string p_newFileID;
                     lock (m_DTLock)
-                        p_newFileID = m_FileIDTable.Rows.Find(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID)[1].ToString();
+                        p_newFileID = m_FileIDTable.Rows.Find(m_ObjDocChunk.DocumentID.m_strUniqueGenericID)[1].ToString();
                     EnqueAppData(m_ObjDocChunk.FileID, p_newFileID, false);
                     ItemInfo p_ItemInfo = new ItemInfo();
                     p_ItemInfo.OriginalFilePath = m_ObjDocChunk.SourcePath;
@@ -470,11 +470,11 @@ namespace GoogleDriveWriter
                 }
                 else
                 {
-                    eveOnUploadChunk(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
+                    eveOnUploadChunk(m_ObjDocChunk.DocumentID.m_strUniqueGenericID, m_ObjDocChunk.ChunkIndex, retstatus);
                 }
                 lock (m_Lock)
-                    if (m_CurrentFiles.Keys.Contains(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID))
-                        m_CurrentFiles.Remove(((GenericItemID)m_ObjDocChunk.DocumentID).m_strUniqueGenericID);
+                    if (m_CurrentFiles.Keys.Contains(m_ObjDocChunk.DocumentID.m_strUniqueGenericID))
+                        m_CurrentFiles.Remove(m_ObjDocChunk.DocumentID.m_strUniqueGenericID);
 
             }
             catch (Exception ex)
@@ -504,7 +504,7 @@ namespace GoogleDriveWriter
             {
                 String l_SessionURL = null;
                 lock (m_Lock)
-                    l_SessionURL = m_WebResponseCollection[((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID];
+                    l_SessionURL = m_WebResponseCollection[f_ObjDocChunk.DocumentID.m_strUniqueGenericID];
                 bool l_LastChunk = p_SingleRequest || f_ObjDocChunk.IsEOF;
                 HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(l_SessionURL);
                 httpRequest.Method = "PUT";
@@ -629,12 +629,12 @@ namespace GoogleDriveWriter
                 Google.Apis.Drive.v2.Data.File gfile = new Google.Apis.Drive.v2.Data.File();
                 DriveService l_ObjGoogleDriveService = new DriveService();
                 GetGoogleDriveService(m_UserID, ref l_ObjGoogleDriveService, 0);
-                var l_gfileId = m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[1].ToString();
+                var l_gfileId = m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == f_ObjDocChunk.DocumentID.m_strUniqueGenericID)[1].ToString();
                 l_gfile = l_ObjGoogleDriveService.Files.Get(l_gfileId).Execute();
-                var l_title = (string)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[2];
-                var l_converttype = (string)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[3];
-                var l_Permissions = (List<TORTEZA.SysMessagingItems.Permission>)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[4];
-                var l_UserPermission = (TORTEZA.SysMessagingItems.Permission)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID)[5];
+                var l_title = (string)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == f_ObjDocChunk.DocumentID.m_strUniqueGenericID)[2];
+                var l_converttype = (string)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == f_ObjDocChunk.DocumentID.m_strUniqueGenericID)[3];
+                var l_Permissions = (List<TORTEZA.SysMessagingItems.Permission>)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == f_ObjDocChunk.DocumentID.m_strUniqueGenericID)[4];
+                var l_UserPermission = (TORTEZA.SysMessagingItems.Permission)m_FileIDTable.AsEnumerable().SingleOrDefault(dtr => dtr[0] == f_ObjDocChunk.DocumentID.m_strUniqueGenericID)[5];
                 TORTEZA.SysMessagingItems.PropertyData l_PropertyData = new TORTEZA.SysMessagingItems.PropertyData();
                 l_PropertyData.Title = l_title;
                 l_PropertyData.MimeType = l_converttype;
@@ -665,7 +665,7 @@ namespace GoogleDriveWriter
                 var strq = l_ObjGoogleDriveService.Files.Delete(l_gfile.Id).Execute();
                 AssignPermission(ref gfile, l_PropertyData);
                 
-                m_FileIDTable.AsEnumerable().Where(p => p[0] == ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID).ToList().ForEach(x => x[1] = gfile.Id);
+                m_FileIDTable.AsEnumerable().Where(p => p[0] == f_ObjDocChunk.DocumentID.m_strUniqueGenericID).ToList().ForEach(x => x[1] = gfile.Id);
                 l_RequestURL = CommonClass.DriveUploadURL + "/" + gfile.Id + "?uploadType=resumable";
             
               if (m_IsAdminLogin)
@@ -673,7 +673,7 @@ namespace GoogleDriveWriter
                 else
                     l_ResumableAccessCode = ((UserCredential)l_ObjGoogleDriveService.HttpClientInitializer).Token.AccessToken;
 
-                l_RefName = ((GenericItemID)f_ObjDocChunk.DocumentID).m_strUniqueGenericID;
+                l_RefName = f_ObjDocChunk.DocumentID.m_strUniqueGenericID;
 
                 lock (m_Lock)
                 {
@@ -1317,7 +1317,7 @@ namespace GoogleDriveWriter
                         p_GoogleFile.ImageMediaMetadata.FlashUsed = p_PropertyData.ImageMediaMetadata.FlashUsed;
                         if (null != p_PropertyData.ImageMediaMetadata.FocalLength)
                             p_GoogleFile.ImageMediaMetadata.FocalLength = (float)Convert.ToDouble(p_PropertyData.ImageMediaMetadata.FocalLength);
-                        p_GoogleFile.ImageMediaMetadata.Height = ((TORTEZA.SysMessagingItems.ImageProperties)p_PropertyData.ImageMediaMetadata).Height;
+                        p_GoogleFile.ImageMediaMetadata.Height = p_PropertyData.ImageMediaMetadata.Height;
                         if (null != p_PropertyData.ImageMediaMetadata.ISOSpeedRatings)
                             p_GoogleFile.ImageMediaMetadata.IsoSpeed = Convert.ToInt32(p_PropertyData.ImageMediaMetadata.ISOSpeedRatings);
                         p_GoogleFile.ImageMediaMetadata.Lens = p_PropertyData.ImageMediaMetadata.Lens;
@@ -1341,7 +1341,7 @@ namespace GoogleDriveWriter
                         if (p_PropertyData.ImageMediaMetadata.SubjectDistanceRange != null)
                             p_GoogleFile.ImageMediaMetadata.SubjectDistance = Convert.ToInt32(p_PropertyData.ImageMediaMetadata.SubjectDistanceRange);
                         p_GoogleFile.ImageMediaMetadata.WhiteBalance = p_PropertyData.ImageMediaMetadata.WhiteBalance;
-                        p_GoogleFile.ImageMediaMetadata.Width = ((TORTEZA.SysMessagingItems.ImageProperties)p_PropertyData.ImageMediaMetadata).Width;
+                        p_GoogleFile.ImageMediaMetadata.Width = p_PropertyData.ImageMediaMetadata.Width;
                     }
                     p_GoogleFile.IsAppAuthorized = p_PropertyData.IsAppAuthorized;
                     p_GoogleFile.Kind = p_PropertyData.Kind;
@@ -1924,7 +1924,7 @@ namespace GoogleDriveWriter
 
                         AssignPermission(ref gfile, l_PropertyData);
                         lock (m_DTLock)
-                            m_FileIDTable.Rows.Find(((GenericItemID)((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID).m_strUniqueGenericID)[1] = gfile.Id;
+                            m_FileIDTable.Rows.Find(((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID.m_strUniqueGenericID)[1] = gfile.Id;
                         returnStatus = true;
                 }
                 else
@@ -1945,7 +1945,7 @@ namespace GoogleDriveWriter
                     returnStatus = true;
                     AssignPermission(ref gfile, l_PropertyData);
                     lock (m_DTLock)
-                        m_FileIDTable.Rows.Add(new object[] { ((GenericItemID)((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID).m_strUniqueGenericID, gfile.Id });
+                        m_FileIDTable.Rows.Add(new object[] { ((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID.m_strUniqueGenericID, gfile.Id });
                 }
                 l_RequestURL = CommonClass.DriveUploadURL + "/" + gfile.Id + "?uploadType=resumable";
                 if (m_IsAdminLogin)
@@ -1953,7 +1953,7 @@ namespace GoogleDriveWriter
                 else
                     l_ResumableAccessCode = ((UserCredential)l_DriveService.HttpClientInitializer).Token.AccessToken;
 
-                l_RefName = ((GenericItemID)((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID).m_strUniqueGenericID;
+                l_RefName = ((DocumentItem)p_objParams.objGenericMsgItem).Doc_ID.m_strUniqueGenericID;
 
                 lock (m_Lock)
                 {
