@@ -640,10 +640,9 @@ namespace GoogleDriveWriter
                 l_PropertyData.MimeType = l_converttype;
                 l_PropertyData.Permissions = l_Permissions;
                 l_PropertyData.UserPermission = l_UserPermission;
-                string mimetype = l_PropertyData.MimeType;
                 string l_OfficeMimeType = null;
 
-                switch (mimetype)
+                switch (l_PropertyData.MimeType)
                 {
                     case "application/vnd.google-apps.presentation":
                         l_OfficeMimeType = "application/vnd.openxmlformats-officedocument.presentationml.presentation";
@@ -817,14 +816,12 @@ namespace GoogleDriveWriter
         internal bool AuthenticateGoogleUser(String p_userID, String p_TokenPath, String p_ClientID, String p_ClientSecret)
         {
             bool returnStatus = false;
-            String credPath = null;
             UserCredential credential = null;
             try
             {
-                credPath = p_TokenPath;
 
-                if (!Directory.Exists(credPath))
-                    Directory.CreateDirectory(credPath);
+                if (!Directory.Exists(p_TokenPath))
+                    Directory.CreateDirectory(p_TokenPath);
 
                 string[] scopes = new string[] {DriveService.Scope.Drive, 
                                                     DriveService.Scope.DriveAppdata,
@@ -845,7 +842,7 @@ namespace GoogleDriveWriter
                 }
                 InternetConnectionCheck();
 
-                FileDataStore l_Store = new FileDataStore(credPath, true);
+                FileDataStore l_Store = new FileDataStore(p_TokenPath, true);
                 credential = GoogleWebAuthorizationBroker.AuthorizeAsync(m_Client, scopes, p_userID, CancellationToken.None, l_Store).Result;
                 if (credential != null)
                 {
@@ -863,7 +860,7 @@ namespace GoogleDriveWriter
                         {
                             DataRow l_Row = m_UserCredentialTable.NewRow();
                             l_Row["UserId"] = p_userID;
-                            l_Row["TokenPath"] = credPath;
+                            l_Row["TokenPath"] = p_TokenPath;
                             l_Row["UserCredentail"] = credential;
                             m_UserCredentialTable.Rows.Add(l_Row);
                         }
@@ -1141,7 +1138,6 @@ namespace GoogleDriveWriter
         {
             DriveService returnService = null;
 
-            byte[] serviceKey = null;
             string p12FullPath = string.Empty;
             String[] scopes = new string[] {DriveService.Scope.Drive, 
                                             DriveService.Scope.DriveMetadata, 
@@ -1150,10 +1146,8 @@ namespace GoogleDriveWriter
                                            };
             try
             {
-                string filePath = p_ServiceAccountEmail;
-                serviceKey = p_p12Key;
 
-                X509Certificate2 certificate = new X509Certificate2(serviceKey, p_P12Password, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
+                X509Certificate2 certificate = new X509Certificate2(p_p12Key, p_P12Password, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable);
                 if (!InternetConnectionCheck())
                 {
                     CommonClass.IsConnected = false;
@@ -1163,7 +1157,7 @@ namespace GoogleDriveWriter
                 try
                 {
                     sao = new ServiceAccountCredential(
-                  new ServiceAccountCredential.Initializer(filePath)
+                  new ServiceAccountCredential.Initializer(p_ServiceAccountEmail)
                   {
                       User = p_UserID,
                       Scopes = scopes
@@ -1746,9 +1740,7 @@ namespace GoogleDriveWriter
                                 }
                                 InternetConnectionCheck();
                                 g_folder = m_GoogleDriveService.Files.Insert(g_folder).Execute();
-                                string folderreferanceID = null;
-                                folderreferanceID = p_Folder.m_objFolderID.m_strUniqueFolderID;
-                                EnqueAppData(folderreferanceID, g_folder.Id, true);
+                                EnqueAppData(p_Folder.m_objFolderID.m_strUniqueFolderID, g_folder.Id, true);
                                 m_ExistingFolderRow = m_DriveFoldersTable.NewRow();
                                 m_ExistingFolderRow[0] = p_Folder.m_objFolderID.m_strUniqueFolderID;
                                 m_ExistingFolderRow[1] = g_folder.Id;
@@ -1990,7 +1982,6 @@ namespace GoogleDriveWriter
             try
             {
 
-                DocumentChunk docChunk = new DocumentChunk();
                 if (m_ChunkQueue.Count > m_MaxChunkCount)
                 {
                     while (m_ChunkQueue.Count > m_MaxChunkCount)
@@ -2005,9 +1996,8 @@ namespace GoogleDriveWriter
                     }
                 }
 
-                docChunk = p_DocumentChunk;
                 lock (m_QueueLock)
-                    m_ChunkQueue.Enqueue(docChunk);
+                    m_ChunkQueue.Enqueue(p_DocumentChunk);
             }
             catch (Exception ex)
             {
@@ -2329,8 +2319,7 @@ namespace GoogleDriveWriter
                 {
                     foreach (var val in m_MigratedFileIDMapping.Keys)
                     {
-                        string srcId = (string)val;
-                        l_MigratedTable.Rows.Add(new object[] { srcId });
+                        l_MigratedTable.Rows.Add(new object[] { val });
 
                     }
 
@@ -2351,7 +2340,6 @@ namespace GoogleDriveWriter
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter l_BinaryFormatter = null;
             try
             {
-                string p_FilePath = p_path;
                 try
                 {
                     if (System.IO.File.Exists(p_path))
@@ -2360,7 +2348,7 @@ namespace GoogleDriveWriter
                 catch (Exception ex)
                 { }
                 l_BinaryFormatter = new BinaryFormatter();
-                l_OStream = System.IO.File.Open(p_FilePath, FileMode.OpenOrCreate);
+                l_OStream = System.IO.File.Open(p_path, FileMode.OpenOrCreate);
                 if (m_SourceID == null)
                     CommonClass.ObjLogger.LogError(ClassName, "SerializeWriter", "================= writer log 1=============");
                 l_BinaryFormatter.Serialize(l_OStream, m_SourceID);
