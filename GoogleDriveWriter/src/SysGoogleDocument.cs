@@ -161,7 +161,7 @@ namespace GoogleDriveWriter
 
 
         #region SSL_Certificate
-        public bool AcceptValidCertificate(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        public bool AcceptValidCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == SslPolicyErrors.None;
         }
