@@ -556,7 +556,7 @@ namespace WindowsFormsApplication_DSevComp
         }
         #endregion
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void lnkLblBUY_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             try
             {
@@ -564,7 +564,7 @@ namespace WindowsFormsApplication_DSevComp
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "linkLabel1_LinkClicked", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "lnkLblBUY_LinkClicked", ex);
             }
         }
 
@@ -630,7 +630,7 @@ namespace WindowsFormsApplication_DSevComp
 
         #endregion
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void AppForm_Load(object sender, EventArgs e)
         {
             try
             {
@@ -643,14 +643,14 @@ namespace WindowsFormsApplication_DSevComp
             catch (Exception) { }
         }
 
-        private void DGV_UserEntries_MouseHover(object sender, EventArgs e)
+        private void DGV_SingleUser_MouseHover(object sender, EventArgs e)
         {
             try
             {
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "DGV_UserEntries_MouseHover", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "DGV_SingleUser_MouseHover", ex);
             }
         }
 
@@ -659,7 +659,7 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Form1_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
+        private void AppForm_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
         {
             try
             {
@@ -667,7 +667,7 @@ namespace WindowsFormsApplication_DSevComp
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "Form1_HelpButtonClicked", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "AppForm_HelpButtonClicked", ex);
             }
 
         }
@@ -725,7 +725,7 @@ namespace WindowsFormsApplication_DSevComp
             }
         }
 
-        private void metroTileItem1_Click(object sender, EventArgs e)
+        private void mti_buy_Click(object sender, EventArgs e)
         {
             try
             {
@@ -733,7 +733,7 @@ namespace WindowsFormsApplication_DSevComp
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "metroTileItem1_Click", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "mti_buy_Click", ex);
             }
         }
 
@@ -989,7 +989,7 @@ namespace WindowsFormsApplication_DSevComp
             this.DGV_SingleUser.Columns.AddRange(new DataGridViewColumn[] { this.SourceID, this.sourceAuth, this.DestinationID, this.DestAuth });
             this.DGV_SingleUser.CellContentClick += new DataGridViewCellEventHandler(this.DGV_SingleUser_CellContentClick);
             this.DGV_SingleUser.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.DGV_SingleUser_CellBeginEdit);
-            this.DGV_SingleUser.MouseHover += new System.EventHandler(this.DGV_UserEntries_MouseHover);
+            this.DGV_SingleUser.MouseHover += new System.EventHandler(this.DGV_SingleUser_MouseHover);
 
             this.DGV_DomainUsers = DockIn(this.panelEx_Dgv, new SysFramework.Tools.SysDataGridView.SysDataGridView(), DockStyle.Fill);
             this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn { Name = "dataGridViewTextBoxColumn1", HeaderText = "Source user id" };
@@ -1138,8 +1138,8 @@ namespace WindowsFormsApplication_DSevComp
             this.itemContainer2 = DockIn(this.metroTilePanel2, new DevComponents.DotNetBar.ItemContainer(), DockStyle.Fill);
             this.mti_buy = Put(this.itemContainer2, new DevComponents.DotNetBar.Metro.MetroTileItem(), 0, 0, 200, 90, "Buy now");
             this.lnkLblBUY = Put(this.pnlUpgrade, new System.Windows.Forms.LinkLabel(), 20, 320, 300, 22, "Buy the full version online");
-            this.mti_buy.Click += new System.EventHandler(this.metroTileItem1_Click);
-            this.lnkLblBUY.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.mti_buy.Click += new System.EventHandler(this.mti_buy_Click);
+            this.lnkLblBUY.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkLblBUY_LinkClicked);
 
             #endregion
 
@@ -1206,11 +1206,11 @@ namespace WindowsFormsApplication_DSevComp
             this.MinimumSize = new System.Drawing.Size(900, 600);
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Controls.Add(this.tableLayoutPanel_Main);
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.AppForm_Load);
             this.FormClosing += new FormClosingEventHandler(this.AppForm_FormClosing);
             this.HelpButtonClick += new System.EventHandler(this.AppForm_HelpButtonClick);
             this.SettingsButtonClick += new System.EventHandler(this.AppForm_SettingsButtonClick);
-            this.HelpButtonClicked += new CancelEventHandler(this.Form1_HelpButtonClicked);
+            this.HelpButtonClicked += new CancelEventHandler(this.AppForm_HelpButtonClicked);
             this.ResumeLayout(false);
 
             #endregion
