@@ -30,9 +30,9 @@ namespace WindowsFormsApplication_DSevComp
                 DGV_DomainUsers.ReadOnly = false;
                 btnActionCell = new DataGridViewButtonCell();
                 btnActionCell.ToolTipText = "Authenticate User";
-                DataGridViewAdvancedBorderStyle advancedBoarderStyle = new DataGridViewAdvancedBorderStyle();
-                advancedBoarderStyle.All = DataGridViewAdvancedCellBorderStyle.Outset;
-                btnActionCell.AdjustCellBorderStyle(advancedBoarderStyle, advancedBoarderStyle, true, true, false, false);
+                DataGridViewAdvancedBorderStyle advancedBorderStyle = new DataGridViewAdvancedBorderStyle();
+                advancedBorderStyle.All = DataGridViewAdvancedCellBorderStyle.Outset;
+                btnActionCell.AdjustCellBorderStyle(advancedBorderStyle, advancedBorderStyle, true, true, false, false);
                 btnActionCell.FlatStyle = FlatStyle.Flat;
                 btnActionCell.Style.BackColor = Color.White;
                 btnActionCell.Style.SelectionBackColor = Color.White;
@@ -100,7 +100,7 @@ namespace WindowsFormsApplication_DSevComp
                         csvBGworker.WorkerReportsProgress = true;
                         // The duplicate flag is cleared before the worker starts, because
                         // csvBGworker_ProgressChanged sets it on the UI thread during the import.
-                        m_DuplcateID = false;
+                        m_DuplicateID = false;
                         csvBGworker.RunWorkerAsync(filePath);
                     }
                 }
@@ -190,11 +190,11 @@ namespace WindowsFormsApplication_DSevComp
         /// <param name="e"></param>
         void DGV_SingleUser_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            String f_EmilAddress = null;
+            String f_EmailAddress = null;
             int counterMail = 0;
             try
             {
-                f_EmilAddress = null;
+                f_EmailAddress = null;
                 // Clicks on the header row (-1) or on the email text columns 0 and 2 are ignored.
                 // Only the button columns 1 (source) and 3 (destination) start authentication.
                 if (e.RowIndex == -1 || e.ColumnIndex == 2 || e.ColumnIndex == 0)
@@ -212,13 +212,13 @@ namespace WindowsFormsApplication_DSevComp
                         return;
                     }
 
-                    f_EmilAddress = DGV_SingleUser.Rows[e.RowIndex].Cells[0].Value.ToString();
-                    f_EmilAddress = f_EmilAddress.Trim();
+                    f_EmailAddress = DGV_SingleUser.Rows[e.RowIndex].Cells[0].Value.ToString();
+                    f_EmailAddress = f_EmailAddress.Trim();
 
                     // The typed address counts as one match for its own row, so a count above 1
                     // means another row holds the same source address, ignoring case and
                     // surrounding spaces. A row whose column 0 is empty never matches.
-                    counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == f_EmilAddress.ToLower()).Count();
+                    counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == f_EmailAddress.ToLower()).Count();
                     if (counterMail > 1)
                     {
                         SysAlert alert = new SysAlert();
@@ -228,7 +228,7 @@ namespace WindowsFormsApplication_DSevComp
                     }
                     // The trimmed address is written back so that later comparisons and the value
                     // sent for authentication carry no stray spaces.
-                    DGV_SingleUser.Rows[e.RowIndex].Cells[0].Value = f_EmilAddress;
+                    DGV_SingleUser.Rows[e.RowIndex].Cells[0].Value = f_EmailAddress;
                 }
 
                 if (m_userOption == true && e.ColumnIndex == 3)
@@ -251,12 +251,12 @@ namespace WindowsFormsApplication_DSevComp
                         return;
                     }
 
-                    f_EmilAddress = DGV_SingleUser.Rows[e.RowIndex].Cells[2].Value.ToString();
-                    f_EmilAddress = f_EmilAddress.Trim();
+                    f_EmailAddress = DGV_SingleUser.Rows[e.RowIndex].Cells[2].Value.ToString();
+                    f_EmailAddress = f_EmailAddress.Trim();
 
                     // As in the source check, rows with an empty destination cell are skipped
                     // here, so blank rows do not break the count.
-                    counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => r.Cells[2].Value != null && r.Cells[2].Value.ToString().Trim().ToLower() == f_EmilAddress.ToLower()).Count();
+                    counterMail = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => r.Cells[2].Value != null && r.Cells[2].Value.ToString().Trim().ToLower() == f_EmailAddress.ToLower()).Count();
                     if (counterMail > 1)
                     {
                         SysAlert alert = new SysAlert();
@@ -264,7 +264,7 @@ namespace WindowsFormsApplication_DSevComp
                         alert.ShowDialog();
                         return;
                     }
-                    DGV_SingleUser.Rows[e.RowIndex].Cells[2].Value = f_EmilAddress;
+                    DGV_SingleUser.Rows[e.RowIndex].Cells[2].Value = f_EmailAddress;
                 }
 
                 if (DGV_SingleUser.CurrentRow.Cells[0].Value != null
@@ -280,10 +280,10 @@ namespace WindowsFormsApplication_DSevComp
                     alert.ShowDialog();
                     return;
                 }
-                // f_EmilAddress was set by whichever button branch ran above. On columns 1 and 3
+                // f_EmailAddress was set by whichever button branch ran above. On columns 1 and 3
                 // it is never null at this point.
-                f_EmilAddress = f_EmilAddress.Trim();
-                if ((e.ColumnIndex == 3 || e.ColumnIndex == 1) && ((m_objPresenter.IsValidEmail(f_EmilAddress) == false)))
+                f_EmailAddress = f_EmailAddress.Trim();
+                if ((e.ColumnIndex == 3 || e.ColumnIndex == 1) && ((m_objPresenter.IsValidEmail(f_EmailAddress) == false)))
                 {
                     SysAlert alert = new SysAlert();
                     alert.SetAttributes("                   Please enter valid email id. ", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
@@ -361,7 +361,7 @@ namespace WindowsFormsApplication_DSevComp
                     alert.SetAttributes("            Unable to read the selected CSV file.", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
                     alert.ShowDialog();
                 }
-                if (m_DuplcateID == true)
+                if (m_DuplicateID == true)
                 {
                     SysAlert alert = new SysAlert();
                     alert.SetAttributes(" Duplicate source user entries from CSV are skipped.", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
@@ -403,7 +403,7 @@ namespace WindowsFormsApplication_DSevComp
                         completeRow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
                         if (completeRow != null)
                         {
-                            m_DuplcateID = true;
+                            m_DuplicateID = true;
                             return;
                         }
                     }
@@ -424,7 +424,7 @@ namespace WindowsFormsApplication_DSevComp
                         completeRow = DGV_SingleUser.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
                         if (completeRow != null)
                         {
-                            m_DuplcateID = true;
+                            m_DuplicateID = true;
                             return;
                         }
                     }
@@ -464,7 +464,7 @@ namespace WindowsFormsApplication_DSevComp
             try
             {
                 // The invalid-entry and read-failure flags are reset at the start of each import,
-                // so alerts from an earlier file are not shown again. m_DuplcateID is reset by
+                // so alerts from an earlier file are not shown again. m_DuplicateID is reset by
                 // btnAddCSV_Click before the worker starts.
                 m_InvalidCSV = false;
                 m_ReadCSV = false;

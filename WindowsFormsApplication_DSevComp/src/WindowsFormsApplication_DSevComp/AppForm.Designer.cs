@@ -481,19 +481,19 @@ namespace WindowsFormsApplication_DSevComp
                 ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "linklbl_Applink_LinkClicked", ex);
             }
         }
-        private void linklbl_Conatctsupport_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void linklbl_Contactsupport_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             try
             {
-                System.Diagnostics.Process.Start(m_ContactSupprt);
+                System.Diagnostics.Process.Start(m_ContactSupport);
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "linklbl_Conatctsupport_LinkClicked", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "linklbl_Contactsupport_LinkClicked", ex);
             }
         }
 
-        private void lblbLink_blog_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void lblLink_blog_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             try
             {
@@ -501,7 +501,7 @@ namespace WindowsFormsApplication_DSevComp
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "lblbLink_blog_LinkClicked", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "lblLink_blog_LinkClicked", ex);
             }
         }
 
@@ -837,7 +837,7 @@ namespace WindowsFormsApplication_DSevComp
             this.settingSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
             this.Start_SideNav = new DevComponents.DotNetBar.Controls.SideNavPanel();
             this.UpgradeSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
-            this.AbputusSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
+            this.AboutusSNPanel = new DevComponents.DotNetBar.Controls.SideNavPanel();
             this.HomeSNI.Text = "Home";
             this.AdditemSNI.Text = "Add users";
             this.SettingSNI.Text = "Settings";
@@ -849,7 +849,7 @@ namespace WindowsFormsApplication_DSevComp
             this.SettingSNI.Panel = this.settingSNPanel;
             this.StartSNI.Panel = this.Start_SideNav;
             this.UpgradeSNi.Panel = this.UpgradeSNPanel;
-            this.AboutusSNI.Panel = this.AbputusSNPanel;
+            this.AboutusSNI.Panel = this.AboutusSNPanel;
             this.sideNav1.AddItem(this.sideNavItem2);
             this.sideNav1.AddItem(this.separator3);
             this.sideNav1.AddItem(this.HomeSNI);
@@ -863,7 +863,7 @@ namespace WindowsFormsApplication_DSevComp
             this.sideNav1.Controls.Add(this.settingSNPanel);
             this.sideNav1.Controls.Add(this.Start_SideNav);
             this.sideNav1.Controls.Add(this.UpgradeSNPanel);
-            this.sideNav1.Controls.Add(this.AbputusSNPanel);
+            this.sideNav1.Controls.Add(this.AboutusSNPanel);
 
             this.HomeSNI.Click += new System.EventHandler(this.HomeSNI_Click);
             this.HomeSNI.MouseEnter += new System.EventHandler(this.HomeSNI_MouseEnter);
@@ -1039,14 +1039,14 @@ namespace WindowsFormsApplication_DSevComp
             this.swtBtn_permission = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 30, 66, 22, null);
             this.lbl_deleted = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 70, 220, 22, "Migrate deleted items");
             this.swtbtn_Deleteditems = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 70, 66, 22, null);
-            this.lbl_DletedNote = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 330, 72, 420, 20, "Items in the source user's trash are migrated too.");
+            this.lbl_DeletedNote = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 330, 72, 420, 20, "Items in the source user's trash are migrated too.");
             this.lbl_Sharedfile = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 110, 220, 22, "Migrate shared files");
             this.swtbtn_SharedFile = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 110, 66, 22, null);
             this.sysLbl_SharedNote = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 330, 112, 420, 20, "Files other users shared with the source user are migrated too.");
             this.lbl_hierarchy = Put(this.sysGroupBox1, new DevComponents.DotNetBar.LabelX(), 20, 150, 220, 22, "Keep folder hierarchy");
             this.swtbtn_hierarchy = Put(this.sysGroupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 150, 66, 22, null);
             this.sysLabel_incremental = Put(this.sysGroupBox1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 190, 700, 20, "The options apply to every user pair of this migration.");
-            this.lbl_DletedNote.Visible = this.sysLbl_SharedNote.Visible = false;
+            this.lbl_DeletedNote.Visible = this.sysLbl_SharedNote.Visible = false;
             this.swtBtn_permission.ValueChanged += new System.EventHandler(this.swtBtn_permission_ValueChanged);
             this.swtbtn_Deleteditems.ValueChanged += new System.EventHandler(this.swtbtn_Deleteditems_ValueChanged);
             this.swtbtn_SharedFile.ValueChanged += new System.EventHandler(this.swtbtn_SharedFile_ValueChanged);
@@ -1054,7 +1054,7 @@ namespace WindowsFormsApplication_DSevComp
 
             this.groupBox1 = DockIn(this.pnlSettingMid2, new System.Windows.Forms.GroupBox(), DockStyle.Fill);
             this.groupBox1.Text = "Date filter";
-            this.lblDateFiler = Put(this.groupBox1, new DevComponents.DotNetBar.LabelX(), 20, 30, 220, 22, "Filter items by date");
+            this.lblDateFilter = Put(this.groupBox1, new DevComponents.DotNetBar.LabelX(), 20, 30, 220, 22, "Filter items by date");
             this.swtBtn_Date = Put(this.groupBox1, new DevComponents.DotNetBar.Controls.SwitchButton(), 250, 30, 66, 22, null);
             this.lbl_From = Put(this.groupBox1, new DevComponents.DotNetBar.LabelX(), 20, 72, 50, 22, "From");
             this.dtPickerFrom = Put(this.groupBox1, new DevComponents.Editors.DateTimeAdv.DateTimeInput(), 75, 70, 150, 24, null);
@@ -1145,7 +1145,7 @@ namespace WindowsFormsApplication_DSevComp
 
             #region About us
 
-            this.pnlAbtUs = DockIn(this.AbputusSNPanel, new System.Windows.Forms.Panel(), DockStyle.Fill);
+            this.pnlAbtUs = DockIn(this.AboutusSNPanel, new System.Windows.Forms.Panel(), DockStyle.Fill);
             this.tlp_Aboutus = DockIn(this.pnlAbtUs, NewScreenLayout(260, 0), DockStyle.Fill);
             this.panel1 = new System.Windows.Forms.Panel();
             this.panel2 = new System.Windows.Forms.Panel();
@@ -1159,9 +1159,9 @@ namespace WindowsFormsApplication_DSevComp
             this.sysLabel6 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 70, 150, 22, "Product page:");
             this.lnkAppURL = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 70, 500, 22, null);
             this.sysLabel7 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 100, 150, 22, "Contact support:");
-            this.linklbl_Conatctsupport = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 100, 500, 22, null);
+            this.linklbl_Contactsupport = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 100, 500, 22, null);
             this.sysLabel8 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 130, 150, 22, "Blog:");
-            this.lblbLink_blog = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 130, 500, 22, null);
+            this.lblLink_blog = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 130, 500, 22, null);
             this.sysLabel9 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 160, 150, 22, "FAQ:");
             this.lblLink_faq = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 160, 500, 22, null);
             this.sysLabel10 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 190, 150, 22, "Submit a ticket:");
@@ -1169,8 +1169,8 @@ namespace WindowsFormsApplication_DSevComp
             this.sysLabel11 = Put(this.panel1, new SysFramework.Tools.SysLabel.SysLabel(), 20, 220, 150, 22, "Company:");
             this.lbl_prinovexurl = Put(this.panel1, new System.Windows.Forms.LinkLabel(), 180, 220, 500, 22, ValbeRia.StaticClass.CompanyName);
             this.lnkAppURL.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linklbl_Applink_LinkClicked);
-            this.linklbl_Conatctsupport.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linklbl_Conatctsupport_LinkClicked);
-            this.lblbLink_blog.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lblbLink_blog_LinkClicked);
+            this.linklbl_Contactsupport.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linklbl_Contactsupport_LinkClicked);
+            this.lblLink_blog.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lblLink_blog_LinkClicked);
             this.lblLink_faq.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lblLink_faq_LinkClicked);
             this.lnklbl_ticket.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnklbl_ticket_LinkClicked);
             this.lbl_prinovexurl.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lbl_prinovex_LinkClicked);

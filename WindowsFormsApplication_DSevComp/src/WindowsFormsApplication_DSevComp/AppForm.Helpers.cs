@@ -58,14 +58,14 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         private sealed class EmailRowFilter
         {
-            public string f_EmilAddress;
+            public string f_EmailAddress;
 
             /// <summary>
             /// A row with an empty key cell never matches.
             /// </summary>
-            public bool MatchesEmailInKeyColumn(DataGridViewRow dr) => dr.Cells[0].Value != null && dr.Cells[0].Value.ToString() == f_EmilAddress;
+            public bool MatchesEmailInKeyColumn(DataGridViewRow dr) => dr.Cells[0].Value != null && dr.Cells[0].Value.ToString() == f_EmailAddress;
 
-            public bool MatchesEmailInSecondColumn(DataGridViewRow dr) => dr.Cells[2].Value != null && dr.Cells[2].Value.ToString() == f_EmilAddress;
+            public bool MatchesEmailInSecondColumn(DataGridViewRow dr) => dr.Cells[2].Value != null && dr.Cells[2].Value.ToString() == f_EmailAddress;
         }
 
         private sealed class ProgressArgsHolder
@@ -131,7 +131,7 @@ namespace WindowsFormsApplication_DSevComp
 
         private delegate void InvokeControl(object p_Obj);
         private delegate void InvokeDelegate(string p_SrcUser, string p_Destuser, int p_Count, int p_ErrorCount, string p_Status);
-        private delegate void InvokeGrid(string userid, int colmnindex, string msg);
+        private delegate void InvokeGrid(string userid, int columnIndex, string msg);
         private delegate void InvokeMessage();
         private delegate void InvokeUI(ClsMailboxCompletion obj);
 

@@ -138,14 +138,14 @@ namespace WindowsFormsApplication_DSevComp
         /// column the destination; a row whose target cell is already underlined is treated as
         /// checked and is skipped.
         /// </summary>
-        private void userAuthentication(string p_userID, int p_colmnIndex, int p_rowIndex)
+        private void userAuthentication(string p_userID, int p_columnIndex, int p_rowIndex)
         {
             try
             {
                 bool isSource = false;
                 string p_dstUserId = null;
 
-                if (p_colmnIndex == 1)
+                if (p_columnIndex == 1)
                 {
                     isSource = true;
                     if(DGV_SingleUser.Rows[p_rowIndex].Cells[0].Style.Font != null && DGV_SingleUser.Rows[p_rowIndex].Cells[0].Style.Font.Underline)

@@ -396,9 +396,9 @@ namespace WindowsFormsApplication_DSevComp
         {
             StaticClass.DeletedFiles = swtbtn_Deleteditems.Value;
             if(StaticClass.DeletedFiles)
-                lbl_DletedNote.Visible = true;
+                lbl_DeletedNote.Visible = true;
             else
-                lbl_DletedNote.Visible = false;
+                lbl_DeletedNote.Visible = false;
         }
 
         /// <summary>
@@ -647,10 +647,10 @@ namespace WindowsFormsApplication_DSevComp
         /// Used to update the grid content
         /// </summary>
         /// <param name="userid"></param>
-        /// <param name="Colmnindex"></param>
+        /// <param name="columnIndex"></param>
         /// <param name="msg"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void m_objPresenter_eveUpdtGrid(string userid, int Colmnindex, string msg)
+        private void m_objPresenter_eveUpdtGrid(string userid, int columnIndex, string msg)
         {
             try
             {
@@ -658,7 +658,7 @@ namespace WindowsFormsApplication_DSevComp
                 {
                     // BeginInvoke does not wait, so status updates from the presenter can queue up
                     // behind each other on the UI thread.
-                    DGV_Export.BeginInvoke(new InvokeGrid(m_objPresenter_eveUpdtGrid), new object[] { userid, Colmnindex, msg });
+                    DGV_Export.BeginInvoke(new InvokeGrid(m_objPresenter_eveUpdtGrid), new object[] { userid, columnIndex, msg });
                 }
                 else
                 {
@@ -666,7 +666,7 @@ namespace WindowsFormsApplication_DSevComp
                     // Rows are matched on the exact text in column 0. SingleOrDefault throws when
                     // two rows match. A missing row gives null, and the next line then throws.
                     // Both cases are logged. The message is always written to the status column 3,
-                    // whatever Colmnindex holds.
+                    // whatever columnIndex holds.
                     DataGridViewRow f_row = DGV_Export.Rows.Cast<DataGridViewRow>().Where
                                (r => r.Cells[0].Value.ToString() == userid).SingleOrDefault();
                     f_row.Cells[3].Value = msg;

@@ -25,7 +25,7 @@ namespace WindowsFormsApplication_DSevComp
         private string m_ProductURL = null;
         private string m_BuyURL = null;
         private string m_HelpURL = null;
-        private string m_ContactSupprt = null;
+        private string m_ContactSupport = null;
         private string m_Blog = null;
         private string m_FAQLink = null;
         private string m_SubmitTicket = null;
@@ -43,7 +43,7 @@ namespace WindowsFormsApplication_DSevComp
         private bool m_ReadCSV = false;
         private bool m_InvalidUSER = false;
         private bool m_Invoked = false;
-        private bool m_DuplcateID = false;
+        private bool m_DuplicateID = false;
         private int m_Counter = 0;
         private string m_PreviousMSg = null;        
         private string m_ReportPath = null;
@@ -131,7 +131,7 @@ namespace WindowsFormsApplication_DSevComp
         private DevComponents.DotNetBar.Metro.MetroTileItem adminMTI;
         private DevComponents.DotNetBar.Metro.MetroTileItem userMTI;
         private DevComponents.DotNetBar.Controls.SideNavPanel UpgradeSNPanel;
-        private DevComponents.DotNetBar.Controls.SideNavPanel AbputusSNPanel;
+        private DevComponents.DotNetBar.Controls.SideNavPanel AboutusSNPanel;
         private DevComponents.DotNetBar.Controls.SideNavPanel Start_SideNav;
         private System.Windows.Forms.TableLayoutPanel tblPnl_export;
         private SysFramework.Tools.SysPanel.SysPanel sysPnlExportTOp;
@@ -157,14 +157,14 @@ namespace WindowsFormsApplication_DSevComp
         private SysFramework.Tools.SysLabel.SysLabel sysLabel6;
         private System.Windows.Forms.LinkLabel lbl_prinovexurl;
         private System.Windows.Forms.LinkLabel lnkAppURL;
-        private System.Windows.Forms.LinkLabel linklbl_Conatctsupport;
-        private System.Windows.Forms.LinkLabel lblbLink_blog;
+        private System.Windows.Forms.LinkLabel linklbl_Contactsupport;
+        private System.Windows.Forms.LinkLabel lblLink_blog;
         private System.Windows.Forms.LinkLabel lnklbl_ticket;
         private System.Windows.Forms.LinkLabel lblLink_faq;
         internal SysFramework.Tools.SysDataGridView.SysDataGridView DGV_DomainUsers;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
         private System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
-        private DevComponents.DotNetBar.LabelX lblDateFiler;
+        private DevComponents.DotNetBar.LabelX lblDateFilter;
         private DevComponents.DotNetBar.Controls.SwitchButton swtBtn_Date;
         private SysFramework.Tools.SysGroupBox.SysGroupBox sysGroupBox1;
         private System.Windows.Forms.GroupBox groupBox1;
@@ -208,7 +208,7 @@ namespace WindowsFormsApplication_DSevComp
         private System.Windows.Forms.LinkLabel lnkLbl_Gapps;
         private DevComponents.DotNetBar.Controls.Line line4;
         private SysFramework.Tools.SysLabel.SysLabel sysLabel19;
-        private SysFramework.Tools.SysLabel.SysLabel lbl_DletedNote;
+        private SysFramework.Tools.SysLabel.SysLabel lbl_DeletedNote;
         private System.Windows.Forms.DataGridViewTextBoxColumn SourceID;
         private System.Windows.Forms.DataGridViewButtonColumn sourceAuth;
         private System.Windows.Forms.DataGridViewTextBoxColumn DestinationID;
@@ -366,13 +366,13 @@ namespace WindowsFormsApplication_DSevComp
                 lbl_deleted.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 lbl_Sharedfile.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 lbl_hierarchy.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
-                lblDateFiler.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
+                lblDateFilter.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 lbl_From.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 lbl_To.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 syslbl_dtFilter.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 lblStatus.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 sysLbl_SharedNote.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
-                lbl_DletedNote.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
+                lbl_DeletedNote.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
                 sysLabel_incremental.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
 
                 // Column headers of all three grids use the same blue.
@@ -389,12 +389,12 @@ namespace WindowsFormsApplication_DSevComp
                 m_Blog = ConfigurationManager.AppSettings["BlogURL"];
                 m_BuyURL = ConfigurationManager.AppSettings["BuyURL"];
                 m_FAQLink = ConfigurationManager.AppSettings["FAQURL"];
-                m_ContactSupprt = ConfigurationManager.AppSettings["ContactSupport"];
+                m_ContactSupport = ConfigurationManager.AppSettings["ContactSupport"];
                 m_HelpURL = ConfigurationManager.AppSettings["HelpURL"];
                 m_SupportURL = ConfigurationManager.AppSettings["SupportURL"];
                 lnkAppURL.Text = m_ProductURL;
-                linklbl_Conatctsupport.Text = m_ContactSupprt;
-                lblbLink_blog.Text = m_Blog;
+                linklbl_Contactsupport.Text = m_ContactSupport;
+                lblLink_blog.Text = m_Blog;
                 lblLink_faq.Text = m_FAQLink;
                 lnklbl_ticket.Text = m_SubmitTicket;
             }
