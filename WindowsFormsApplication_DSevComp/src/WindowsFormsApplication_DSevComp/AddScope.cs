@@ -44,7 +44,7 @@ namespace WindowsFormsApplication_DSevComp
         /// Fills the window with the steps, the service account's client id and the scopes the
         /// application asks for.
         /// </summary>
-        public void SetHTML()
+        public void SetSteps()
         {
             txtSteps.Text = "To let " + StaticClass.ProductName + " reach the drives of the users of your domain, grant it domain-wide delegation:" + Environment.NewLine
                 + "1. Sign in to the Google Admin console as a super administrator." + Environment.NewLine

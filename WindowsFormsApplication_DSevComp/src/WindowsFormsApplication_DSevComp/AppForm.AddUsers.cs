@@ -355,7 +355,7 @@ namespace WindowsFormsApplication_DSevComp
                     alert.SetAttributes("             Invalid entries from CSV are skipped.", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
                     alert.ShowDialog();
                 }
-                if (m_ReadCSV == true)
+                if (m_UnreadableCSV == true)
                 {
                     SysAlert alert = new SysAlert();
                     alert.SetAttributes("            Unable to read the selected CSV file.", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
@@ -369,7 +369,7 @@ namespace WindowsFormsApplication_DSevComp
                 }
 
                 // The grids are made editable again only when the file could be read.
-                if (m_ReadCSV == false)
+                if (m_UnreadableCSV == false)
                 {
                     DGV_DomainUsers.ReadOnly = false;
                     DGV_SingleUser.ReadOnly = false;
@@ -467,11 +467,11 @@ namespace WindowsFormsApplication_DSevComp
                 // so alerts from an earlier file are not shown again. m_DuplicateID is reset by
                 // btnAddCSV_Click before the worker starts.
                 m_InvalidCSV = false;
-                m_ReadCSV = false;
+                m_UnreadableCSV = false;
                 filePath = (String)e.Argument;
 
                 // The whole file is read at once. An unreadable file skips every line and sets
-                // m_ReadCSV, which RunWorkerCompleted turns into its own alert.
+                // m_UnreadableCSV, which RunWorkerCompleted turns into its own alert.
                 string[] lines = System.IO.File.ReadAllLines(filePath);
                 foreach (string line in lines)
                 {
@@ -505,7 +505,7 @@ namespace WindowsFormsApplication_DSevComp
             }
             catch (Exception ex)
             {
-                m_ReadCSV = true;
+                m_UnreadableCSV = true;
                 ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "csvBGworker_DoWork", ex);
             }
         }

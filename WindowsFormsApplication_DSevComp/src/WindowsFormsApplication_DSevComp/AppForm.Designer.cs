@@ -929,14 +929,14 @@ namespace WindowsFormsApplication_DSevComp
             this.txtBox_destination = Put(this.sysPnlHomemid2, new System.Windows.Forms.TextBox(), 190, 60, 300, 24, null);
             this.btnDestAdmin = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.ButtonX(), 500, 58, 120, 28, "Authenticate");
             this.pictBox_dest = Put(this.sysPnlHomemid2, new System.Windows.Forms.PictureBox(), 630, 60, 24, 24, null);
-            this.lblx_Two = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.LabelX(), 20, 105, 700, 22, "Authenticate the source admin first, then the destination admin.");
+            this.lblx_AdminAuthOrder = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.LabelX(), 20, 105, 700, 22, "Authenticate the source admin first, then the destination admin.");
             this.lbl_addscope = Put(this.sysPnlHomemid2, new DevComponents.DotNetBar.LabelX(), 20, 132, 700, 22, "The application needs domain wide scopes for both domains. <a href=\"addscope\">How to add the scopes</a>");
             this.pictBox_Src.Image = this.pictBox_dest.Image = global::WindowsFormsApplication_DSevComp.Properties.Resources.loading;
             this.pictBox_Src.Visible = this.pictBox_dest.Visible = false;
             this.txtbox_source.Font = this.txtBox_destination.Font = new System.Drawing.Font("Arial", 9.25F, System.Drawing.FontStyle.Regular);
             this.syslbl_srcAdmin.Enabled = this.sysLbl_DestAdmin.Enabled = this.txtbox_source.Enabled = this.txtBox_destination.Enabled = false;
             this.btnSrcAdmin.Enabled = this.btnDestAdmin.Enabled = false;
-            this.lblx_Two.Visible = this.lbl_addscope.Visible = false;
+            this.lblx_AdminAuthOrder.Visible = this.lbl_addscope.Visible = false;
             this.txtbox_source.TextChanged += new System.EventHandler(this.txtbox_source_TextChanged);
             this.txtBox_destination.TextChanged += new System.EventHandler(this.txtBox_destination_TextChanged);
             this.btnSrcAdmin.Click += new System.EventHandler(this.btnSrcAdmin_Click);

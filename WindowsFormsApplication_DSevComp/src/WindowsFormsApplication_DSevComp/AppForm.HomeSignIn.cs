@@ -143,7 +143,7 @@ namespace WindowsFormsApplication_DSevComp
             try
             {
                 bool isSource = false;
-                string p_dstUserId = null;
+                string srcUserId = null;
 
                 if (p_columnIndex == 1)
                 {
@@ -159,7 +159,7 @@ namespace WindowsFormsApplication_DSevComp
                     isSource = false;
                     // For a destination check, the user id is read from cell 0, so that cell must
                     // hold a value or this line throws and the exception is logged.
-                    p_dstUserId = DGV_SingleUser.Rows[p_rowIndex].Cells[0].Value.ToString();
+                    srcUserId = DGV_SingleUser.Rows[p_rowIndex].Cells[0].Value.ToString();
 
                     if (DGV_SingleUser.Rows[p_rowIndex].Cells[2].Style.Font != null && DGV_SingleUser.Rows[p_rowIndex].Cells[2].Style.Font.Underline)
                     {
@@ -172,9 +172,9 @@ namespace WindowsFormsApplication_DSevComp
                 individualAuthWorker.DoWork += new DoWorkEventHandler(individualAuthWorker_DoWork);
                 individualAuthWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(individualAuthWorker_RunWorkerCompleted);
 
-                // The argument order is source id, destination id or null, isSource, row index;
+                // The argument order is user id, the row's source id or null, isSource, row index;
                 // individualAuthWorker_DoWork must unpack the same order.
-                individualAuthWorker.RunWorkerAsync(new object[] { p_userID.Trim(), p_dstUserId == null ? null : p_dstUserId.Trim(), isSource, p_rowIndex});
+                individualAuthWorker.RunWorkerAsync(new object[] { p_userID.Trim(), srcUserId == null ? null : srcUserId.Trim(), isSource, p_rowIndex});
 			}
             catch(Exception ex)
             {
@@ -211,7 +211,7 @@ namespace WindowsFormsApplication_DSevComp
             btnSrcAdmin.Enabled = true;
             btnDestAdmin.Enabled = true;
             lbl_addscope.Visible = true;
-            lblx_Two.Visible = true;
+            lblx_AdminAuthOrder.Visible = true;
             // Moving back into admin mode without two valid admins locks the later steps again and
             // recolours the navigation.
             if(!m_SrcAdminValid || !m_DestAdminValid)
@@ -236,7 +236,7 @@ namespace WindowsFormsApplication_DSevComp
             btnSrcAdmin.Enabled = false;
             btnDestAdmin.Enabled = false;
             lbl_addscope.Visible = false;
-            lblx_Two.Visible = false;
+            lblx_AdminAuthOrder.Visible = false;
             pictBox_dest.Visible = false;
             pictBox_Src.Visible = false;
         }
@@ -310,7 +310,7 @@ namespace WindowsFormsApplication_DSevComp
             try
             {
                 AddScope addScopeForm = new AddScope();
-                addScopeForm.SetHTML();
+                addScopeForm.SetSteps();
                 addScopeForm.SetDesktopLocation(this.Location.X + 130, this.Location.Y + 205);
                 addScopeForm.BringToFront();
                 // The main form is disabled while the modal scope window is open and enabled again

@@ -70,14 +70,14 @@ namespace WindowsFormsApplication_DSevComp
             {
                 DataGridViewCellStyle _cstyle = null;
                 int _percent = e.ProgressPercentage;
-                // UserState is an object array of { mail flag, success flag, user id }, in that
+                // UserState is an object array of { source flag, success flag, user id }, in that
                 // order. The casts throw if the worker reports any other shape, and the catch
                 // below logs that.
-                bool _mailflag = (bool)((object[])e.UserState)[0];
-                bool _genflag = (bool)((object[])e.UserState)[1];
+                bool _sourceFlag = (bool)((object[])e.UserState)[0];
+                bool _successFlag = (bool)((object[])e.UserState)[1];
                 string UserID = (string)((object[])e.UserState)[2];
                 _cstyle = new DataGridViewCellStyle();
-                if (_genflag)
+                if (_successFlag)
                 {
                     _cstyle.Font = new System.Drawing.Font("Arial", 9.25F, System.Drawing.FontStyle.Underline);
                     _cstyle.ForeColor = System.Drawing.Color.Green;
@@ -91,11 +91,11 @@ namespace WindowsFormsApplication_DSevComp
                     _cstyle.ForeColor = System.Drawing.Color.Red;
                 }
 
-                // The mail flag picks the column. True matches the trimmed source cell in column
+                // The source flag picks the column. True matches the trimmed source cell in column
                 // 0, and false matches the untrimmed destination cell in column 1. First() throws
                 // when no row matches, so that user's cell is left unstyled and the error is
                 // logged.
-                if (_mailflag)
+                if (_sourceFlag)
                 {
                     DataGridViewRow UsrMailrow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(
                                           r => r.Cells[0].Value.ToString().Trim() == UserID

@@ -40,7 +40,7 @@ namespace WindowsFormsApplication_DSevComp
         private bool m_SrcAdminValid = false;
         private bool m_DestAdminValid = false;
         private bool m_InvalidCSV = false;
-        private bool m_ReadCSV = false;
+        private bool m_UnreadableCSV = false;
         private bool m_InvalidUSER = false;
         private bool m_Invoked = false;
         private bool m_DuplicateID = false;
@@ -175,7 +175,7 @@ namespace WindowsFormsApplication_DSevComp
         private DevComponents.DotNetBar.ButtonX pauseBTN;
         private DevComponents.DotNetBar.ButtonX stopBTN;
         private System.Windows.Forms.Label lblStatus;
-        private DevComponents.DotNetBar.LabelX lblx_Two;
+        private DevComponents.DotNetBar.LabelX lblx_AdminAuthOrder;
         private System.Windows.Forms.TableLayoutPanel tlp_UpgradeLisc;
         private SysFramework.Tools.SysLabel.SysLabel sysLabel16;
         private SysFramework.Tools.SysLabel.SysLabel sysLabel15;
@@ -450,7 +450,7 @@ namespace WindowsFormsApplication_DSevComp
                 btnSrcAdmin.Enabled = false;
                 btnDestAdmin.Enabled = false; 
                 lbl_addscope.Visible = false;
-                lblx_Two.Visible = false;
+                lblx_AdminAuthOrder.Visible = false;
 
                 m_adminOption = false;
                 m_userOption = false;
