@@ -100,7 +100,7 @@ namespace GDriveMigration.Tests
                     Presenter.m_UserDataTable.Rows.Add(l_Pair.Source, l_Pair.SourceToken, l_Pair.Destination, l_Pair.DestinationToken, false);
                 Presenter.eveExportComplete += () => Completed.Set();
                 Presenter.eveStopProcess += o => Stopped.Set();
-                Presenter.eveMailboxxomplete += c => { lock (CompletedUsers) CompletedUsers.Add(c.Source); };
+                Presenter.eveMailboxComplete += c => { lock (CompletedUsers) CompletedUsers.Add(c.Source); };
                 Presenter.eveUpdateCount += (i, s) =>
                 {
                     // The form counts by the source user before the first '\' of the path.
@@ -201,7 +201,7 @@ namespace GDriveMigration.Tests
             Pair l_First = new Pair(350), l_Second = new Pair(360);
             Run l_Run = new Run(l_First, l_Second);
             // Paused as the first user completes, before the second one starts.
-            l_Run.Presenter.eveMailboxxomplete += c => { if (c.Source == l_First.Source) l_Run.Pause(); };
+            l_Run.Presenter.eveMailboxComplete += c => { if (c.Source == l_First.Source) l_Run.Pause(); };
             l_Run.Presenter.StartMigration();
             Assert.True(l_Run.Stopped.WaitOne(Timeout), "the migration did not pause");
             Assert.Empty(l_Second.DestinationFiles());

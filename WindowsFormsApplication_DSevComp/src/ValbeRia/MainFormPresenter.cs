@@ -55,7 +55,7 @@ namespace ValbeRia
         #endregion
 
         #region "Delegates and Events"
-        internal delegate void OnupdateGrid(string userid, int Colmnindex, string msg);
+        internal delegate void OnupdateGrid(string userid, int columnIndex, string msg);
         internal event OnupdateGrid eveUpdtGrid;
 
         internal delegate void OnupdateCount(ItemInfo p_ItmInfo, bool p_Status);
@@ -65,7 +65,7 @@ namespace ValbeRia
         internal event OnUpdateUiGrid eveOnUpdateGrid;
 
         internal delegate void OnMailboxComplete(ClsMailboxCompletion p_MboxComplete);
-        internal event OnMailboxComplete eveMailboxxomplete;
+        internal event OnMailboxComplete eveMailboxComplete;
 
 
         internal delegate void OnExportStatus();
@@ -196,7 +196,7 @@ namespace ValbeRia
         {
             try
             {
-                eveMailboxxomplete(p_MboxComplete);
+                eveMailboxComplete(p_MboxComplete);
             }
             catch (System.Exception exp)
             {
@@ -294,11 +294,11 @@ namespace ValbeRia
         /// <summary>
         /// Signs in an admin through OAuth, checks that the signed-in account matches the typed
         /// address, then tries domain-wide delegation with the service account certificate.
-        /// p_IsSameUser tells whether the account matches and p_isSocpes whether delegation worked.
+        /// p_IsSameUser tells whether the account matches and p_IsScopeAdded whether delegation worked.
         /// On a mismatch the method returns true with p_IsSameUser false and deletes the saved
         /// token, so the next sign-in prompts again.
         /// </summary>
-        internal bool AuthenticateAdminUser(string p_Emailid, bool p_IsSourceUser, ref bool p_IsSameUser, ref bool p_isSocpes)
+        internal bool AuthenticateAdminUser(string p_Emailid, bool p_IsSourceUser, ref bool p_IsSameUser, ref bool p_IsScopeAdded)
         {
             bool bResult = false;
             string p_TokenPath = null;
@@ -312,7 +312,7 @@ namespace ValbeRia
                 {
                     bResult = false;
                     p_IsSameUser = true;
-                    p_isSocpes = true;
+                    p_IsScopeAdded = true;
                     return bResult;
                 }
                 if (credential != null)
@@ -329,7 +329,7 @@ namespace ValbeRia
                         // The address compare ignores letter case, as Google's addresses do.
                         if (!string.Equals(p_Emailid, service.About.Get().Execute().User.EmailAddress, StringComparison.OrdinalIgnoreCase))
                         {
-                            p_isSocpes = true;
+                            p_IsScopeAdded = true;
                             p_IsSameUser = false;
                             if (Directory.Exists(p_TokenPath))
                                 Directory.Delete(p_TokenPath, true);
@@ -344,7 +344,7 @@ namespace ValbeRia
                 }
                 // The delegated request for the root folder only serves as a probe: if it succeeds
                 // the service account has domain-wide access for this user; if it throws,
-                // p_isSocpes becomes false and the OAuth result still counts as success.
+                // p_IsScopeAdded becomes false and the OAuth result still counts as success.
                 try
                 {
                     byte[] certificate = Convert.FromBase64String(StaticClass.P12KeyString);
@@ -373,13 +373,13 @@ namespace ValbeRia
                         ApplicationName = "PrinoVex Google Drive Migrator",
                     });
                     Google.Apis.Drive.v2.Data.File folder = apiService2.Files.Get("root").Execute();
-                    p_isSocpes = true;
+                    p_IsScopeAdded = true;
                 }
                 catch (Exception ex)
                 {
                     p_IsSameUser = true;
                     bResult = true;
-                    p_isSocpes = false;
+                    p_IsScopeAdded = false;
                     StaticClass.ObjLogger.LogError(ClassName, "AuthenticateGoogleUser", ex);
                 }
             }
@@ -553,14 +553,14 @@ namespace ValbeRia
             return Result;
         }
 
-        internal void UpdateDatatTable(string p_UserId)
+        internal void UpdateDataTable(string p_UserId)
         {
             try
             {
             }
             catch (Exception ex)
             {
-                StaticClass.ObjLogger.LogError(ClassName, "UpdateDatatTable", ex);
+                StaticClass.ObjLogger.LogError(ClassName, "UpdateDataTable", ex);
             }
         }
         /// <summary>
@@ -793,9 +793,9 @@ namespace ValbeRia
         /// Builds a Drive service from the JSON service account key and reads the About resource.
         /// The return value is never set to true, so every caller gets false.
         /// </summary>
-        internal bool ServiceAccountAuth(string m_SrcAdminId)
+        internal bool ServiceAccountAuth(string p_SrcAdminId)
         {
-            bool bRetuns = false;
+            bool bReturns = false;
             try
             {
                 GoogleCredential credential;
@@ -808,7 +808,7 @@ namespace ValbeRia
                 // CreateScoped returns a new credential; the result of this call is discarded, and
                 // the scoped credential from the line inside the using block is the one used.
                 credential.CreateScoped(scopes);
-                BaseClientService.Initializer inti = new BaseClientService.Initializer()
+                BaseClientService.Initializer initializer = new BaseClientService.Initializer()
                 {
                     HttpClientInitializer = credential,
                     ApplicationName = "My Application",
@@ -817,14 +817,14 @@ namespace ValbeRia
                 };
 
 
-                var driveService = new DriveService(inti);
+                var driveService = new DriveService(initializer);
 
                 AboutResource.GetRequest request = driveService.About.Get();
                 About about = request.Execute();
 
                 string Emailid = about.User.EmailAddress;
                 #region check user
-                if (m_SrcAdminId != driveService.About.Get().Execute().User.EmailAddress)
+                if (p_SrcAdminId != driveService.About.Get().Execute().User.EmailAddress)
                 {
                 }
                 #endregion
@@ -838,7 +838,7 @@ namespace ValbeRia
             {
                 StaticClass.ObjLogger.LogError(ClassName, "ServiceAccountAuth", exp);
             }
-            return bRetuns;
+            return bReturns;
         }
 
         /// <summary>

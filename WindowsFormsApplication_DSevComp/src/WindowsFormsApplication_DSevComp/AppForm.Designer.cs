@@ -196,13 +196,13 @@ namespace WindowsFormsApplication_DSevComp
         /// ValbeRia event
         /// </summary>
         /// <param name="p_MboxComplete"></param>
-        private void m_objPresenter_eveMailboxxomplete(ClsMailboxCompletion p_MboxComplete)
+        private void m_objPresenter_eveMailboxComplete(ClsMailboxCompletion p_MboxComplete)
         {
             try
             {
                 if (DGV_Export.InvokeRequired)
                 {
-                    DGV_Export.Invoke(new InvokeUI(m_objPresenter_eveMailboxxomplete), new object[] { p_MboxComplete });
+                    DGV_Export.Invoke(new InvokeUI(m_objPresenter_eveMailboxComplete), new object[] { p_MboxComplete });
                 }
                 else
                 {
@@ -212,7 +212,7 @@ namespace WindowsFormsApplication_DSevComp
             }
             catch (Exception ex)
             {
-                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "m_objPresenter_eveMailboxxomplete", ex);
+                ValbeRia.StaticClass.ObjLogger.LogError(ClassName, "m_objPresenter_eveMailboxComplete", ex);
             }
         }
 

@@ -310,7 +310,7 @@ namespace WindowsFormsApplication_DSevComp
             m_objPresenter.eveOnUpdateGrid += new MainFormPresenter.OnUpdateUiGrid(m_objPresenter_eveOnUpdateGrid);
             m_objPresenter.eveUpdateCount += new MainFormPresenter.OnupdateCount(m_objPresenter_eveUpdateCount);
             m_objPresenter.eveExportComplete += new MainFormPresenter.OnExportStatus(m_objPresenter_eveExportComplete);
-            m_objPresenter.eveMailboxxomplete += new MainFormPresenter.OnMailboxComplete(m_objPresenter_eveMailboxxomplete);
+            m_objPresenter.eveMailboxComplete += new MainFormPresenter.OnMailboxComplete(m_objPresenter_eveMailboxComplete);
             m_objPresenter.eveDelegate += new MainFormPresenter.ONGenericDelegate(m_objPresenter_eveDelegate);
             m_objPresenter.eveStopProcess += new MainFormPresenter.ONGenericDelegate(m_objPresenter_eveStopProcess);
             m_objPresenter.eveUpdtGrid += new MainFormPresenter.OnupdateGrid(m_objPresenter_eveUpdtGrid);
@@ -473,7 +473,7 @@ namespace WindowsFormsApplication_DSevComp
                 m_objPresenter.eveOnUpdateGrid += new MainFormPresenter.OnUpdateUiGrid(m_objPresenter_eveOnUpdateGrid);
                 m_objPresenter.eveUpdateCount += new MainFormPresenter.OnupdateCount(m_objPresenter_eveUpdateCount);
                 m_objPresenter.eveExportComplete += new MainFormPresenter.OnExportStatus(m_objPresenter_eveExportComplete);
-                m_objPresenter.eveMailboxxomplete += new MainFormPresenter.OnMailboxComplete(m_objPresenter_eveMailboxxomplete);
+                m_objPresenter.eveMailboxComplete += new MainFormPresenter.OnMailboxComplete(m_objPresenter_eveMailboxComplete);
                 m_objPresenter.eveDelegate += new MainFormPresenter.ONGenericDelegate(m_objPresenter_eveDelegate);
                 m_objPresenter.eveStopProcess += new MainFormPresenter.ONGenericDelegate(m_objPresenter_eveStopProcess);
                 m_objPresenter.eveUpdtGrid += new MainFormPresenter.OnupdateGrid(m_objPresenter_eveUpdtGrid);
