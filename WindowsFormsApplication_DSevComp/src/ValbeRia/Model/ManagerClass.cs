@@ -36,7 +36,7 @@ namespace ValbeRia.Model
 
        string ClassName;
        internal string m_Sourceuser;
-       internal string m_Destiuser;
+       internal string m_Destuser;
 
        internal DataTable m_GoogleUserTable;
        internal DataTable m_ChunkCountTable;
@@ -54,7 +54,7 @@ namespace ValbeRia.Model
        {
            ClassName = "ManagerClass";
            m_Sourceuser = null;
-           m_Destiuser = null;
+           m_Destuser = null;
            m_IsWriterStopped = false;
            m_IsReaderStopped = false;
 
@@ -71,7 +71,7 @@ namespace ValbeRia.Model
            // second subscription would count each chunk twice and break the read/write balance.
            m_ReaderManager.eGetFolder -= new ReadManager.OnFolderFound(m_ReaderManager_eGetFolder);
            m_ReaderManager.eGetMailbox -= new ReadManager.OnMailboxFound(m_ReaderManager_eGetMailbox);
-           m_ReaderManager.eGetPercentage -= new ReadManager.OnGetPrecent(m_ReaderManager_eGetPercentage);
+           m_ReaderManager.eGetPercentage -= new ReadManager.OnGetPercent(m_ReaderManager_eGetPercentage);
            m_ReaderManager.eveNetworkFailure -= new ReadManager.OnNetworkfailure(m_ReaderManager_eveNetworkFailure);
            m_ReaderManager.eventDocumentFound -= new ReadManager.OnDocumentFound(m_ReaderManager_eventDocumentFound);
            m_ReaderManager.eventMailboxCompletion -= new ReadManager.OnMailboxCompletion(m_ReaderManager_eventMailboxCompletion);
@@ -80,7 +80,7 @@ namespace ValbeRia.Model
 
            m_ReaderManager.eGetFolder += new ReadManager.OnFolderFound(m_ReaderManager_eGetFolder);
            m_ReaderManager.eGetMailbox += new ReadManager.OnMailboxFound(m_ReaderManager_eGetMailbox);
-           m_ReaderManager.eGetPercentage += new ReadManager.OnGetPrecent(m_ReaderManager_eGetPercentage);
+           m_ReaderManager.eGetPercentage += new ReadManager.OnGetPercent(m_ReaderManager_eGetPercentage);
            m_ReaderManager.eveNetworkFailure += new ReadManager.OnNetworkfailure(m_ReaderManager_eveNetworkFailure);
            m_ReaderManager.eventDocumentFound += new ReadManager.OnDocumentFound(m_ReaderManager_eventDocumentFound);
            m_ReaderManager.eventMailboxCompletion += new ReadManager.OnMailboxCompletion(m_ReaderManager_eventMailboxCompletion);
@@ -284,14 +284,14 @@ namespace ValbeRia.Model
            
        }
 
-       void m_WriterManager_eveExportStatus(ItemInfo p_ItemInfo, bool p_Sucess)
+       void m_WriterManager_eveExportStatus(ItemInfo p_ItemInfo, bool p_Success)
        {
            try
            {
                if (!StaticClass.IsStop)
                {
                    OnUpdateStatus OnUpdateStatus = eveUpdateStatus;
-                   OnUpdateStatus(p_ItemInfo, p_Sucess);
+                   OnUpdateStatus(p_ItemInfo, p_Success);
                }
            }
            catch (Exception ex)
@@ -361,7 +361,7 @@ namespace ValbeRia.Model
                        if ((bool)m_GoogleUserTable.Rows[icounter][4])
                            continue;
                        String p_Srcuserid = null;
-                       String p_ScrTokenPath = null;
+                       String p_SrcTokenPath = null;
                        String p_TargetUserId = null;
                        String p_TargetTokenPath = null;
                        // Both branches read the same columns, except that the admin path leaves
@@ -369,14 +369,14 @@ namespace ValbeRia.Model
                        if (StaticClass.AdminLogin)
                        {
                            p_Srcuserid = (String)m_GoogleUserTable.Rows[icounter][0];
-                           p_ScrTokenPath = (String)m_GoogleUserTable.Rows[icounter][1];
+                           p_SrcTokenPath = (String)m_GoogleUserTable.Rows[icounter][1];
                            p_TargetUserId = (String)m_GoogleUserTable.Rows[icounter][2];
 
                        }
                        else
                        {
                            p_Srcuserid = (String)m_GoogleUserTable.Rows[icounter][0];
-                           p_ScrTokenPath = (String)m_GoogleUserTable.Rows[icounter][1];
+                           p_SrcTokenPath = (String)m_GoogleUserTable.Rows[icounter][1];
                            p_TargetUserId = (String)m_GoogleUserTable.Rows[icounter][2];
                            p_TargetTokenPath = (String)m_GoogleUserTable.Rows[icounter][3];                         
                        }
@@ -389,10 +389,10 @@ namespace ValbeRia.Model
                        if (!StaticClass.IsResume)
                        {
                            m_Sourceuser = p_Srcuserid;
-                           m_Destiuser = p_TargetUserId;
+                           m_Destuser = p_TargetUserId;
                            WriteGDriveData(p_TargetUserId, p_Srcuserid, p_TargetTokenPath);
                            if (m_WriterManager.m_ObjMailBoxWriter != null)
-                               m_ReaderManager.InitializeReaderObject(p_Srcuserid, p_ScrTokenPath, p_TargetUserId);
+                               m_ReaderManager.InitializeReaderObject(p_Srcuserid, p_SrcTokenPath, p_TargetUserId);
                            else
                            {
                                m_ChunkCountTable.Rows.Add(p_Srcuserid, 0, 0);
@@ -402,7 +402,7 @@ namespace ValbeRia.Model
                       
                        else
                        {
-                           if (m_Sourceuser == p_Srcuserid && m_Destiuser == p_TargetUserId)
+                           if (m_Sourceuser == p_Srcuserid && m_Destuser == p_TargetUserId)
                            {
                                StaticClass.IsResume = false;
                                ResumeWriter();
@@ -476,7 +476,7 @@ namespace ValbeRia.Model
 
                Thread WriterStop = new Thread(new ParameterizedThreadStart(m_WriterManager.StopWriter));
                WriterStop.IsBackground = false;
-               WriterStop.Start(m_Destiuser);
+               WriterStop.Start(m_Destuser);
 
                // This waits until the reader reports completion and the writer reports that it has
                // stopped. The wait also ends when IsStop is set.

@@ -20,11 +20,11 @@ namespace ValbeRia.Model
 
         internal TORTEZA.Reader.Reader2.ICloudReader.ICloudDriveReader.ICloudDriveReader m_iCdriveReader;
 
-        #region EventsSuscribe
+        #region EventsSubscribe
 
         internal event OnFolderFound eGetFolder;
         internal event OnMailboxFound eGetMailbox;
-        internal event OnGetPrecent eGetPercentage;
+        internal event OnGetPercent eGetPercentage;
         internal event OnNetworkfailure eveNetworkFailure;
         internal event OnDocumentFound eventDocumentFound;
         internal event OnMailboxCompletion eventMailboxCompletion;
@@ -33,7 +33,7 @@ namespace ValbeRia.Model
 
         internal delegate void OnFolderFound(TORTEZA.SysMessagingItems.Folder p_ObjFolder);
         internal delegate void OnMailboxFound(TORTEZA.SysMessagingItems.Mailbox p_ObjMailbox);
-        internal delegate void OnGetPrecent(int p_Percentage);
+        internal delegate void OnGetPercent(int p_Percentage);
         internal delegate void OnNetworkfailure();
         internal delegate void OnDocumentFound(TORTEZA.SysMessagingItems.DocumentItem p_DocItem);
         internal delegate void OnMailboxCompletion(TORTEZA.MailExaminerCommon.ClsMailboxCompletion p_ObjComplete);
@@ -42,7 +42,7 @@ namespace ValbeRia.Model
 
         #endregion
         #endregion
-        internal void InitializeReaderObject(string p_SourceUser, string p_SrcTokenPath, string p_DestiUser)
+        internal void InitializeReaderObject(string p_SourceUser, string p_SrcTokenPath, string p_DestUser)
         {
             try
             {
@@ -79,7 +79,7 @@ namespace ValbeRia.Model
                     obj[0] = readerparams;
                     obj[1] = "READER-KEY-PLACEHOLDER";
 
-                    TORTEZA.ReaderManager.ReaderManager m_ObjReaderManager = new TORTEZA.ReaderManager.ReaderManager();
+                    TORTEZA.ReaderManager.ReaderManager objReaderManager = new TORTEZA.ReaderManager.ReaderManager();
                     string dllPath = System.Windows.Forms.Application.StartupPath + @"\GDrive.Reader.dll";
 
                     m_iCdriveReader = null;
@@ -87,7 +87,7 @@ namespace ValbeRia.Model
                     // factory name and the parameter array built above, and the result is cast to
                     // the drive reader interface, so a different reader type fails here and is
                     // logged by the catch below.
-                    m_iCdriveReader = (TORTEZA.Reader.Reader2.ICloudReader.ICloudDriveReader.ICloudDriveReader)m_ObjReaderManager.GetReader(dllPath, "GdriveFactory", obj);
+                    m_iCdriveReader = (TORTEZA.Reader.Reader2.ICloudReader.ICloudDriveReader.ICloudDriveReader)objReaderManager.GetReader(dllPath, "GdriveFactory", obj);
 
                     // Removing each handler before adding it keeps one subscription per event if
                     // the same reader instance is ever wired again, so listeners are not called
@@ -224,11 +224,11 @@ namespace ValbeRia.Model
             }
         }
 
-        private void iCdriveReader_eveNetworkFailure(string p_uerName, string p_ErrorMess)
+        private void iCdriveReader_eveNetworkFailure(string p_userName, string p_ErrorMess)
         {
         }
 
-        private void iCdriveReader_eGetPercentage(int p_iPercentatge)
+        private void iCdriveReader_eGetPercentage(int p_iPercentage)
         {
         }
 

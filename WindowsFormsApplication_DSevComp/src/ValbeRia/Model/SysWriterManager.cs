@@ -36,7 +36,7 @@ namespace ValbeRia.Model
 
         internal delegate void OnChunkAppend(string p_FileId, int p_ChunkIndex, bool p_status);
         internal delegate void OnDriveFull();
-        internal delegate void OnExportStatus(ItemInfo p_ItemInfo, bool p_Sucess);
+        internal delegate void OnExportStatus(ItemInfo p_ItemInfo, bool p_Success);
         internal delegate void OnUserAuthentication(TORTEZA.Writer.CreateParams p_objCreateParam, bool result);
 
         #endregion
@@ -62,29 +62,29 @@ namespace ValbeRia.Model
                 m_IsStopped = false;
                 string strDLLPath=Application.StartupPath +@"\GDrive.Writer.dll";
                 string strWriterName="GooglDriveWriterFactory";
-                CreateMailboxWriterParams objCreatePrams=new CreateMailboxWriterParams();
-                objCreatePrams.ClientID=StaticClass.ClientID;
-                objCreatePrams.ClientSecretKey=StaticClass.ClientSecret;
+                CreateMailboxWriterParams objCreateParams=new CreateMailboxWriterParams();
+                objCreateParams.ClientID=StaticClass.ClientID;
+                objCreateParams.ClientSecretKey=StaticClass.ClientSecret;
                 // GetDirectoryName takes the parent of the startup folder, so C:\App\bin gives
                 // C:\App\temp.
-                objCreatePrams.tempPath=Path.GetDirectoryName(Application.StartupPath)+@"\temp"; 
-                objCreatePrams.ServiceAccID =StaticClass.SERVICE_ACCOUNT_ID;
+                objCreateParams.tempPath=Path.GetDirectoryName(Application.StartupPath)+@"\temp"; 
+                objCreateParams.ServiceAccID =StaticClass.SERVICE_ACCOUNT_ID;
                 // A key string that is not valid Base64 throws a FormatException here, which also
                 // ends in a false result.
-                objCreatePrams.P12keyBytes =Convert.FromBase64String(StaticClass.P12KeyString);
-                objCreatePrams.P12Password = StaticClass.P12Password;
-                objCreatePrams.IsAdminCredentials = StaticClass.AdminLogin;
-                objCreatePrams.GoogleDevAppName=StaticClass.GoogleDevAppName;
-                objCreatePrams.tokenPath = p_TokenPath;
-                objCreatePrams.UserId = p_TargetUserId;
-                objCreatePrams.SourceUserID=p_SrcUserid;
+                objCreateParams.P12keyBytes =Convert.FromBase64String(StaticClass.P12KeyString);
+                objCreateParams.P12Password = StaticClass.P12Password;
+                objCreateParams.IsAdminCredentials = StaticClass.AdminLogin;
+                objCreateParams.GoogleDevAppName=StaticClass.GoogleDevAppName;
+                objCreateParams.tokenPath = p_TokenPath;
+                objCreateParams.UserId = p_TargetUserId;
+                objCreateParams.SourceUserID=p_SrcUserid;
 
 
                 // Each target account has its own folder, so several accounts can be paused at
                 // once without overwriting each other's state.
                 m_SerializePath = System.Windows.Forms.Application.StartupPath + "\\Serialize\\" +p_TargetUserId;
-                objCreatePrams.SerializePath = m_SerializePath;
-                object[] args = { objCreatePrams };
+                objCreateParams.SerializePath = m_SerializePath;
+                object[] args = { objCreateParams };
 
                 WriterManager objWriterManager = new WriterManager();
                 m_ObjMailBoxWriter = null;
@@ -93,18 +93,18 @@ namespace ValbeRia.Model
                 m_ObjMailBoxWriter =(ImailBoxWriter2) objWriterManager.GetWriter(strDLLPath, strWriterName, args);
 
                 //Unsubscribe some events
-                m_ObjMailBoxWriter.eve_UserAuthentication -= new UserAuthentication(m_ObjMailBoxWert_eve_UserAuthentication);
-                m_ObjMailBoxWriter.OnExportCompleted -= new ExportCompleted(m_ObjMailBoxWert_OnExportCompleted);
-                m_ObjMailBoxWriter.OnExportFailure -= new ExportFailure(m_ObjMailBoxWert_OnExportFailure);
-                m_ObjMailBoxWriter.OnExportSuccess -= new ExportSuccess(m_ObjMailBoxWert_OnExportSuccess);
+                m_ObjMailBoxWriter.eve_UserAuthentication -= new UserAuthentication(m_ObjMailBoxWriter_eve_UserAuthentication);
+                m_ObjMailBoxWriter.OnExportCompleted -= new ExportCompleted(m_ObjMailBoxWriter_OnExportCompleted);
+                m_ObjMailBoxWriter.OnExportFailure -= new ExportFailure(m_ObjMailBoxWriter_OnExportFailure);
+                m_ObjMailBoxWriter.OnExportSuccess -= new ExportSuccess(m_ObjMailBoxWriter_OnExportSuccess);
                 m_ObjMailBoxWriter.eveChunkAppend -= new TORTEZA.Writer.IMailboxWriter.OnChunkAppend(m_ObjMailBoxWriter_eveChunkAppend);
                 m_ObjMailBoxWriter.OnExportDriveFull -= new ExportDriveFull(m_ObjMailBoxWriter_OnExportDriveFull);
 
                 m_ObjMailBoxWriter.OnExportDriveFull+=new ExportDriveFull(m_ObjMailBoxWriter_OnExportDriveFull);
-                m_ObjMailBoxWriter.eve_UserAuthentication += new UserAuthentication(m_ObjMailBoxWert_eve_UserAuthentication);
-                m_ObjMailBoxWriter.OnExportCompleted += new ExportCompleted(m_ObjMailBoxWert_OnExportCompleted);
-                m_ObjMailBoxWriter.OnExportFailure += new ExportFailure(m_ObjMailBoxWert_OnExportFailure);
-                m_ObjMailBoxWriter.OnExportSuccess += new ExportSuccess(m_ObjMailBoxWert_OnExportSuccess);
+                m_ObjMailBoxWriter.eve_UserAuthentication += new UserAuthentication(m_ObjMailBoxWriter_eve_UserAuthentication);
+                m_ObjMailBoxWriter.OnExportCompleted += new ExportCompleted(m_ObjMailBoxWriter_OnExportCompleted);
+                m_ObjMailBoxWriter.OnExportFailure += new ExportFailure(m_ObjMailBoxWriter_OnExportFailure);
+                m_ObjMailBoxWriter.OnExportSuccess += new ExportSuccess(m_ObjMailBoxWriter_OnExportSuccess);
                 m_ObjMailBoxWriter.eveChunkAppend += new TORTEZA.Writer.IMailboxWriter.OnChunkAppend(m_ObjMailBoxWriter_eveChunkAppend);
                 // The migrated-ID key is built from both accounts, e.g. source "a" and target "b"
                 // give "PrinoVex_a_b". The caller's table is replaced by the writer's result.
@@ -149,7 +149,7 @@ namespace ValbeRia.Model
         }
 
 
-        void m_ObjMailBoxWert_OnExportSuccess(ItemInfo p_objItemInfo)
+        void m_ObjMailBoxWriter_OnExportSuccess(ItemInfo p_objItemInfo)
         {
             try
             {
@@ -161,10 +161,10 @@ namespace ValbeRia.Model
             }
             catch (Exception ex)
             {
-                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriert_OnExportSuccess", ex);
+                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriter_OnExportSuccess", ex);
             }
         }
-        void m_ObjMailBoxWert_OnExportFailure(ItemInfo p_objItemInfo)
+        void m_ObjMailBoxWriter_OnExportFailure(ItemInfo p_objItemInfo)
         {
             try
             {
@@ -175,10 +175,10 @@ namespace ValbeRia.Model
             }
             catch (Exception ex)
             {
-                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriert_OnExportFailure", ex);
+                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriter_OnExportFailure", ex);
             }
         }
-        void m_ObjMailBoxWert_OnExportCompleted()
+        void m_ObjMailBoxWriter_OnExportCompleted()
         {
             try
             {
@@ -186,10 +186,10 @@ namespace ValbeRia.Model
             }
             catch (Exception ex)
             {
-                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriert_OnExportCompleted", ex);
+                StaticClass.ObjLogger.LogError(ClassName, "m_ObjMailBoxWriter_OnExportCompleted", ex);
             }
         }
-        void m_ObjMailBoxWert_eve_UserAuthentication(TORTEZA.Writer.CreateParams p_objCreateParam, bool result)
+        void m_ObjMailBoxWriter_eve_UserAuthentication(TORTEZA.Writer.CreateParams p_objCreateParam, bool result)
         {
            
         }
@@ -237,10 +237,10 @@ namespace ValbeRia.Model
                 // Throws KeyNotFoundException if the document's folder was never added through
                 // AddFolder. The document is then logged and skipped.
                 Folder objFolder = m_FolderDictionary[strFolderID];
-                TORTEZA.Writer.CreateParams objCreatePrams = new TORTEZA.Writer.CreateParams();
-                objCreatePrams.objGenericMsgItem = p_DocItem;
-                objCreatePrams.DestinationFolderPath = p_DocItem.FolderPath;
-                m_ObjMailBoxWriter.AddItem( objFolder,objCreatePrams);
+                TORTEZA.Writer.CreateParams objCreateParams = new TORTEZA.Writer.CreateParams();
+                objCreateParams.objGenericMsgItem = p_DocItem;
+                objCreateParams.DestinationFolderPath = p_DocItem.FolderPath;
+                m_ObjMailBoxWriter.AddItem( objFolder,objCreateParams);
             }
             catch (Exception ex)
             {
