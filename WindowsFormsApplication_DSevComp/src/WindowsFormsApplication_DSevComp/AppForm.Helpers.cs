@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar.Metro;
 using System.ComponentModel;
 using TORTEZA.MailExaminerCommon;
-using System.Runtime.CompilerServices;
 using Google.Apis.Admin.Directory.directory_v1.Data;
 using DG = Google.Apis.Admin.Directory.directory_v1;
 
@@ -17,40 +16,31 @@ using DG = Google.Apis.Admin.Directory.directory_v1;
 
 namespace WindowsFormsApplication_DSevComp
 {
-        public partial class AppForm : MetroForm
+    public partial class AppForm : MetroForm
     {
 
-                [MethodImpl(MethodImplOptions.NoInlining)]
-        private static DataRow SameRow(DataRow dt) => dt;
         /// <summary>
         /// True when the first or second column (source and target account) is null or holds only
         /// whitespace; other columns are ignored.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool HasEmptyUserCell(DataGridViewRow row) => row.Cells.Cast<DataGridViewCell>().Any(cell => (((cell.ColumnIndex == 0) && ((cell.Value == null) || (cell.Value.ToString().Trim() == string.Empty))) || ((cell.ColumnIndex == 1) && ((cell.Value == null) || (cell.Value.ToString().Trim() == string.Empty)))));
         /// <summary>
         /// Both cells must be non-null, so call this only after HasEmptyUserCell is false. The
         /// comparison trims but is case-sensitive.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool HasSameSourceAndTarget(DataGridViewRow row) => row.Cells[0].Value.ToString().Trim() == row.Cells[1].Value.ToString().Trim();
         /// <summary>
         /// A row is usable only when columns 0 and 2 both hold text, neither is struck out, column
         /// 0 is not in the regular font style and column 2 is not either. Both cell styles must
         /// have a Font set.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsRowUnusable(DataGridViewRow row) => (!(row.Cells[0].Value != null && !(row.Cells[0].Value.ToString().Trim() == string.Empty) && !row.Cells[0].Style.Font.Strikeout && row.Cells[0].Style.Font.Style != FontStyle.Regular && row.Cells[2].Value != null && !(row.Cells[2].Value.ToString().Trim() == string.Empty) && !row.Cells[2].Style.Font.Strikeout)) || row.Cells[2].Style.Font.Style == FontStyle.Regular;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsEmptyUserCell(DataGridViewCell cell) => ((cell.ColumnIndex == 0) && ((cell.Value == null) || (cell.Value.ToString().Trim() == string.Empty))) || ((cell.ColumnIndex == 1) && ((cell.Value == null) || (cell.Value.ToString().Trim() == string.Empty)));
         /// <summary>
         /// Status column 3 must be non-null; the match is on exact, case-sensitive text.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsInProgress(DataGridViewRow row) => row.Cells[3].Value.ToString() == "In-Progress";
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsActiveOrPending(DataGridViewRow row) => !((string)row.Cells[3].Value != "In-Progress" && (string)row.Cells[3].Value != "Paused") || (string)row.Cells[3].Value == "Pending";
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsPaused(DataGridViewRow row) => row.Cells[3].Value.ToString() == "Paused";
 
         /// <summary>

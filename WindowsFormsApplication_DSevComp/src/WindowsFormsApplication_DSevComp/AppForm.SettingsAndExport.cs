@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using ValbeRia;
 using DevComponents.DotNetBar.Controls;
 using DevComponents.DotNetBar;
@@ -28,7 +27,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void bgAdminAuthWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             try
@@ -63,7 +61,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void bgAdminAuthWorker_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
             try
@@ -124,7 +121,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void timer_Tick(object sender, EventArgs e)
         {
             try
@@ -162,7 +158,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnAdduserNXT_Click(object sender, EventArgs e)
         {
             try
@@ -242,7 +237,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DGV_SingleUser_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
             try
@@ -260,7 +254,6 @@ namespace WindowsFormsApplication_DSevComp
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DGV_DomainUsers_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
 
@@ -284,7 +277,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DGV_DomainUsers_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             try
@@ -304,7 +296,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void swtBtn_Date_ValueChanged(object sender, EventArgs e)
         {
             try
@@ -334,7 +325,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SettingSNI_Click(object sender, EventArgs e)
         {
             try
@@ -362,14 +352,12 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SettingSNI_MouseEnter(object sender, EventArgs e)
         {
             if (SettingSNI.Enabled)
                 this.Cursor = Cursors.Hand;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SettingSNI_MouseLeave(object sender, EventArgs e)
         {
             this.Cursor = Cursors.Default;
@@ -380,7 +368,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void swtBtn_permission_ValueChanged(object sender, EventArgs e)
         {
             StaticClass.Permissions = swtBtn_permission.Value;
@@ -391,7 +378,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void swtbtn_Deleteditems_ValueChanged(object sender, EventArgs e)
         {
             StaticClass.DeletedFiles = swtbtn_Deleteditems.Value;
@@ -406,7 +392,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void swtbtn_SharedFile_ValueChanged(object sender, EventArgs e)
         {
             StaticClass.SharedFiles = swtbtn_SharedFile.Value;
@@ -421,7 +406,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void swtbtn_hierarchy_ValueChanged(object sender, EventArgs e)
         {
             StaticClass.FolderHierarchy = swtbtn_hierarchy.Value;
@@ -434,7 +418,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnStartExport_Click(object sender, EventArgs e)
         {
             try
@@ -504,7 +487,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void bgAddtoGrid_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             try
@@ -570,7 +552,6 @@ namespace WindowsFormsApplication_DSevComp
         /// continue or cancel the export
         /// </summary>
         /// <param name="p_userid"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objPresenter_eveDriveFull(object p_userid)
         {
             try
@@ -610,7 +591,6 @@ namespace WindowsFormsApplication_DSevComp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void lnkLblSave_Click(object sender, EventArgs e)
         {
             try
@@ -649,7 +629,6 @@ namespace WindowsFormsApplication_DSevComp
         /// <param name="userid"></param>
         /// <param name="columnIndex"></param>
         /// <param name="msg"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objPresenter_eveUpdtGrid(string userid, int columnIndex, string msg)
         {
             try
@@ -684,7 +663,6 @@ namespace WindowsFormsApplication_DSevComp
         /// If the process is stopped
         /// Update the status on processing and search form and if needed close the app
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StopProcessUI()
         {
             try
@@ -760,7 +738,6 @@ namespace WindowsFormsApplication_DSevComp
         /// If the app is stopped
         /// </summary>
         /// <param name="p_obj"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objPresenter_eveStopProcess(object p_obj)
         {
             try

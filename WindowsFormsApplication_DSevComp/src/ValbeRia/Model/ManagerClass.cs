@@ -496,7 +496,7 @@ namespace ValbeRia.Model
            }
        }
 
-       internal async void ResumeWriter()
+       internal void ResumeWriter()
        {
            try
            {
