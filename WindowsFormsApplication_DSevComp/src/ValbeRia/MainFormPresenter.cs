@@ -320,8 +320,7 @@ namespace ValbeRia
                     bool IsTokenvalid = credential.RefreshTokenAsync(CancellationToken.None).Result;
                     if (IsTokenvalid)
                     {
-                        var service = new DriveService();
-                        service = new DriveService(new BaseClientService.Initializer
+                        var service = new DriveService(new BaseClientService.Initializer
                         {
                             HttpClientInitializer = credential,
                             ApplicationName = StaticClass.ApplicationName,
@@ -366,8 +365,7 @@ namespace ValbeRia
                     }.FromCertificate(certificateToken));
 
 
-                    var apiService2 = new Google.Apis.Drive.v2.DriveService();
-                    apiService2 = new Google.Apis.Drive.v2.DriveService(new BaseClientService.Initializer
+                    var apiService2 = new Google.Apis.Drive.v2.DriveService(new BaseClientService.Initializer
                     {
                         HttpClientInitializer = interCred,
                         ApplicationName = "PrinoVex Google Drive Migrator",
@@ -431,8 +429,7 @@ namespace ValbeRia
                     bool IsTokenvalid = credential.RefreshTokenAsync(CancellationToken.None).Result;
                     if (IsTokenvalid)
                     {
-                        var service = new DriveService();
-                        service = new DriveService(new BaseClientService.Initializer
+                        var service = new DriveService(new BaseClientService.Initializer
                         {
                             HttpClientInitializer = credential,
                             ApplicationName = StaticClass.ApplicationName,
@@ -866,8 +863,7 @@ namespace ValbeRia
             {
                 try
                 {
-                    StringBuilder objStrBuild = null;
-                    objStrBuild = new StringBuilder();
+                    StringBuilder objStrBuild = new StringBuilder();
                     // Values are joined with commas and not quoted, so a value that itself holds a
                     // comma shifts the columns for that row.
                     objStrBuild.Append(dr[0] + ","
@@ -900,8 +896,7 @@ namespace ValbeRia
                 {
                     try
                     {
-                        StringBuilder objStrBuild = null;
-                        objStrBuild = new StringBuilder();
+                        StringBuilder objStrBuild = new StringBuilder();
                         objStrBuild.Append(dr[1] + "," + dr[2]);
 
                         objStreamWriter.WriteLine(objStrBuild);

@@ -78,7 +78,6 @@ namespace WindowsFormsApplication_DSevComp
         /// <param name="e"></param>
         void btnAddCSV_Click(object sender, EventArgs e)
         {
-            String filePath = null;
             BackgroundWorker csvBGworker = null;
             try
             {
@@ -90,8 +89,6 @@ namespace WindowsFormsApplication_DSevComp
 
                     if (DialogResult.OK == objDialog.ShowDialog())
                     {
-                        filePath = objDialog.FileName;
-
                         csvBGworker = new BackgroundWorker();
                         csvBGworker.DoWork += new DoWorkEventHandler(csvBGworker_DoWork);
                         csvBGworker.ProgressChanged += new ProgressChangedEventHandler(csvBGworker_ProgressChanged);
@@ -101,7 +98,7 @@ namespace WindowsFormsApplication_DSevComp
                         // The duplicate flag is cleared before the worker starts, because
                         // csvBGworker_ProgressChanged sets it on the UI thread during the import.
                         m_DuplicateID = false;
-                        csvBGworker.RunWorkerAsync(filePath);
+                        csvBGworker.RunWorkerAsync(objDialog.FileName);
                     }
                 }
             }
@@ -400,7 +397,7 @@ namespace WindowsFormsApplication_DSevComp
                         // The duplicate check compares only the source address, trimmed and
                         // case-insensitively, with every existing row. A matching pair is skipped
                         // and remembered so the completed handler can warn once.
-                        completeRow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
+                        completeRow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
                         if (completeRow != null)
                         {
                             m_DuplicateID = true;
@@ -421,7 +418,7 @@ namespace WindowsFormsApplication_DSevComp
                     {
                         // An existing row with an empty source cell reads as empty text and does
                         // not match.
-                        completeRow = DGV_SingleUser.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
+                        completeRow = DGV_SingleUser.Rows.Cast<DataGridViewRow>().Where(r => Convert.ToString(r.Cells[0].Value).Trim().ToLower() == ((string[])e.UserState)[0].Trim().ToLower()).FirstOrDefault();
                         if (completeRow != null)
                         {
                             m_DuplicateID = true;
@@ -460,7 +457,6 @@ namespace WindowsFormsApplication_DSevComp
         {
             String filePath = null;
             String[] emailIdRow = null;
-            String spliteRow = null;
             try
             {
                 // The invalid-entry and read-failure flags are reset at the start of each import,
@@ -475,16 +471,15 @@ namespace WindowsFormsApplication_DSevComp
                 string[] lines = System.IO.File.ReadAllLines(filePath);
                 foreach (string line in lines)
                 {
-                    spliteRow = line;
                     // Empty lines, such as one at the end of the file, hold no entry.
-                    if (String.IsNullOrWhiteSpace(spliteRow))
+                    if (String.IsNullOrWhiteSpace(line))
                         continue;
                     try
                     {
                         // RemoveEmptyEntries drops empty fields, so a line with fewer than two
                         // values makes index 1 throw. The inner catch then marks the file as
                         // having invalid entries and moves on to the next line.
-                        emailIdRow = spliteRow.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        emailIdRow = line.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                         // A row whose first field contains "source user" is taken as the header
                         // line and skipped.

@@ -66,7 +66,6 @@ namespace WindowsFormsApplication_DSevComp
             try
             {
                 DataGridViewCellStyle _cstyle = null;
-                int _percent = e.ProgressPercentage;
                 // UserState is an object array of { source flag, success flag, user id }, in that
                 // order. The casts throw if the worker reports any other shape, and the catch
                 // below logs that.
@@ -94,7 +93,7 @@ namespace WindowsFormsApplication_DSevComp
                 // logged.
                 if (_sourceFlag)
                 {
-                    DataGridViewRow UsrMailrow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable().Where(
+                    DataGridViewRow UsrMailrow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().Where(
                                           r => r.Cells[0].Value.ToString().Trim() == UserID
                                           ).First();
 
@@ -102,7 +101,7 @@ namespace WindowsFormsApplication_DSevComp
                 }
                 else
                 {
-                    DataGridViewRow UsrMailrow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>().AsEnumerable()
+                    DataGridViewRow UsrMailrow = DGV_DomainUsers.Rows.Cast<DataGridViewRow>()
                         .Where(r => r.Cells[1].Value.ToString() == UserID).First();
                     UsrMailrow.Cells[1].Style = _cstyle;
                 }
