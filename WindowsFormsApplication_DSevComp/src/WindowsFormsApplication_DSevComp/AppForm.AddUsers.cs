@@ -22,7 +22,7 @@ namespace WindowsFormsApplication_DSevComp
         void btnAddUser_Click(object sender, EventArgs e)
         {
             int rowIndex = -1;
-            DataGridViewCellStyle moreActionsStyle = null;
+            DataGridViewCellStyle addressCellStyle = null;
             DataGridViewButtonCell btnActionCell = null;
             try
             {
@@ -40,9 +40,9 @@ namespace WindowsFormsApplication_DSevComp
                 btnActionCell.Style.SelectionForeColor = Color.MidnightBlue;
                 btnActionCell.UseColumnTextForButtonValue = true;
                 
-                moreActionsStyle = new DataGridViewCellStyle();
-                moreActionsStyle.Font = new Font("Arial", 10.25f, FontStyle.Regular);
-                moreActionsStyle.ForeColor = Color.FromArgb(64, 64, 64);
+                addressCellStyle = new DataGridViewCellStyle();
+                addressCellStyle.Font = new Font("Arial", 10.25f, FontStyle.Regular);
+                addressCellStyle.ForeColor = Color.FromArgb(64, 64, 64);
 
                 if (m_userOption == true)
                 {
@@ -51,8 +51,8 @@ namespace WindowsFormsApplication_DSevComp
                     DataGridViewRow userRow = new DataGridViewRow();
                     userRow.Cells.AddRange(new DataGridViewTextBoxCell(), btnActionCell, new DataGridViewTextBoxCell(), (DataGridViewCell)btnActionCell.Clone());
                     rowIndex = DGV_SingleUser.Rows.Add(userRow);
-                    DGV_SingleUser.Rows[rowIndex].Cells[0].Style = moreActionsStyle;
-                    DGV_SingleUser.Rows[rowIndex].Cells[2].Style = moreActionsStyle;
+                    DGV_SingleUser.Rows[rowIndex].Cells[0].Style = addressCellStyle;
+                    DGV_SingleUser.Rows[rowIndex].Cells[2].Style = addressCellStyle;
                     // The destination cells start read-only and are unlocked only after the source
                     // on the row signs in.
                     DGV_SingleUser.Rows[rowIndex].Cells[2].ReadOnly = true;
@@ -61,8 +61,8 @@ namespace WindowsFormsApplication_DSevComp
                 else
                 {
                     rowIndex = DGV_DomainUsers.Rows.Add(null, null);
-                    DGV_DomainUsers.Rows[rowIndex].Cells[0].Style = moreActionsStyle;
-                    DGV_DomainUsers.Rows[rowIndex].Cells[1].Style = moreActionsStyle;
+                    DGV_DomainUsers.Rows[rowIndex].Cells[0].Style = addressCellStyle;
+                    DGV_DomainUsers.Rows[rowIndex].Cells[1].Style = addressCellStyle;
                 }
             }
             catch (Exception ex)
@@ -519,8 +519,8 @@ namespace WindowsFormsApplication_DSevComp
                 bool sourceUserFlag;
                 int rowIndex;
                 int f_cellIndex;
-                Boolean oAuthJson = true;
-                Boolean useOwnJsonFile_Flag = true;
+                Boolean userExists = true;
+                Boolean sameUserFlag = true;
                 Boolean authSuccessFlag = true;
 
                 f_cellIndex = 0;
@@ -536,9 +536,9 @@ namespace WindowsFormsApplication_DSevComp
 
                 if (ValbeRia.StaticClass.AdminLogin == true)
                 {
-                    // In this mode only the ref oAuthJson flag is filled in, and
-                    // useOwnJsonFile_Flag keeps its default of true.
-                    authSuccessFlag = m_objPresenter.AuthenticateUser(ref oAuthJson, sourceUserFlag, f_UserId, f_emailId);
+                    // In this mode only the ref userExists flag is filled in, and
+                    // sameUserFlag keeps its default of true.
+                    authSuccessFlag = m_objPresenter.AuthenticateUser(ref userExists, sourceUserFlag, f_UserId, f_emailId);
                 }
                 else
                 {
@@ -549,19 +549,19 @@ namespace WindowsFormsApplication_DSevComp
                     if (row.Length > 0)
                     {
                         authSuccessFlag = true;
-                        useOwnJsonFile_Flag = true;
+                        sameUserFlag = true;
                     }
                     else
                     {
-                        authSuccessFlag = m_objPresenter.AuthenticateUser(f_UserId, f_emailId, sourceUserFlag, ref useOwnJsonFile_Flag);
+                        authSuccessFlag = m_objPresenter.AuthenticateUser(f_UserId, f_emailId, sourceUserFlag, ref sameUserFlag);
                     }
                 }
                
                 // The result array is unpacked by position in
-                // individualAuthWorker_RunWorkerCompleted, so the order auth, own-json,
-                // oauth-json, source flag, user id, row index must match on both sides. If this
+                // individualAuthWorker_RunWorkerCompleted, so the order auth, same-user,
+                // user-exists, source flag, user id, row index must match on both sides. If this
                 // method throws, the catch below reports a failed sign-in in the same order.
-                object[] objArray = { authSuccessFlag, useOwnJsonFile_Flag, oAuthJson, sourceUserFlag, f_UserId, rowIndex };
+                object[] objArray = { authSuccessFlag, sameUserFlag, userExists, sourceUserFlag, f_UserId, rowIndex };
                 e.Result = objArray;
             }
             catch (System.Exception ex)
@@ -585,9 +585,9 @@ namespace WindowsFormsApplication_DSevComp
                 bool authSuccessFlag = true;
                 DataGridViewCellStyle f_Style = null;
                 bool f_AuthSuccessFlag = (bool)((Object[])e.Result)[0];
-                bool f_UseOwnJsonFile_Flag = (bool)((Object[])e.Result)[1];
-                bool f_OAuthJsonFlag = (bool)((Object[])e.Result)[2];
-                bool f_sourceDomainFlag = (bool)((Object[])e.Result)[3];
+                bool f_SameUserFlag = (bool)((Object[])e.Result)[1];
+                bool f_UserExistsFlag = (bool)((Object[])e.Result)[2];
+                bool f_SourceUserFlag = (bool)((Object[])e.Result)[3];
                 string f_UserId = (string)((Object[])e.Result)[4];
                 // The row index was captured when the sign-in started. If rows are removed while
                 // it runs, it may point to a different row or be out of range.
@@ -597,13 +597,13 @@ namespace WindowsFormsApplication_DSevComp
 
                 // The three checks each show their own alert, so one failed sign-in can produce up
                 // to three messages. Any of them marks the cell as failed.
-                if (f_UseOwnJsonFile_Flag == false)
+                if (f_SameUserFlag == false)
                 {
                     alert.SetAttributes(f_UserId + Environment.NewLine + "Authentication failed.The user logged into web browser is different.Please login with the same user.", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
                     alert.ShowDialog();
                     authSuccessFlag = false;
                 }
-                if (f_OAuthJsonFlag == false)
+                if (f_UserExistsFlag == false)
                 {
                     alert.SetAttributes(f_UserId + Environment.NewLine + " User not exists. Please check the email address", SysAlert.Choice.OK, SysAlert.IconType.ERROR);
                     alert.ShowDialog();
@@ -630,7 +630,7 @@ namespace WindowsFormsApplication_DSevComp
                     f_Style.Font = new Font("Arial", 10.25f, FontStyle.Strikeout);
                     f_Style.ForeColor = Color.Red;
                 }
-                if (f_sourceDomainFlag == true)
+                if (f_SourceUserFlag == true)
                 {
                     DGV_SingleUser.Rows[f_cellRowIndex].Cells[0].Style = f_Style;
                     // After a successful source sign-in, the source cells are locked and the
@@ -676,7 +676,7 @@ namespace WindowsFormsApplication_DSevComp
         /// <param name="e"></param>
         void bgAdminAuthWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            bool oAuthJson = true;
+            bool userExists = true;
             bool authSuccessFlag = true;
             string row0 = null;
             int ctr = 0;
@@ -697,7 +697,7 @@ namespace WindowsFormsApplication_DSevComp
                         // A row with an empty source or destination cell throws here or below. The
                         // inner catch logs it and goes on with the next row.
                         row0 = row.Cells[0].Value.ToString().Trim();
-                        authSuccessFlag = m_objPresenter.AuthenticateUser(ref oAuthJson, true, row0, null);
+                        authSuccessFlag = m_objPresenter.AuthenticateUser(ref userExists, true, row0, null);
                       
                         // Element 0 tells the progress handler whether the report is about the
                         // source (true) or the destination (false) of the row.
@@ -714,7 +714,7 @@ namespace WindowsFormsApplication_DSevComp
                         ((BackgroundWorker)sender).ReportProgress(ctr, objArray);
 
                         row0 = row.Cells[1].Value.ToString().Trim();
-                        authSuccessFlag = m_objPresenter.AuthenticateUser(ref oAuthJson, false, row0, null);
+                        authSuccessFlag = m_objPresenter.AuthenticateUser(ref userExists, false, row0, null);
 
                         // A new array, as the source report above may still wait for the UI thread.
                         objArray = new object[3];

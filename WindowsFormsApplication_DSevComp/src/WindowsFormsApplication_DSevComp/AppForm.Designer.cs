@@ -1027,11 +1027,11 @@ namespace WindowsFormsApplication_DSevComp
             this.tlpSettings.Controls.Add(this.pnlSettingMid2, 0, 2);
             this.tlpSettings.Controls.Add(this.pnlXSettingBottom, 0, 3);
 
-            this.syspanl_Setting = DockIn(this.pnl_settingtop, new SysFramework.Tools.SysPanel.SysPanel(), DockStyle.Fill);
+            this.sysPnl_Setting = DockIn(this.pnl_settingtop, new SysFramework.Tools.SysPanel.SysPanel(), DockStyle.Fill);
             this.pictBoxSetting = new System.Windows.Forms.PictureBox();
             this.syslbl_MigrationSetting = new SysFramework.Tools.SysLabel.SysLabel();
             this.separatorSetting = new DevComponents.DotNetBar.Separator();
-            SetHeading(this.syspanl_Setting, this.pictBoxSetting, this.syslbl_MigrationSetting, this.separatorSetting, "Migration settings");
+            SetHeading(this.sysPnl_Setting, this.pictBoxSetting, this.syslbl_MigrationSetting, this.separatorSetting, "Migration settings");
 
             this.sysGrpOptions = DockIn(this.pnlSettingMid, new SysFramework.Tools.SysGroupBox.SysGroupBox(), DockStyle.Fill);
             this.sysGrpOptions.Text = "Options";

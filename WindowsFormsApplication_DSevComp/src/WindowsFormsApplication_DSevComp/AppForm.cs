@@ -74,7 +74,7 @@ namespace WindowsFormsApplication_DSevComp
         private SysFramework.Tools.SysPanel.SysPanel sysPnlHomeTop;
         private SysFramework.Tools.SysPanel.SysPanel sysPnlHomeMid1;
         private SysFramework.Tools.SysLabel.SysLabel sysLbl_DestAdmin;
-        private SysFramework.Tools.SysPanel.SysPanel syspanl_Setting;
+        private SysFramework.Tools.SysPanel.SysPanel sysPnl_Setting;
         private DevComponents.DotNetBar.Separator separatorHome;
         private DevComponents.DotNetBar.Separator separatorAdduser;
         private DevComponents.DotNetBar.Separator separatorSetting;
