@@ -109,7 +109,7 @@ namespace GoogleDriveWriter
             m_UserCredentialTable = new DataTable();
             m_UserCredentialTable.Columns.Add("UserId", typeof(string));
             m_UserCredentialTable.Columns.Add("TokenPath", typeof(string));
-            m_UserCredentialTable.Columns.Add("UserCredentail", typeof(object));
+            m_UserCredentialTable.Columns.Add("UserCredential", typeof(object));
             m_UserCredentialTable.PrimaryKey = new DataColumn[1] { m_UserCredentialTable.Columns[0] };
 
             m_DriveFoldersTable = new DataTable();
@@ -861,7 +861,7 @@ namespace GoogleDriveWriter
                             DataRow l_Row = m_UserCredentialTable.NewRow();
                             l_Row["UserId"] = p_userID;
                             l_Row["TokenPath"] = p_TokenPath;
-                            l_Row["UserCredentail"] = credential;
+                            l_Row["UserCredential"] = credential;
                             m_UserCredentialTable.Rows.Add(l_Row);
                         }
                     }
